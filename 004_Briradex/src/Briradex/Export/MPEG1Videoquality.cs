@@ -1,0 +1,10 @@
+namespace Briradex.Export
+{
+    /// <summary>
+    /// STANDER is the only named value and is also the default (0).
+    /// </summary>
+    enum MPEG1Videoquality
+    {
+        STANDER,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Briradex.Export
+{
+    enum MPEG4AudioFormat
+    {
+        STANDER,
+    }
+}
