@@ -38,7 +38,7 @@ namespace PbResource
 
         public XmlDocument GetSamuraiXPathXml()
         {
-            string path = "..\\PbApplication\\PbResource\\SamuraiXPathResource\\SamuraiXPath.xml";
+            string path = Path.Combine("..", "PbApplication", "PbResource", "SamuraiXPathResource", "SamuraiXPath.xml");
             XmlDocument doc = new XmlDocument();
 
             try
@@ -60,7 +60,7 @@ namespace PbResource
         {
             // The XML path is relative to the working directory, while the Help folder scanned
             // below is relative to the application base directory.
-            string path = "..\\PbApplication\\PbResource\\HelpPathResource\\HelpPath.xml";
+            string path = Path.Combine("..", "PbApplication", "PbResource", "HelpPathResource", "HelpPath.xml");
             XmlDocument doc = new XmlDocument();
             
             try
@@ -70,7 +70,7 @@ namespace PbResource
                     doc.Load(path);
                 }
 
-                string url = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help\\");
+                string url = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help");
                 // A missing Help folder throws, and the catch discards the whole document, not
                 // only the scanned files.
                 string[] files = System.IO.Directory.GetFiles(url);
@@ -98,7 +98,7 @@ namespace PbResource
 
         internal XmlDocument GetFontWhiteListXml()
         {
-            string path = "..\\PbApplication\\PbResource\\FontWhiteList\\FontWhiteList.xml";
+            string path = Path.Combine("..", "PbApplication", "PbResource", "FontWhiteList", "FontWhiteList.xml");
 
             XmlDocument doc = new XmlDocument();
 
@@ -119,7 +119,7 @@ namespace PbResource
 
         internal XmlDocument GetLanguageNameXml()
         {
-            string path = "..\\PbApplication\\PbResource\\LanguageNameResource\\LanguageName.xml";
+            string path = Path.Combine("..", "PbApplication", "PbResource", "LanguageNameResource", "LanguageName.xml");
             XmlDocument doc = new XmlDocument();
 
             try
@@ -131,7 +131,7 @@ namespace PbResource
 
                 // Each StringTables file named like "stringtable.ja.resources" adds an Item whose
                 // text is the middle part, "ja".
-                string url = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StringTables\\");
+                string url = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StringTables");
                 string[] files = System.IO.Directory.GetFiles(url);
                
                 if (null != files)

@@ -50,6 +50,26 @@ namespace PbResource
         /// </summary>
         MelodyType_Bridge = 10,
         /// <summary>
+        /// Gメロ
+        /// </summary>
+        MelodyType_G = 11,
+        /// <summary>
+        /// Hメロ
+        /// </summary>
+        MelodyType_H = 12,
+        /// <summary>
+        /// Iメロ
+        /// </summary>
+        MelodyType_I = 13,
+        /// <summary>
+        /// Jメロ
+        /// </summary>
+        MelodyType_J = 14,
+        /// <summary>
+        /// Kメロ
+        /// </summary>
+        MelodyType_K = 15,
+        /// <summary>
         /// SE-MCメロディ表示用
         /// </summary>
         MelodyType_SeMc = 16,

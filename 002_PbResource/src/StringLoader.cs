@@ -43,7 +43,7 @@ namespace PbResource
             {
                 // Any lookup failure is shown to the user and then rethrown; "throw e" resets the
                 // stack trace to this point.
-                MessageBox.Show(e.ToString());
+                ShowError(e);
                 throw e;
             }
             // Missing or empty entries both return an empty string, never null.
@@ -65,10 +65,18 @@ namespace PbResource
             }
             catch (Exception e)
             {
-                MessageBox.Show(e.ToString());
+                ShowError(e);
                 throw e;
             }
             return string.Empty;
+        }
+
+        // The message box is shown from its own method so GetString itself compiles without
+        // loading WPF (the tests run without it); only a failed lookup loads it.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void ShowError(Exception e)
+        {
+            MessageBox.Show(e.ToString());
         }
 
         public string GetHai()

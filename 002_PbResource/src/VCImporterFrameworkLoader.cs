@@ -16,7 +16,7 @@ namespace PbResource
 
         public static XmlDocument GetVCImporterFrameworkInputDocument()
         {
-            string path = "..\\PbApplication\\PbResource\\VCImporterFramework\\VCImporterFramework-InputFile.xml";
+            string path = System.IO.Path.Combine("..", "PbApplication", "PbResource", "VCImporterFramework", "VCImporterFramework-InputFile.xml");
             XmlDocument doc = new XmlDocument();
 
             try

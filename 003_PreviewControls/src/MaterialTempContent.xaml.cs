@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using PbCore;
-using EngineFacade;
 using PbControls;
 using Qualeno;
 
@@ -57,13 +56,13 @@ namespace PreviewControls
                     // A null material or a file missing on disk leaves no thumbnail source, and
                     // pThumbnail keeps whatever it held before.
                     if (m_Material == null || !File.Exists(m_Material.Filename))
-                        m_ImageSource = null;
+                        ImageSource = null;
                     else
                     {
                         // Requests the still at the fixed 1920x1080 size and keeps the returned
                         // thumbnail in pThumbnail.
                         PbSourceMgr.GetStillImage(m_Material.Material, IMAGE_WIDTH, IMAGE_HEIGHT, out pThumbnail);
-                        m_ImageSource = pThumbnail.StrongImage;
+                        ImageSource = pThumbnail.StrongImage;
                     }
                     
                 }

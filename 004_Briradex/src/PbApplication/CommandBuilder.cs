@@ -116,9 +116,7 @@ namespace PbApplication
         }
 
         /// <summary>
-        /// Order matters: switches that never look like paths are tested first, then the value is
-        /// treated as a path, and "/tmp" and "/delete" are only checked after the file and folder
-        /// tests fail.
+        /// Order matters: the switches are tested first, then the value is treated as a path.
         /// </summary>
         private static CommandOption GetCommandOption(string commnadValue)
         {
@@ -133,9 +131,14 @@ namespace PbApplication
                 return CommandOption.Input;
             }
 
+            if ("/tmp".Equals(commnadValue.ToLower()))
+                return CommandOption.TempProject;
+
+            if ("/delete".Equals(commnadValue.ToLower()))
+                return CommandOption.DeleteProject;
+
             // A value with no colon is taken as relative and joined to the current directory, e.g.
-            // "a.jpg" becomes "<cwd>\a.jpg"; the joined value is also what "/tmp" and "/delete"
-            // are compared against later.
+            // "a.jpg" becomes "<cwd>\a.jpg".
             if (-1 >= commnadValue.IndexOf(":"))
             {
                 commnadValue = Path.Combine(Directory.GetCurrentDirectory(), commnadValue);
@@ -149,12 +152,6 @@ namespace PbApplication
 
             if (Directory.Exists(commnadValue))
                 return CommandOption.Directory;
-
-            if ("/tmp".Equals(commnadValue.ToLower()))
-                return CommandOption.TempProject;
-
-            if ("/delete".Equals(commnadValue.ToLower()))
-                return CommandOption.DeleteProject;
 
             return CommandOption.UnKnown;
         }

@@ -1,5 +1,4 @@
 using System.Windows;
-using Briradex.PoolBar.Common;
 using Poolbar.DataSource.TemplateData;
 using Poolbar.DataSource.RenderData;
 using PbCore;

@@ -114,10 +114,11 @@ namespace Briradex.Export
         public ExportProgressPage(IMessageBoxParent parent)
         {
             // The path is read once at construction; later changes on FileUploadProgressDlg do not
-            // affect this export.
-            m_strFilePath = FileUploadProgressDlg.FilePath;
+            // affect this export. A file export (FileExportProgressDlg) renders the export file.
+            m_strFilePath = (parent is Sony.PELVOVAN.VMC.FrameUI.State.Export.FileExportProgressDlg) ? PbExportManager.FilePath : FileUploadProgressDlg.FilePath;
             m_Parent = parent;
             InitializeComponent();
+            export_in_progress.Text = StringLoader.GlobalStringLoader.GetString("D_PRGF_STR_1");
         }
 
         #region Events
@@ -146,11 +147,20 @@ namespace Briradex.Export
 
 
         DispatcherTimer m_progressTimer;     // Use for UI refreshing
+
+        // Set by Release; WaitForExportFinished runs its frame until then.
+        private bool m_bReleased = false;
+        private DispatcherFrame m_WaitFrame;
         /// <summary>
         /// Release the handler and timer.
         /// </summary>
         private void Release()
         {
+            m_bReleased = true;
+            if (null != m_WaitFrame)
+            {
+                m_WaitFrame.Continue = false;
+            }
             if(!this.m_IsPortExit)
             {
                 m_Taskbar.SetProgressState(taskbarWindowHandle, PbControls.TaskbarButtonProgressState.None);
@@ -472,8 +482,19 @@ namespace Briradex.Export
 
             // The flag for customer restraining.
             PbProjectMgr.IsFileExporting = true;
+            m_bReleased = false;
 
-            ExportMP4(this.FilePath, out m_renderCommand, out m_renderHandler);
+            m_WaitFrame = null;
+            if (m_Parent is Sony.PELVOVAN.VMC.FrameUI.State.Export.FileExportProgressDlg)
+            {
+                Poolbar.DataSource.RenderData.IRenderOperator renderoperator = ExportRender.CreateFileRender(this.FilePath);
+                m_renderCommand = renderoperator.Operate;
+                m_renderHandler = renderoperator.EventHandler;
+            }
+            else
+            {
+                ExportMP4(this.FilePath, out m_renderCommand, out m_renderHandler);
+            }
 
             // Register the event handler while rendering.
             m_renderHandler.OnRenderStart += new Poolbar.DataSource.RenderData.RenderEventHandler(RenderHandler_OnRenderStart);
@@ -537,7 +558,7 @@ namespace Briradex.Export
         /// <summary>
         /// Cancel when executing.
         /// </summary>
-        public void ExportCancel()
+        public bool ExportCancel()
         {
             try
             {
@@ -553,6 +574,7 @@ namespace Briradex.Export
                     // so don't use abort.
                     m_ProcessControl.Cancel();
                 }
+                return true;
             }
             catch
             {
@@ -564,6 +586,20 @@ namespace Briradex.Export
 
                 // Release the handler and timer.
                 Release();
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Returns once the render has ended, failed or been canceled (Release ran). The
+        /// dispatcher keeps running meanwhile, since the render events are handed to it.
+        /// </summary>
+        public void WaitForExportFinished()
+        {
+            if (null != m_renderHandler && !m_bReleased)
+            {
+                m_WaitFrame = new DispatcherFrame();
+                Dispatcher.PushFrame(m_WaitFrame);
             }
         }
         /// <summary>

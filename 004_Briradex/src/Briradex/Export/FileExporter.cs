@@ -1,4 +1,3 @@
-using Briradex.PoolBar.Common;
 using System.Windows;
 using System.Collections.Generic;
 using PbCore;
@@ -6,6 +5,7 @@ using Poolbar.DataSource.PMBData;
 using Poolbar.DataSource.TemplateData;
 using Poolbar.DataSource.RenderData;
 using Poolbar.HelperFacade;
+using Sony.PELVOVAN.VMC.FrameUI.State.Export;
 
 namespace Briradex.Export
 {

@@ -12,7 +12,6 @@ namespace Briradex.Export
     /// <summary>
     /// Raised once from OnClosed with the final export result.
     /// </summary>
-    public delegate void ExportProgressFinishedEventHandler(object sender, ExportProgressFinishedEventArgs e);
     /// <summary>
     /// FileUploadProgressDlg.xaml 的交互逻辑
     /// </summary>
@@ -379,6 +378,7 @@ namespace Briradex.Export
 
         protected override void OnClosed(EventArgs e)
         {
+            base.OnClosed(e);
             Application.Current.SessionEnding -= new SessionEndingCancelEventHandler(Current_SessionEnding); // APEG-13444: vs build 82 can't close properly when OS is shuting down
 
             m_FileExportProgressPage.ExportSucceed -= new OnExportSucceedEventHandler(FileExportProgressPage_ExportSucceed);

@@ -14,14 +14,10 @@ using Poolbar.DataSource.RenderData;
 using Poolbar.DataSource.TemplateData;
 using Poolbar.EngineFacade;
 using Poolbar.HelperFacade;
-using Poolbar.ObjectModel.Project;
-using Poolbar.PbService.PBSO;
-using PreviewMgr = Poolbar.Timeline.PreviewMgr;
+using PreviewMgr = PbCore.PbPreviewMgr;
 using PbApplication;
-using VMCreator;
 using Briradex.PoolBar.FrameUI.DataModule.Project;
 using m_GlobalVideoStandardMgr = Poolbar.Timeline.UIMgr.GlobalVideoStandardMgr;
-using Poolbar.Timeline.UIData;
 using PbResource;
 
 namespace Briradex.Export
@@ -143,7 +139,7 @@ namespace Briradex.Export
                     string NameFormat = "({0})";
 
                     string tmpFileName = fName;
-                    string tmpFilePath = dir + @"\{0}" + extension;
+                    string tmpFilePath = dir + Path.DirectorySeparatorChar + "{0}" + extension;
 
                     // デフォルトの書き出し先のファイル名
                     string exportFile = string.Format(tmpFilePath, tmpFileName);
@@ -200,7 +196,7 @@ namespace Briradex.Export
         }
 
         /// <summary>
-        /// Runs the exporter for CurrentExportType and, only when it reports ErSuccess, saves the
+        /// Runs the exporter for CurrentExportType and, only when it reports ErSucceeded, saves the
         /// project next to the result. A file export saves under the export file name; a web upload
         /// saves under the service type plus today's date. Nothing runs for EotUnknown or when no
         /// exporter exists for the type.
@@ -221,7 +217,7 @@ namespace Briradex.Export
                         Thread.Sleep(1500);
                     }
 
-                    if (ExportResult.ErSuccess == expResult)
+                    if (ExportResult.ErSucceeded == expResult)
                     {
                         string vmpPath = String.Empty;
                         string exportPath = String.Empty;
@@ -480,7 +476,7 @@ namespace Briradex.Export
                     string NameFormat = "({0})";
 
                     string tmpFileName = fName;
-                    string tmpFilePath = dir + @"\{0}" + extension;
+                    string tmpFilePath = dir + Path.DirectorySeparatorChar + "{0}" + extension;
 
                     // デフォルトの書き出し先のファイル名
                     string exportFile = string.Format(tmpFilePath, tmpFileName);
@@ -602,7 +598,7 @@ namespace Briradex.Export
         public static void InitializeFilePath()
         {
             string dir = PBEnvironment.ExporteFolder;
-            dir += @"\";
+            dir += Path.DirectorySeparatorChar;
 
 
             Template tmpl = PbTemplateMgr.GetCurrentTemplate();

@@ -2,26 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Briradex;
-using Briradex.Facade.Engine;
 using PbCore;
 using PbResource;
-using Poolbar.DataSource.HelperPlugin;
 using Poolbar.DataSource.ProjectData;
 using Poolbar.DataSource.RenderData;
 using Poolbar.DataSource.WebData;
-using Common.Compression.Interfaces;
-using Poolbar.DataSource.Material;
 using System.Windows;
-using Poolbar.Plugin.Contribute;
 
 using PbCore;
 using PbControls;
 using Poolbar.DataSource.WebData;
-using Poolbar.Facade.Local;
-using Poolbar.DataSource.HelperPlugin;
 using System.Windows;
-using Poolbar.DataSource.MusicLibraryData;
-using Poolbar.DataSource.TemplateResourceData;
 using PbApplication;
 
 

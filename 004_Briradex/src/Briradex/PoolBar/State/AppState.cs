@@ -18,5 +18,6 @@ namespace Briradex.PoolBar.State
         asSelectBGM,
         asUpdateBGM,
         asPreview,
+        asQuit,
     }
 }

@@ -1,3 +1,4 @@
+using BgmListItem = Sony.Pelvovan.MusicProvider.DataClasses.BgmListItem;
 namespace Briradex.PoolBar.Area.BackgroundMusic
 {
     /// <summary>

@@ -15,8 +15,10 @@ using Poolbar.DataSource.ProjectData;
 using Poolbar.DataSource.TemplateData;
 using System.IO;
 using PbResource;
-using Poolbar.FileSelect;
 using System.Threading;
+using BgmListItem = Sony.Pelvovan.MusicProvider.DataClasses.BgmListItem;
+using FadePlayData = Sony.PELVOVAN.VMC.FrameUI.FadePlayData;
+using RecommendMusicStrategy = Sony.PELVOVAN.VMC.FrameUI.RecommendMusicStrategy;
 
 namespace Briradex.PoolBar.Area.BackgroundMusic
 {
@@ -65,7 +67,7 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
             m_waitHandle = new ManualResetEvent(true);
             musicPlayer = new BgmPlayer(playBorder);
             bgmListView.ItemsSource = bgmCollection;
-            bgmListView.ItemClicked += new EventHandler<ItemClickedEventArgs>(OnItemClicked);
+            bgmListView.FolderItemClicked += new EventHandler<Sony.PELVOVAN.VMC.FrameUI.ItemClickedEventArgs>(OnItemClicked);
             bgmListView.MusicSelectedClicked += new EventHandler<RoutedEventArgs>(OnMusicSelected);
         }
 
@@ -913,7 +915,7 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
             }
         }
 
-        private void OnItemClicked(object sender, ItemClickedEventArgs e)
+        private void OnItemClicked(object sender, Sony.PELVOVAN.VMC.FrameUI.ItemClickedEventArgs e)
         {
             BgmListItem musicItemClicked = e.MusicItemClicked;
             if (null != musicItemClicked)
@@ -1258,7 +1260,7 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
         {
             // The handlers are removed with new delegate instances, which works because delegates
             // to the same method and target compare equal.
-            bgmListView.ItemClicked -= new EventHandler<ItemClickedEventArgs>(OnItemClicked);
+            bgmListView.FolderItemClicked -= new EventHandler<Sony.PELVOVAN.VMC.FrameUI.ItemClickedEventArgs>(OnItemClicked);
             bgmListView.MusicSelectedClicked -= new EventHandler<RoutedEventArgs>(OnMusicSelected);
             bgmListView.Dispose();
         }

@@ -1,4 +1,5 @@
 using System;
+using BgmListItem = Sony.Pelvovan.MusicProvider.DataClasses.BgmListItem;
 
 namespace Briradex.PoolBar.Area.BackgroundMusic
 {

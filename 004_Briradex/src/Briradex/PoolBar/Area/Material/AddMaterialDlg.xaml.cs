@@ -4,14 +4,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Poolbar.HelperFacade;
-using TACTypes;
 using PbCore;
 using System.Threading;
 using System.Windows.Threading;
 
 namespace Briradex.PoolBar.Area.Material
 {
-    public delegate void d_AddMaterial(MaterialList materialist);
     /// <summary>
     /// AddMaterialDlg.xaml 的互動邏輯
     /// </summary>

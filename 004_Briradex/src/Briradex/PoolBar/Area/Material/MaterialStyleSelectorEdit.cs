@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Briradex.QualeNo.Area.Material;
 
 namespace Briradex.PoolBar.Area.Material
 {

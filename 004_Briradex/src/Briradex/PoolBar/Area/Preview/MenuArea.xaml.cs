@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Windows.Input;
 using PbCore;
-using PbServiceCore;
 using PbControls;
 
 namespace Briradex.PoolBar.Area.Preview

@@ -12,7 +12,6 @@ using Poolbar.DataSource.PreviewData;
 using Poolbar.DataSource.MusicData;
 using Poolbar.DataSource.ProjectData;
 using System.Windows.Interop;
-using PbTrans;
 
 namespace Briradex.PoolBar.Area.Preview
 {

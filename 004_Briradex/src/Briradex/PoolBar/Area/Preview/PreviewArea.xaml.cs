@@ -10,7 +10,6 @@ using Briradex.PoolBar.Area.Edit;
 using System.Reflection;
 using System.IO;
 
-using Sony.PELVOVAN.VMC.MessageProc;
 
 using PbCore;
 using PbResource;

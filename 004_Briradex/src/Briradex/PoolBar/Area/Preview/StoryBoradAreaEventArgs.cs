@@ -1,3 +1,4 @@
+using System;
 namespace Briradex.PoolBar.Area.Preview
 {
     /// <summary>
@@ -7,4 +8,17 @@ namespace Briradex.PoolBar.Area.Preview
         object sender,
         StoryBoradAreaEventArgs e
         );
+
+    /// <summary>
+    /// Carries the timeline range of the scene an event is about.
+    /// </summary>
+    public class StoryBoradAreaEventArgs : EventArgs
+    {
+        public StoryBoradAreaEventArgs(Poolbar.DataSource.ProjectData.IRange range)
+        {
+            Range = range;
+        }
+
+        public Poolbar.DataSource.ProjectData.IRange Range { get; private set; }
+    }
 }

@@ -1,3 +1,4 @@
+using System;
 namespace Briradex.PoolBar.Area.TemplateView
 {
     /// <summary>
@@ -7,4 +8,14 @@ namespace Briradex.PoolBar.Area.TemplateView
         object sender,
         BottomAreaEventArgs args
         );
+
+    /// <summary>
+    /// The volume state of the bottom area: a new slider value or the mute switch.
+    /// </summary>
+    public class BottomAreaEventArgs : EventArgs
+    {
+        public bool IsMute { get; set; }
+        public bool IsValueChanged { get; set; }
+        public double NewValue { get; set; }
+    }
 }

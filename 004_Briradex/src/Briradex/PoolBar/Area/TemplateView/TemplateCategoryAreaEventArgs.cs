@@ -1,3 +1,4 @@
+using System;
 namespace Briradex.PoolBar.Area.TemplateView
 {
     /// <summary>
@@ -6,6 +7,13 @@ namespace Briradex.PoolBar.Area.TemplateView
     public delegate void PTemplateCategoryAreaHandler(
          object sender,
          TemplateCategoryAreaEventArgs args);
-    
 
+    /// <summary>
+    /// The category chosen in the template category area.
+    /// </summary>
+    public class TemplateCategoryAreaEventArgs : EventArgs
+    {
+        public bool Is3DTemplate { get; set; }
+        public int SelectedCategoryIndex { get; set; }
+    }
 }

@@ -12,6 +12,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using Briradex.PoolBar.FrameUI.CustomControls;
 using Briradex.PoolBar.State;
+using StateManager = Briradex.PoolBar.State.StateManager;
 using PbControls;
 using PbCore;
 using Poolbar.DataSource.MusicData;

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows;
-using Briradex.PoolBar.FrameUI.DataModule.Template;
 
 namespace Briradex.PoolBar.Area.TemplateView
 {

@@ -8,10 +8,11 @@ using Briradex.PoolBar.Area.BackgroundMusic;
 using Briradex.PoolBar.Area.TemplateView;
 using Briradex.PoolBar.Dialog.TemplateAndBGM;
 using Briradex.PoolBar.State;
+using StateManager = Briradex.PoolBar.State.StateManager;
 
 using PbControls;
 using PbCore;
-using PbResource.StringLoader;
+using PbResource;
 using Poolbar.DataSource.TemplateData;
 using Sony.PELVOVAN.VMC.FrameUI;
 

@@ -18,14 +18,15 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Qualeno.DataSource.ProjectData;
 using Qualeno.EngineFacade;
-using Briradex.QualeNo.Area.Frame;
 using Microsoft.Windows.Themes;
 
 using PbAreas;
 using PbControls;
 using PbCore;
+using IAnimation = PbCore.IAnimation;
 using PreviewControls;
 using Sony.PELVOVAN.VMC.FrameUI;
+using Briradex.PoolBar.Area.Material;
 
 using System.IO.Compression;
 

@@ -10,7 +10,6 @@ using System.Windows.Threading;
 using Qualeno.DataSource.ProjectData;
 using Qualeno.EngineFacade;
 
-using Briradex.QualeNo.Area.Frame;
 using PbAreas;
 using PbControls;
 using PbCore;

@@ -14,15 +14,16 @@ using System.Windows.Media.Animation;
 using PbCore;
 using PbControls;
 using Briradex.PoolBar.View.TemplateView;
-using Briradex.PoolBar.Area.AreaEnum;
 using System.Timers;
 using Briradex.PoolBar.Area.TemplateView;
-using Poolbar.FileSelect;
 using Poolbar.DataSource.MusicData;
 using Poolbar.DataSource.PreviewData;
 using Poolbar.DataSource.ProjectData;
 using Poolbar.DataSource.TemplateData;
 using PbResource;
+using BgmListItem = Sony.Pelvovan.MusicProvider.DataClasses.BgmListItem;
+using MusicType = Briradex.PoolBar.Area.BackgroundMusic.MusicType;
+using BackGroundMusicListCollection = Briradex.PoolBar.Area.BackgroundMusic.BackGroundMusicListCollection;
 
 namespace Sony.PELVOVAN.VMC.FrameUI
 {

@@ -16,7 +16,7 @@ using System.Collections;
 using System.Windows.Data;
 using System.IO;
 using System.Windows.Documents;
-using Briradex.Biz.PresetCreator.Device;
+using BgmListItem = Sony.Pelvovan.MusicProvider.DataClasses.BgmListItem;
 namespace Sony.PELVOVAN.VMC.FrameUI
 {
     public partial class BgmListView : UserControl

@@ -16,12 +16,9 @@ namespace Sony.PELVOVAN.VMC.FrameUI
     using System.Windows.Threading;
 
     using Poolbar.DataSource;
-    using Poolbar.DataSource.OutputData;
 	using Poolbar.DataSource.ProjectData;
 	using Poolbar.DataSource.TemplateData;
-	using Poolbar.DataSource.EditingData;
 	using Poolbar.DataSource.PMBData;
-    using Poolbar.ExportFacade;
     using Poolbar.EngineFacade;
     using Poolbar.HelperFacade;
 
@@ -29,10 +26,6 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 	using PbAreas;
 	using PbControls;
 	using PreviewControls;
-	using FileSelect;
-	using FileSelect.FileSelectPage;
-	using MusicDataSource;
-	using MusicFacade;
 	using PbResource;
 
 	using Briradex.PoolBar.Area.Edit;

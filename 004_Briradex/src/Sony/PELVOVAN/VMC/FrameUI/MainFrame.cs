@@ -20,11 +20,9 @@ using System.Xml;
 using Microsoft.Win32;
 using PbApplication;
 using PbCore;
-using PbCore.Design;
 using PbControls;
 using PbResource;
 using Sony.PELVOVAN.VMC.FrameUI;
-using Sony.Vegas.AreaU.V400;
 
 
 namespace Sony.PELVOVAN.VMC.FrameUI
@@ -1435,36 +1433,36 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             // Each stage submits its own entry code; any other state submits none.
             switch (this.state)
             {
-                case PbCore.StateEnum.Template:
+                case StateEnum.Template:
                     {
                         //template
                         PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x0c);
                         break;
                     }
-                case PbCore.StateEnum.BGM:
+                case StateEnum.BGM:
                     {
                         //BGM
                         PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x10);
                         break;
                     }
-                case PbCore.StateEnum.Edit:
+                case StateEnum.Edit:
                     {
                         //Edit
                         PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x1a);
                         break;
                     }
-                case PbCore.StateEnum.Preview:
+                case StateEnum.Preview:
                     {
                         //Project - Output
                         PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x17);
                         break;
                     }
-                case PbCore.StateEnum.Material:
+                case StateEnum.Material:
                     {
                         PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x0a);
                         break;
                     }
-                case PbCore.StateEnum.Begin:
+                case StateEnum.Begin:
                     {
                         PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x09);
                         break;
@@ -1588,36 +1586,36 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
                 switch (this.state)
                 {
-                    case PbCore.StateEnum.Template:
+                    case StateEnum.Template:
                         {
                             //template
                             PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x0c);
                             break;
                         }
-                    case PbCore.StateEnum.BGM:
+                    case StateEnum.BGM:
                         {
                             //BGM
                             PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x10);
                             break;
                         }
-                    case PbCore.StateEnum.Edit:
+                    case StateEnum.Edit:
                         {
                             //Edit
                             PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x1a);
                             break;
                         }
-                    case PbCore.StateEnum.Preview:
+                    case StateEnum.Preview:
                         {
                             //Project - Output
                             PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x17);
                             break;
                         }
-                    case PbCore.StateEnum.Material:
+                    case StateEnum.Material:
                         {
                             PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x0a);
                             break;
                         }
-                    case PbCore.StateEnum.Begin:
+                    case StateEnum.Begin:
                         {
                             PbCore.PbFacadeManager.CreateHelperFacde().SubmitEventEntry(0x09);
                             break;

@@ -1,22 +1,8 @@
-using Sony.PELVOVAN.VMC.FrameUI.Resource;
 using System.Windows.Controls;
+using BgmListItem = Sony.Pelvovan.MusicProvider.DataClasses.BgmListItem;
 
 namespace Sony.PELVOVAN.VMC.FrameUI
 {
-    /// <summary>
-    /// Music type enum
-    /// </summary>
-    public enum MusicType
-    {
-        /// <summary>
-        /// Same names and values as MusicType in Briradex.PoolBar.Area.BackgroundMusic, but a
-        /// separate type.
-        /// </summary>
-        DefaultMusic = 0,   //default bgm
-        RecommendedMusic,   //recommended bgm
-        SelectedMusic   //selected bgm
-    }
-    
     /// <summary>
     /// Music type struct
     /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using Briradex.PoolBar.FrameUI.DataModule.Project;
-using Sony.PELVOVAN.VMC.BaseFramework;
 
 namespace Sony.PELVOVAN.VMC.FrameUI
 {

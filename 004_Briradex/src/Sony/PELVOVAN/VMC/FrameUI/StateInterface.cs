@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Sony.PELVOVAN.VMC.FrameUI.LayerUI.Menu;
 using PbCore;
 
 namespace Sony.PELVOVAN.VMC.FrameUI

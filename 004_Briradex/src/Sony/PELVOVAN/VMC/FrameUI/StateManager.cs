@@ -224,7 +224,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 // Set even when the target is the current state, in which case nothing else
                 // happens.
                 AnimationManager.Instance.IsShowAnimation = true;
-                if (state != this.CurrentState)
+                if (state != CurrentState)
                 {
                     this.ToState(state);
                 }

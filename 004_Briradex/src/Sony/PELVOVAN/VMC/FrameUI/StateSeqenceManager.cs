@@ -1,7 +1,6 @@
 namespace Sony.PELVOVAN.VMC.FrameUI
 {
     using System;
-    using Sony.PELVOVAN.VMC.DataSource;
     using Sony.PELVOVAN.VMC.Dac.Strings;
     using System.ComponentModel;
 

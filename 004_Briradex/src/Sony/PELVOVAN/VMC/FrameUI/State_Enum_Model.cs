@@ -21,6 +21,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         Preview=104,
         Edit=105,
         End=105,
+        Mediaplayer=106,
     }
 
     public enum EditorStatus
@@ -29,6 +30,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         /// Txt is 0 and so is the default.
         /// </summary>
         Txt = 0,
-        TLine
+        TLine,
+        Edit
     }
 }

@@ -7,6 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Sony.PELVOVAN.VMC.FrameUI;
+using BgmListItem = Sony.Pelvovan.MusicProvider.DataClasses.BgmListItem;
 
 
 namespace Sony.PELVOVAN.VMC.FrameUI

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Briradex.PoolBar.Area.TemplateView;
-using Briradex.PoolBar.View.Template;
 using Briradex.PoolBar.View.TemplateView;
 using PbControls;
 using PbCore;

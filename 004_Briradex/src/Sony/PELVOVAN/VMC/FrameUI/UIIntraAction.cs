@@ -1,4 +1,3 @@
-using Sony.PELVOVAN.VMC.FrameUI.LayerUI.Menu;
 using PbCore;
 
 namespace Sony.PELVOVAN.VMC.FrameUI

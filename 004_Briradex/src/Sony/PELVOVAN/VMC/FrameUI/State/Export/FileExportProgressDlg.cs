@@ -10,10 +10,8 @@ using System.Windows.Threading;
 
 
 using System.Threading;
-using FrameUI.Component;
-using PbWorkState;
 using System.Windows.Forms;
-using PbMediaGallery;
+using Briradex.Export;
 
 
 namespace Sony.PELVOVAN.VMC.FrameUI.State.Export
@@ -24,7 +22,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI.State.Export
     public partial class FileExportProgressDlg : Window, IMessageBoxParent, System.Windows.Forms.IWin32Window, IExportProgressWindow
     {
         private bool m_bIs_ExportEnd = false;
-        private FileExportProgressPage m_FileExportProgressPage;
+        private ExportProgressPage m_FileExportProgressPage;
 
         private FileExportFinishedPage m_FileExportFinishedPage;
 
@@ -41,7 +39,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI.State.Export
 
         private void On_Loaded(object sender, RoutedEventArgs e)
         {
-            m_FileExportProgressPage = new FileExportProgressPage(this);
+            m_FileExportProgressPage = new ExportProgressPage(this);
             m_FileExportProgressPage.ExportError += On_ExportError;
             m_FileExportProgressPage.ExportSucceed += On_ExportSucceed;
             m_bIsProgressPageShow = true;
@@ -53,47 +51,10 @@ namespace Sony.PELVOVAN.VMC.FrameUI.State.Export
             // Starts as canceled so closing before any success reports a canceled export; only the
             // success paths change it to ErSucceeded.
             m_EpfEventargs.ExportFinishedResult = ExportResult.ErCanceled;
-            // The timer loop sleeps, so it runs off the UI thread to keep the dialog responsive.
-            Thread newThread = new Thread(new ThreadStart(ChangeThePassTime));
-            newThread.ApartmentState = ApartmentState.STA;
-            newThread.Start();
-        }
-
-        private void ChangeThePassTime()
-        {
-            if (m_FileExportProgressPage != null)
-            {
-                string percentStr = StringLoader.GlobalStringLoader.GetString("D_PRGF_STR_9");
-
-                // Steps PassedTime from 0 to 1499 and the percent as i / 100 in integer math, so
-                // it shows 0 to 14, e.g. i = 1250 gives 12; then it jumps to 100.
-                for (int i = 0; i < 1500; i++)
-                {
-                    // These page properties are set from the worker thread, not through the
-                    // Dispatcher.
-                    m_FileExportProgressPage.PassedTime = i;
-                    m_FileExportProgressPage.TotalPercent = string.Format(percentStr, i / 100);
-                    Thread.Sleep(1);
-                }
-                m_FileExportProgressPage.TotalPercent = string.Format(percentStr, 100);
-                m_FileExportProgressPage.PassedTime = 10000;
-            }
-
-            // The finished page and button must be changed on the UI thread, so they are
-            // marshalled back through the Dispatcher.
-            Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate()
-            {
-                // Clearing this makes the stop button close the dialog and stops device events
-                // from reaching the progress page.
-                m_bIsProgressPageShow = false;
-                FileExportFinishedPage f = new FileExportFinishedPage();
-                fraExport.Navigate(f);
-
-                this.btnStop.Content = StringLoader.GlobalStringLoader.GetString("D_PRGF_STR_12");
-                this.btnStop.IsDefault = true;
-
-                m_EpfEventargs.ExportFinishedResult = ExportResult.ErSucceeded;
-            }));
+            // The render runs on the engine's side; the page reports its end through ExportSucceed
+            // or ExportError, and the stop button or a quit command cancels it.
+            System.Windows.Application.Current.SessionEnding += Current_SessionEnding;
+            m_FileExportProgressPage.Start();
         }
 
         /// <summary>
@@ -124,14 +85,24 @@ namespace Sony.PELVOVAN.VMC.FrameUI.State.Export
 
         private void On_ExportError(object sender, EventArgs e)
         {
+            // The page has shown the error message; the dialog closes with the error result.
+            m_bIsProgressPageShow = false;
+            m_EpfEventargs.ExportFinishedResult = ExportResult.ErError;
+            Close();
         }
 
         private void On_Closing(object sender, CancelEventArgs e)
         {
+            // Closing while the movie renders stops the render; the result stays ErCanceled.
+            if (m_bIsProgressPageShow && !m_FileExportProgressPage.CancelExisted)
+            {
+                m_FileExportProgressPage.ExportCancel();
+            }
         }
 
         private void On_Closed(object sender, EventArgs e)
         {
+            System.Windows.Application.Current.SessionEnding -= Current_SessionEnding;
         }
 
         private void m_PortStateManager_PortStatusChanged(object sender, PortStatusChangedEventArgs e)
@@ -185,17 +156,18 @@ namespace Sony.PELVOVAN.VMC.FrameUI.State.Export
         #region IExportProgressWindow 成员
         protected override void OnClosed(EventArgs e)
         {
-
+            base.OnClosed(e);
+            if (null != ExportFinishedEvent)
+            {
+                ExportFinishedEvent(this, m_EpfEventargs);
+            }
         }
 
         private void On_Stop(object sender, RoutedEventArgs e)
         {
-            // While the progress page is shown this button does not close the dialog; stopping
-            // goes through IsStopExportingFile.
-            if (!m_bIsProgressPageShow)
-            {
-                Close();
-            }
+            // While the progress page is shown this button stops the render (On_Closing cancels
+            // it); afterwards it closes the finished dialog.
+            Close();
         }
 
         public bool IsStopExportingFile()

@@ -1,0 +1,27 @@
+// SKELETON (generated from the gap map; to be written for real)
+using System;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Windows.Media.Animation;
+using System.Windows.Documents;
+using System.Windows.Threading;
+
+namespace Briradex.PoolBar.Dialog.Preview
+{
+    // used in: CommandInterpreter.cs, State/StateManager.cs
+    public partial class PreviewDlg : Window
+    {
+        public Briradex.PoolBar.Dialog.Preview.Anon_PreviewDlg_Player Player { get; set; }
+        public void JudgeDefaultPreviewState(bool p0) { throw new NotImplementedException(); }
+        public void ShowFullScreenPreview() { throw new NotImplementedException(); }
+    }
+}

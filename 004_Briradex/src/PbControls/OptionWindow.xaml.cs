@@ -1,0 +1,123 @@
+// The settings dialog: the project, export and music folders, the export quality of each format,
+// the frame interval of expanded videos in the material tray, and whether hidden messages show again.
+// It edits PBEnvironment; nothing changes until OK.
+using System.Collections.Generic;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Win32;
+using PbCore;
+
+namespace PbControls
+{
+    public partial class OptionWindow : Window
+    {
+        private const ulong MSEC_PER_SECOND = 1000;
+
+        public OptionWindow()
+        {
+            InitializeComponent();
+            projectFolderBox.Text = PBEnvironment.ProjectFolder;
+            exportFolderBox.Text = PBEnvironment.ExporteFolder;
+            musicFolderBox.Text = PBEnvironment.MyMusicFolder;
+
+            Fill(mp4QualityCombo, PBEnvironment.MP4Quality, new KeyValuePair<string, int>[]
+            {
+                new KeyValuePair<string, int>("AVC 640x480, 30p", VALUEMEANING.MP4QUALITYAVCPF30),
+                new KeyValuePair<string, int>("AVC 640x480, 60p", VALUEMEANING.MP4QUALITYAVCPF60),
+                new KeyValuePair<string, int>("AVC 1920x1080, 60p", VALUEMEANING.MP4QUALITYAVC60PF60),
+                new KeyValuePair<string, int>("MPEG-4 320x240, 30p", VALUEMEANING.MP4QUALITYMPEG30),
+                new KeyValuePair<string, int>("MPEG-4 320x240, 60p", VALUEMEANING.MP4QUALITYMPEG60),
+                new KeyValuePair<string, int>("Low", VALUEMEANING.MP4QUALITYLOW),
+                new KeyValuePair<string, int>("SW 720", VALUEMEANING.MP4QUALITYSW720),
+                new KeyValuePair<string, int>("SW 360", VALUEMEANING.MP4QUALITYSW360),
+            });
+            Fill(mpeg2QualityCombo, PBEnvironment.MPEG2Quality, new KeyValuePair<string, int>[]
+            {
+                new KeyValuePair<string, int>("TV", VALUEMEANING.MPEG2TV),
+                new KeyValuePair<string, int>("HD", VALUEMEANING.MPEG2HD),
+                new KeyValuePair<string, int>("High", VALUEMEANING.MPEG2HI),
+            });
+            Fill(avchdQualityCombo, PBEnvironment.AVCHDQuality, new KeyValuePair<string, int>[]
+            {
+                new KeyValuePair<string, int>("AVCHD (AVCS)", VALUEMEANING.AVCHDQUANLITYAVCSCHD),
+                new KeyValuePair<string, int>("AVCHD 2-2-2", VALUEMEANING.AVCHDQUANLITYAVCHD222),
+                new KeyValuePair<string, int>("AVCHD 5-5-5", VALUEMEANING.AVCHDQUANLITYAVCHD555),
+            });
+
+            // The same steps as the tray's context menu.
+            extendIntervalCombo.ItemsSource = new KeyValuePair<string, ulong>[]
+            {
+                new KeyValuePair<string, ulong>("1 second", 1 * MSEC_PER_SECOND),
+                new KeyValuePair<string, ulong>("5 seconds", 5 * MSEC_PER_SECOND),
+                new KeyValuePair<string, ulong>("10 seconds", 10 * MSEC_PER_SECOND),
+                new KeyValuePair<string, ulong>("1 minute", 60 * MSEC_PER_SECOND),
+                new KeyValuePair<string, ulong>("5 minutes", 300 * MSEC_PER_SECOND),
+            };
+            extendIntervalCombo.SelectedValue = PBEnvironment.AnimationExtendInterval;
+
+            showMessagesCheck.IsChecked = false;
+            showMessagesCheck.IsEnabled = 0 != PBEnvironment.HiddenMessage;
+        }
+
+        private static void Fill(ComboBox combo, int current, KeyValuePair<string, int>[] choices)
+        {
+            combo.ItemsSource = choices;
+            combo.SelectedValue = current;
+        }
+
+        private void OnBrowseClick(object sender, RoutedEventArgs e)
+        {
+            TextBox box = (TextBox)((Button)sender).Tag;
+            OpenFolderDialog dialog = new OpenFolderDialog();
+            if (Directory.Exists(box.Text))
+            {
+                dialog.InitialDirectory = box.Text;
+            }
+            if (true == dialog.ShowDialog(this))
+            {
+                box.Text = dialog.FolderName;
+            }
+        }
+
+        private void OnOkClick(object sender, RoutedEventArgs e)
+        {
+            foreach (TextBox box in new TextBox[] { projectFolderBox, exportFolderBox, musicFolderBox })
+            {
+                string folder = box.Text.Trim();
+                if (0 < folder.Length && !Directory.Exists(folder))
+                {
+                    MessageBox.Show(this, string.Format("The folder \"{0}\" does not exist.", folder), Title, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    box.Focus();
+                    box.SelectAll();
+                    return;
+                }
+            }
+            PBEnvironment.ProjectFolder = projectFolderBox.Text.Trim();
+            PBEnvironment.ExporteFolder = exportFolderBox.Text.Trim();
+            PBEnvironment.MyMusicFolder = musicFolderBox.Text.Trim();
+            if (null != mp4QualityCombo.SelectedValue)
+            {
+                PBEnvironment.MP4Quality = (int)mp4QualityCombo.SelectedValue;
+            }
+            if (null != mpeg2QualityCombo.SelectedValue)
+            {
+                PBEnvironment.MPEG2Quality = (int)mpeg2QualityCombo.SelectedValue;
+            }
+            if (null != avchdQualityCombo.SelectedValue)
+            {
+                PBEnvironment.AVCHDQuality = (int)avchdQualityCombo.SelectedValue;
+            }
+            if (null != extendIntervalCombo.SelectedValue && (ulong)extendIntervalCombo.SelectedValue != PBEnvironment.AnimationExtendInterval)
+            {
+                // Through the material manager, so the expanded videos are expanded again.
+                PbMaterialMgr.SetExtendInternal((int)(ulong)extendIntervalCombo.SelectedValue);
+            }
+            if (true == showMessagesCheck.IsChecked)
+            {
+                PBEnvironment.HiddenMessage = 0;
+            }
+            DialogResult = true;
+        }
+    }
+}

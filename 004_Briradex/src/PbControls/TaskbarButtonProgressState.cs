@@ -1,0 +1,12 @@
+// Progress state shown on the task bar button (see Taskbar).
+namespace PbControls
+{
+    public enum TaskbarButtonProgressState
+    {
+        None,
+        Indeterminate,
+        Normal,
+        Error,
+        Paused,
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace PbCore
+{
+    /// <summary>
+    /// A new, empty project has become the current project.
+    /// </summary>
+    public class CreateProjectEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace PbCore
+{
+    /// <summary>
+    /// Marks a view that shows a material tray (the project's tray or the folder view).
+    /// </summary>
+    public interface IMaterialTrayUI
+    {
+    }
+}

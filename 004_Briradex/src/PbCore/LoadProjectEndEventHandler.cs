@@ -1,0 +1,4 @@
+namespace PbCore
+{
+    public delegate void LoadProjectEndEventHandler(LoadProjectEndEventArgs e);
+}

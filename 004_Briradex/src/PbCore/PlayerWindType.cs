@@ -1,0 +1,12 @@
+namespace PbCore
+{
+    /// <summary>
+    /// Which window a project player shows in.
+    /// </summary>
+    public enum PlayerWindType
+    {
+        Customize,
+        Preview,
+        PlayerWindType_Edit,
+    }
+}

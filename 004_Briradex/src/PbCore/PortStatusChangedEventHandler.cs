@@ -1,0 +1,4 @@
+namespace PbCore
+{
+    public delegate void PortStatusChangedEventHandler(object sender, PortStatusChangedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace PbCore
+{
+    public delegate void PreviewSizeOptionChangedEventHandler(PreviewSizeOptionChangedEventArgs e);
+}

@@ -1,0 +1,85 @@
+// The modal window shown while a project file (PbProjectMgr.NewProjectFilePathToLoad) is loaded.
+// Once shown it loads the file, tells of music the project names but that is missing, and closes;
+// the caller then reads how the load went. Closing it before the load has run cancels the load.
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using PbResource;
+
+namespace PbCore
+{
+    public class ProjectLoadingProgress : Window, IMessageBoxParent
+    {
+        private bool m_IsLoadStarted = false;
+
+        public ProjectLoadingProgress()
+        {
+            Title = StringLoader.GlobalStringLoader.GetString("PB_CMMN_PROGRAM_NAME");
+            SizeToContent = SizeToContent.WidthAndHeight;
+            ResizeMode = ResizeMode.NoResize;
+            ShowInTaskbar = false;
+            StackPanel panel = new StackPanel();
+            panel.Margin = new Thickness(20);
+            TextBlock text = new TextBlock();
+            text.Text = "Loading the project...";
+            text.Margin = new Thickness(0, 0, 0, 10);
+            ProgressBar bar = new ProgressBar();
+            bar.IsIndeterminate = true;
+            bar.Width = 300;
+            bar.Height = 16;
+            panel.Children.Add(text);
+            panel.Children.Add(bar);
+            Content = panel;
+            ContentRendered += OnContentRendered;
+            Closing += OnClosing;
+        }
+
+        public bool LoadProjectSucess { get; private set; }
+        public bool LoadProjectErrorOccur { get; private set; }
+        public bool LoadProjectCancel { get; private set; }
+        public bool LoadProjectMsgShowed { get; private set; }
+        public bool IsEmptyProject { get; private set; }
+        public bool IsLoadProjectMaterialNoEmpty { get; private set; }
+
+        public Window WPFWindow
+        {
+            get { return this; }
+        }
+
+        private void OnContentRendered(object sender, EventArgs e)
+        {
+            // Loaded after the window has drawn itself, so the progress shows while it runs.
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(LoadProject));
+        }
+
+        private void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (!m_IsLoadStarted)
+            {
+                m_IsLoadStarted = true;
+                LoadProjectCancel = true;
+            }
+        }
+
+        private void LoadProject()
+        {
+            if (m_IsLoadStarted)
+            {
+                return;
+            }
+            m_IsLoadStarted = true;
+            LoadProjectSucess = PbProjectMgr.LoadProject(PbProjectMgr.NewProjectFilePathToLoad);
+            LoadProjectErrorOccur = !LoadProjectSucess;
+            int materialNum = LoadProjectSucess ? PbMaterialMgr.GetMaterialNum() : 0;
+            IsLoadProjectMaterialNoEmpty = 0 < materialNum;
+            IsEmptyProject = 0 == materialNum;
+            if (LoadProjectSucess && PbProjectMgr.IsLoadProjectMissAudio)
+            {
+                PbMessageBox.ShowBackMusicMissing(this);
+                LoadProjectMsgShowed = true;
+            }
+            Close();
+        }
+    }
+}

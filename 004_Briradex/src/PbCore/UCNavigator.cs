@@ -1,0 +1,29 @@
+// SKELETON (generated from the gap map; to be written for real)
+using System;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Windows.Media.Animation;
+using System.Windows.Documents;
+using System.Windows.Threading;
+
+namespace PbCore
+{
+    // used in: FrameUI/StateManager.cs, MainFrame.cs
+    public partial class UCNavigator : UIElement
+    {
+        public Thickness Margin { get; set; }
+        public PbCore.Anon_UCNavigator_SourceItems SourceItems { get; set; }
+        public event Action<Sony.PELVOVAN.VMC.FrameUI.StateEnum> NavigateToState;
+        public void InitItems() { throw new NotImplementedException(); }
+        public void OnStateChanged(int p0, int p1) { throw new NotImplementedException(); }
+    }
+}

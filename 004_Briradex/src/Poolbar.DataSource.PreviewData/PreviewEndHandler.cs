@@ -1,0 +1,4 @@
+namespace Poolbar.DataSource.PreviewData
+{
+    public delegate void PreviewEndHandler(object Sender, IPreviewEventArgs Param);
+}

@@ -1,0 +1,4 @@
+namespace Poolbar.DataSource.PreviewData
+{
+    public delegate void PreviewErrorHandler(object Sender, IPreviewEventArgs Param);
+}

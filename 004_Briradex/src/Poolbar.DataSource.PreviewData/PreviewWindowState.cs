@@ -1,0 +1,7 @@
+namespace Poolbar.DataSource.PreviewData
+{
+    public enum PreviewWindowState
+    {
+        Iddle,
+    }
+}

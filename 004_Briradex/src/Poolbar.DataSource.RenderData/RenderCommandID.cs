@@ -1,0 +1,7 @@
+namespace Poolbar.DataSource.RenderData
+{
+    public enum RenderCommandID
+    {
+        RENDER_START,
+    }
+}

@@ -1,0 +1,4 @@
+namespace Poolbar.DataSource.RenderData
+{
+    public delegate void RenderEventHandler(object Sender, IRenderEventArgs Param);
+}

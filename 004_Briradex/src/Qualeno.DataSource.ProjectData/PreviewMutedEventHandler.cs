@@ -1,0 +1,7 @@
+namespace Qualeno.DataSource.ProjectData
+{
+    /// <summary>
+    /// FlickElement.PreviewMuted: the preview's sound was switched off or on.
+    /// </summary>
+    public delegate void PreviewMutedEventHandler(object sender, PreviewMutedEventArgs e);
+}

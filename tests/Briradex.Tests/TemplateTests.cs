@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using PbCore;
+using Poolbar.DataSource.TemplateData;
+using Xunit;
+
+namespace Briradex.Tests
+{
+    /// <summary>
+    /// The template library shipped in Templates/Templates.xml, the timeline made on a template
+    /// (scene order, titles, save and load), captions shared by the scenes of one video, and the
+    /// music length check.
+    /// </summary>
+    public class TemplateTests
+    {
+        private static Template CurrentBasicTemplate()
+        {
+            PbTemplateMgr.SetCurrentTemplate(0, 0);
+            return PbTemplateMgr.GetCurrentTemplate();
+        }
+
+        private static string WriteWav(int seconds)
+        {
+            const int rate = 8000;
+            int count = seconds * rate;
+            string path = Path.Combine(Path.GetTempPath(), "tpl-" + Guid.NewGuid().ToString("N") + ".wav");
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write(Encoding.ASCII.GetBytes("RIFF"));
+                writer.Write(36 + count);
+                writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+                writer.Write(16);
+                writer.Write((short)1);
+                writer.Write((short)1);
+                writer.Write(rate);
+                writer.Write(rate);
+                writer.Write((short)1);
+                writer.Write((short)8);
+                writer.Write(Encoding.ASCII.GetBytes("data"));
+                writer.Write(count);
+                writer.Write(Enumerable.Repeat((byte)0x80, count).ToArray());
+            }
+            return path;
+        }
+
+        [Fact]
+        public void TemplatesLoadFromTheShippedCatalogueByCategory()
+        {
+            IList<TemplateCategory> categories = PbTemplateMgr.GetCategoryCollection();
+            TemplateAdvanceCollection templates = PbTemplateMgr.GetTemplateCollection();
+
+            Assert.Equal(new[] { "Basic", "3D" }, categories.Select(c => c.Name));
+            Assert.False(categories[0].Is3D);
+            Assert.True(categories[1].Is3D);
+            Assert.Equal(new[] { "Simple", "Bright" }, templates.Where(t => 0 == t.CategoryIndex).Select(t => t.Name));
+            TemplateAdvance stereo = templates.Single(t => 1 == t.CategoryIndex);
+            Assert.True(stereo.Is3D);
+            Assert.Equal(0, stereo.TemplateIndex);
+            foreach (TemplateAdvance template in templates)
+            {
+                Assert.True(File.Exists(template.MovieFile) && File.Exists(template.PictureFile) && File.Exists(template.AudioFile));
+            }
+        }
+
+        [Fact]
+        public void SettingATemplateGivesFreshTitlesFoundByUuid()
+        {
+            Template first = CurrentBasicTemplate();
+            first.FindTitle(Title.TYPE_MAINTITLE).Description = "Edited";
+
+            PbTemplateMgr.SetCurrentTemplate(1, 0);
+            Assert.True(PbTemplateMgr.IsCurrent3DTemplate);
+            Template again = PbTemplateMgr.FindTemplate(first.Uuid);
+
+            Assert.Equal("Stereo", PbTemplateMgr.GetCurrentTemplate().Name);
+            Assert.Equal("My Movie", again.FindTitle(Title.TYPE_MAINTITLE).Description);
+            Assert.Null(PbTemplateMgr.FindTemplate("no-such-uuid"));
+        }
+
+        [Fact]
+        public void TimelineKeepsTheMaterialOrderWithTitlesAndSurvivesSaveAndLoad()
+        {
+            Template template = CurrentBasicTemplate();
+            Source[] scenes =
+            {
+                new Source(SourceType.Image, @"C:\m\b.jpg", 0, MovieTimeline.PHOTO_SCENE_LENGTH, null),
+                new Source(SourceType.Video, @"C:\m\a.mp4", 0, 6000, null),
+                new Source(SourceType.Image, @"C:\m\c.jpg", 0, MovieTimeline.PHOTO_SCENE_LENGTH, null),
+            };
+            MovieTimeline timeline = MovieTimeline.Build(scenes, template);
+            timeline.Scenes[1].Title.Description = "At the sea";
+
+            XmlDocument doc = new XmlDocument();
+            doc.AppendChild(doc.CreateElement("Project")).AppendChild(timeline.ToXml(doc));
+            string file = Path.Combine(Path.GetTempPath(), "tpl-" + Guid.NewGuid().ToString("N") + ".vmp");
+            doc.Save(file);
+            XmlDocument read = new XmlDocument();
+            read.Load(file);
+            MovieTimeline loaded = MovieTimeline.FromXml((XmlElement)read.SelectSingleNode("//Timeline"));
+            Template reloaded = PbTemplateMgr.FindTemplate(template.Uuid);
+            loaded.BindTitles(reloaded);
+
+            Assert.True(PbProjectMgr.CheckHasTimeline(file));
+            Assert.Equal(new[] { @"C:\m\b.jpg", @"C:\m\a.mp4", @"C:\m\c.jpg" }, loaded.Scenes.Select(s => s.MaterialFile));
+            Assert.Equal(new ulong[] { 0, 4000, 10000 }, loaded.Scenes.Select(s => s.TimelineRange.TimeBegin));
+            Assert.Equal(14000UL, loaded.Length);
+            Assert.Same(reloaded.FindTitle(Title.TYPE_MAINTITLE), loaded.Scenes[0].Title);
+            Assert.Equal("At the sea", loaded.Scenes[1].Title.Description);
+            Assert.Equal(Title.TYPE_ENDING, loaded.Scenes[2].Title.TitleType);
+            Assert.Equal(@"C:\m\a.mp4", loaded.Scenes[1].VedioFile);
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void FontChangeOnACaptionGoesToTheOtherScenesOfTheSameVideoOnly()
+        {
+            Source[] scenes =
+            {
+                new Source(SourceType.Image, @"C:\m\a.jpg", 0, 4000, null),
+                new Source(SourceType.Video, @"C:\m\v.mp4", 0, 5000, null),
+                new Source(SourceType.Video, @"C:\m\v.mp4", 5000, 5000, null),
+                new Source(SourceType.Image, @"C:\m\c.jpg", 0, 4000, null),
+            };
+            MovieTimeline timeline = MovieTimeline.Build(scenes, CurrentBasicTemplate());
+            ITitle changed = timeline.Scenes[1].Title;
+            changed.Font = "Georgia";
+            changed.TitleEx.IsBold = true;
+            changed.TitleEx.TextColor = ColorEntry.ARGBtoABGR(0xFF112233);
+
+            timeline.UpdateSameComment(timeline.Scenes[1], FontInfoType.All);
+
+            ITitle sibling = timeline.Scenes[2].Title;
+            Assert.NotSame(changed, sibling);
+            Assert.Equal("Georgia", sibling.Font);
+            Assert.True(sibling.TitleEx.IsBold);
+            Assert.Equal(0xFF112233UL, ColorEntry.ABGRtoARGB(sibling.TitleEx.TextColor));
+            Assert.Equal("Arial", timeline.Scenes[0].Title.Font);
+            Assert.Equal("Arial", timeline.Scenes[3].Title.Font);
+        }
+
+        [Fact]
+        public void OneFontSettingCopiesAloneAndColoursKeepTheirChannels()
+        {
+            Title from = new Title(Title.TYPE_COMMENT, "x", "Arial");
+            Title to = new Title(Title.TYPE_COMMENT, "y", "Arial");
+            from.Font = "Georgia";
+            from.TitleEx.TextSize = 30;
+
+            to.CopyFont(from, FontInfoType.FONTSIZE);
+
+            Assert.Equal(30UL, to.TitleEx.TextSize);
+            Assert.Equal("Arial", to.Font);
+            Assert.Equal(0xFF332211UL, ColorEntry.ARGBtoABGR(0xFF112233));
+            Assert.False(ColorEntry.Empty.IsEnable);
+            Assert.Equal("#80FF0000", ColorEntry.ulongToColorStr(0x80FF0000));
+        }
+
+        [Fact]
+        public void AudioShorterThanTenSecondsIsRefused()
+        {
+            string shortWav = WriteWav(5);
+            string longWav = WriteWav(11);
+            try
+            {
+                Assert.False(PbChannelMgr.CheckAudio(shortWav));
+                Assert.True(PbChannelMgr.CheckAudio(longWav));
+                Assert.False(PbChannelMgr.CheckAudio(shortWav + ".missing"));
+            }
+            finally
+            {
+                File.Delete(shortWav);
+                File.Delete(longWav);
+            }
+        }
+    }
+}
