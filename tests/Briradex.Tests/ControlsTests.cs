@@ -1,5 +1,6 @@
 // Tests of the control helpers that hold logic and load no WPF type.
 using System;
+using System.IO;
 using PbCore;
 using Xunit;
 
@@ -35,13 +36,13 @@ namespace Briradex.Tests
         [Fact]
         public void ShortFileNameDropsTheFolder()
         {
-            Assert.Equal("beach.jpg", ShortFileNameConverter.GetShortFileName(@"C:\Photos\2012\beach.jpg"));
+            Assert.Equal("beach.jpg", ShortFileNameConverter.GetShortFileName(Path.Combine("Photos", "2012", "beach.jpg")));
         }
 
         [Fact]
         public void LongFileNameKeepsItsExtension()
         {
-            string shortName = ShortFileNameConverter.GetShortFileName(@"C:\Videos\a_very_long_holiday_video_name_from_camera.m2ts");
+            string shortName = ShortFileNameConverter.GetShortFileName(Path.Combine("Videos", "a_very_long_holiday_video_name_from_camera.m2ts"));
             Assert.Equal(ShortFileNameConverter.MAX_LENGTH, shortName.Length);
             Assert.StartsWith("a_very_long_holi", shortName);
             Assert.EndsWith("....m2ts", shortName);

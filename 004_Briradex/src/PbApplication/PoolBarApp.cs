@@ -95,16 +95,27 @@ namespace PbApplication
 
             ReadUpdateMenu();
 
-            // Joined in a later step: the receiver of the commands and the first window, i.e.
-            //   m_commandLineMgr.Receiver = new Briradex.PoolBar.App.CommandInterpreter();
-            //   Briradex.PoolBar.State.StateManager.SetState(<asLoadProject, or asMaterial for
-            //   material arguments>);
-
+            m_commandLineMgr.Receiver = new Briradex.PoolBar.App.CommandInterpreter();
             m_processSharer.DataReceived += OnDataReceived;
             m_processSharer.StartListening();
 
             IsStartUp = true;
             m_commandLineMgr.Start(e.Args);
+
+            // Materials and projects on the command line open the main window at their stage;
+            // otherwise it opens at the project list.
+            if (null == MainWindow && !PbProjectMgr.IsExecuteQuitCommand)
+            {
+                Briradex.PoolBar.State.StateManager.SetState(Briradex.PoolBar.State.AppState.asLoadProject);
+            }
+        }
+
+        /// <summary>
+        /// The CommandInterpreter that takes the command lines.
+        /// </summary>
+        public ICommandReceiver CommandReceiver
+        {
+            get { return m_commandLineMgr.Receiver; }
         }
 
         protected override void OnExit(ExitEventArgs e)

@@ -113,16 +113,9 @@ namespace PbControls
         }
 
         /// <summary>
-        /// True when the scenes do not all fit and the strip can scroll.
+        /// Whether the strip may scroll the selected scene into view (set again when a playback ends).
         /// </summary>
-        public bool IsScrollAvail
-        {
-            get
-            {
-                ScrollViewer viewer = InnerScroll;
-                return null != viewer && (viewer.ScrollableWidth > 0 || viewer.ScrollableHeight > 0);
-            }
-        }
+        public bool IsScrollAvail { get; set; } = true;
 
         /// <summary>
         /// The scene the last drag was over (kept after the drop).

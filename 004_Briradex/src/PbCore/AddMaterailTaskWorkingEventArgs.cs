@@ -6,7 +6,7 @@ namespace PbCore
 {
     public class AddMaterailTaskWorkingEventArgs : TaskWorkingEventArgs
     {
-        private MaterialArrayError m_error;
+        private AddMaterialError m_error;
         private MaterialAdvanceBase m_material;
 
         private AddMaterailTaskWorkingEventArgs()
@@ -17,7 +17,7 @@ namespace PbCore
         {
             AddMaterailTaskWorkingEventArgs args = new AddMaterailTaskWorkingEventArgs();
             args.m_material = material;
-            args.m_error = (null == material && null != error) ? new MaterialArrayError((ErrorId)error.ErrorID, error.Message) : null;
+            args.m_error = (null == material && null != error) ? new AddMaterialError((ErrorId)error.ErrorID, error.Message) : null;
             args.PassedCount = passedCount;
             args.TotalCount = totalCount;
             return args;
@@ -40,7 +40,7 @@ namespace PbCore
         /// <summary>
         /// Why the file gave no material; null otherwise.
         /// </summary>
-        public MaterialArrayError Error
+        public AddMaterialError Error
         {
             get { return m_error; }
         }
@@ -66,9 +66,9 @@ namespace PbCore
     /// <summary>
     /// The engine error of a file that could not be made a material.
     /// </summary>
-    public class MaterialArrayError
+    public class AddMaterialError
     {
-        public MaterialArrayError(ErrorId errorID, string message)
+        public AddMaterialError(ErrorId errorID, string message)
         {
             ErrorID = errorID;
             Message = message;

@@ -1,27 +1,14 @@
-// SKELETON (generated from the gap map; to be written for real)
+// A compiled help file (.chm) shown over a window at a topic.
 using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
 
 namespace PbCore
 {
-    // used in: FrameUI/StateManager.cs
-    public partial class ICHMHelp
+    public interface ICHMHelp
     {
-        public object CallerHwnd { get; set; }
-        public PbCore.HTMLHelpContextID ContextID { get; set; }
-        public void Show() { throw new NotImplementedException(); }
+        IntPtr CallerHwnd { set; }
+
+        HTMLHelpContextID ContextID { set; }
+
+        void Show();
     }
 }

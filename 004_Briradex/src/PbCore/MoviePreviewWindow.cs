@@ -128,6 +128,17 @@ namespace PbCore
             }
         }
 
+        /// <summary>
+        /// Stops following a player that is let go.
+        /// </summary>
+        internal void Forget(PreviewHandler handler)
+        {
+            if (null != handler && ReferenceEquals(handler, m_Handler))
+            {
+                Show(null, null, null);
+            }
+        }
+
         private void OnPreviewPosition(object sender, IPreviewEventArgs e)
         {
             if (!m_Image.Dispatcher.CheckAccess())

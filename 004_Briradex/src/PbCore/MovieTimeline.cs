@@ -14,7 +14,7 @@ namespace PbCore
     /// every other scene a caption in the template's caption style. Saved with the project as a
     /// "Timeline" element.
     /// </summary>
-    public class MovieTimeline
+    public class MovieTimeline : Poolbar.Timeline.IEngineTimeline
     {
         public const ulong FRAMES_PER_SECOND = 30;
         public const ulong PHOTO_SCENE_LENGTH = 4000;
@@ -27,6 +27,11 @@ namespace PbCore
         public ulong AudioLength { get; internal set; }
 
         public IList<Source> Scenes
+        {
+            get { return m_Scenes; }
+        }
+
+        IEnumerable<Poolbar.Timeline.IEngineScene> Poolbar.Timeline.IEngineTimeline.Scenes
         {
             get { return m_Scenes; }
         }
@@ -271,7 +276,7 @@ namespace PbCore
     /// One scene: a photo or a stretch of a video (from ActiveRange.TimeBegin in the video), where
     /// it sits in the movie, and its title.
     /// </summary>
-    public class Source : ISource
+    public class Source : ISource, Poolbar.Timeline.IEngineScene
     {
         public Source(SourceType type, string materialFile, ulong inPoint, ulong duration, ITitle title)
         {
@@ -291,6 +296,16 @@ namespace PbCore
         IRange ISource.TimelineRange
         {
             get { return TimelineRange; }
+        }
+
+        string Poolbar.Timeline.IEngineScene.Filename
+        {
+            get { return MaterialFile; }
+        }
+
+        long Poolbar.Timeline.IEngineScene.Duration
+        {
+            get { return (long)TimelineRange.TimeDuration; }
         }
 
         public string VedioFile

@@ -487,13 +487,12 @@ namespace PbCore
         }
 
         /// <summary>
-        /// Length of a video in milliseconds, 0 while unknown.
-        /// ENGINE CALL SITE: the length is the engine's to tell (PbProjectMgr.MgrInstance.EngineFacade);
-        /// the facade offers no member for it yet, so a video's length stays unknown here.
+        /// Length of a video in milliseconds as the engine reads it, 0 while unknown.
         /// </summary>
         private static ulong ReadVideoLength(string filePath)
         {
-            return 0;
+            long length = PbFacadeManager.CreateFacade().GetMediaLength(filePath);
+            return 0 < length ? (ulong)length : 0;
         }
     }
 }

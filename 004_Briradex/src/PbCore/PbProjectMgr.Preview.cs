@@ -120,7 +120,7 @@ namespace PbCore
             }
             if (null != s_PreviewWindow)
             {
-                s_PreviewWindow.Show(null, null, null);
+                s_PreviewWindow.Forget(handler);
             }
         }
 

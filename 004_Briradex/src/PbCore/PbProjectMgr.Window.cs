@@ -12,7 +12,13 @@ namespace PbCore
         private const int WM_QUERYENDSESSION = 0x0011;
         private const string SHUTDOWN_BLOCK_REASON = "The project has unsaved changes.";
 
-        private static readonly Dictionary<IntPtr, HwndSourceHook> s_powerManageHooks = new Dictionary<IntPtr, HwndSourceHook>();
+        /// <summary>
+        /// Holds the hooks apart, so that PbProjectMgr loads without the WPF window types.
+        /// </summary>
+        private static class PowerManageHooks
+        {
+            public static readonly Dictionary<IntPtr, HwndSourceHook> Items = new Dictionary<IntPtr, HwndSourceHook>();
+        }
 
         /// <summary>
         /// The pop-up found by the last isHasChildWindowShowing, or zero.
@@ -46,7 +52,7 @@ namespace PbCore
         public static void SetPowerManageWindow(IntPtr hwnd)
         {
             HwndSource source = HwndSource.FromHwnd(hwnd);
-            if (null == source || s_powerManageHooks.ContainsKey(hwnd))
+            if (null == source || PowerManageHooks.Items.ContainsKey(hwnd))
             {
                 return;
             }
@@ -65,17 +71,17 @@ namespace PbCore
                 return IntPtr.Zero;
             };
             source.AddHook(hook);
-            s_powerManageHooks[hwnd] = hook;
+            PowerManageHooks.Items[hwnd] = hook;
         }
 
         public static void DettachPowerManageWindow(IntPtr hwnd)
         {
             HwndSourceHook hook;
-            if (!s_powerManageHooks.TryGetValue(hwnd, out hook))
+            if (!PowerManageHooks.Items.TryGetValue(hwnd, out hook))
             {
                 return;
             }
-            s_powerManageHooks.Remove(hwnd);
+            PowerManageHooks.Items.Remove(hwnd);
             HwndSource source = HwndSource.FromHwnd(hwnd);
             if (null != source)
             {

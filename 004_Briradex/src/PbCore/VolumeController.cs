@@ -1,25 +1,16 @@
-// SKELETON (generated from the gap map; to be written for real)
-using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
+// A volume element for a player's control area (found there by the name "volume"); its IsMuted is
+// the program's shared mute (PbControls.VolumeControl).
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
+using PbControls;
 
 namespace PbCore
 {
-    // used in: FullScreenMaskWindow.xaml.cs
-    public partial class VolumeController
+    public class VolumeController : Control
     {
-        public bool IsMuted { get; set; }
+        public bool IsMuted
+        {
+            get { return VolumeControl.Instance.IsMuted; }
+            set { VolumeControl.Instance.IsMuted = value; }
+        }
     }
 }

@@ -12,6 +12,9 @@ namespace Qualeno.EngineFacade
     /// </summary>
     public class EngineFacade
     {
+        private const int THUMBNAIL_WIDTH = 160;
+        private const int THUMBNAIL_HEIGHT = 120;
+
         /// <summary>
         /// Raised by ObtainImage with the engine material and its picture.
         /// </summary>
@@ -70,8 +73,5 @@ namespace Qualeno.EngineFacade
                 handler(material, MediaInfo.GetThumbnail(engineMaterial.Filename, THUMBNAIL_WIDTH, THUMBNAIL_HEIGHT));
             }
         }
-
-        private const int THUMBNAIL_WIDTH = 160;
-        private const int THUMBNAIL_HEIGHT = 120;
     }
 }

@@ -1,8 +1,7 @@
 namespace Briradex.Export
 {
     /// <summary>
-    /// The sender is typed as this namespace's IExportProgressWindow, which is a different type
-    /// from the one in Sony.PELVOVAN.VMC.FrameUI.State.Export.
+    /// The sender is the progress window (FileExportProgressDlg or FileUploadProgressDlg).
     /// </summary>
     public delegate void ExportProgressFinishedEventHandler(
         IExportProgressWindow sender,

@@ -10,9 +10,6 @@ using PbCore;
 namespace Briradex.Export
 {
     /// <summary>
-    /// Raised once from OnClosed with the final export result.
-    /// </summary>
-    /// <summary>
     /// FileUploadProgressDlg.xaml 的交互逻辑
     /// </summary>
     public partial class FileUploadProgressDlg : Window, IMessageBoxParent, System.Windows.Forms.IWin32Window, IExportProgressWindow

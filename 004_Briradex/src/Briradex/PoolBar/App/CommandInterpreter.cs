@@ -538,8 +538,16 @@ namespace Briradex.PoolBar.App
                     dlg = AppManager.CurrentApp.MainWindow as MaterialDlg;
                 if (null != dlg)
                 {
-                    // Materials are added only when the main window is a MaterialDlg.
                     dlg.MaterialAreaPart.ShowAddMaterialProgress(materials);
+                }
+                else if (Application.Current.MainWindow is MainFrame)
+                {
+                    // The main frame's material stage adds them, once the frame has loaded.
+                    MainFrame mf = (MainFrame)Application.Current.MainWindow;
+                    if (null != mf.StateMgr)
+                        mf.StateMgr.RaiseAddMaterialCommand(materials);
+                    else
+                        mf.Loaded += delegate { mf.StateMgr.RaiseAddMaterialCommand(materials); };
                 }
             }
         }

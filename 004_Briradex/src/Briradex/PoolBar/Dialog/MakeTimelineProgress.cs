@@ -1,26 +1,71 @@
-// SKELETON (generated from the gap map; to be written for real)
+// The window shown while the movie's timeline is made (PbProjectMgr.MakeTimeline). Right after it
+// is made it tells whether the timeline can be made at all (IsMakeTimelineOK: a project with
+// material); once shown it makes it and closes (IsColsed). Shown as the main window of the old
+// PoolBar wizard, it then goes on to the preview, or back to the material when making failed.
 using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
 using System.Windows.Threading;
+using Briradex.PoolBar.State;
+using PbCore;
+using PbResource;
+using StateManager = Briradex.PoolBar.State.StateManager;
 
 namespace Briradex.PoolBar.Dialog
 {
-    // used in: CommandInterpreter.cs, State/StateManager.cs
-    public partial class MakeTimelineProgress : Window
+    public class MakeTimelineProgress : Window
     {
-        public bool IsColsed { get; set; }
-        public bool IsMakeTimelineOK { get; set; }
+        private bool m_IsMade = false;
+
+        public MakeTimelineProgress()
+        {
+            Title = StringLoader.GlobalStringLoader.GetString("PB_CMMN_PROGRAM_NAME");
+            SizeToContent = SizeToContent.WidthAndHeight;
+            ResizeMode = ResizeMode.NoResize;
+            StackPanel panel = new StackPanel();
+            panel.Margin = new Thickness(20);
+            TextBlock text = new TextBlock();
+            text.Text = "Making the movie...";
+            text.Margin = new Thickness(0, 0, 0, 10);
+            ProgressBar bar = new ProgressBar();
+            bar.IsIndeterminate = true;
+            bar.Width = 300;
+            bar.Height = 16;
+            panel.Children.Add(text);
+            panel.Children.Add(bar);
+            Content = panel;
+            IsMakeTimelineOK = null != PbProjectMgr.CurrentProject && 0 < PbMaterialMgr.GetMaterialNum();
+            ContentRendered += OnContentRendered;
+            Closed += delegate { IsColsed = true; };
+        }
+
+        public bool IsMakeTimelineOK { get; private set; }
+
+        public bool IsColsed { get; private set; }
+
+        private void OnContentRendered(object sender, EventArgs e)
+        {
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(MakeTimeline));
+        }
+
+        private void MakeTimeline()
+        {
+            if (m_IsMade)
+            {
+                return;
+            }
+            m_IsMade = true;
+            IsMakeTimelineOK = PbProjectMgr.MakeTimeline();
+            PbProjectMgr.IsMakeTimelineOK = IsMakeTimelineOK;
+            if (Application.Current.MainWindow == this)
+            {
+                // The next window of the wizard takes over and closes this one.
+                StateManager.SetState(IsMakeTimelineOK ? AppState.asPreview : AppState.asMaterial, true);
+            }
+            else
+            {
+                Close();
+            }
+        }
     }
 }

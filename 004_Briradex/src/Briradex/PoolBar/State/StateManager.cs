@@ -445,6 +445,12 @@ namespace Briradex.PoolBar.State
                 mf.Activate();
 
             }
+            else if (null == mf.StateMgr)
+            {
+                // The frame has not loaded yet (its state manager is made then): it starts in
+                // the new state.
+                mf.StartState = toState;
+            }
             else
             {
                 // If the frame is already in the target state, it is only brought back to the

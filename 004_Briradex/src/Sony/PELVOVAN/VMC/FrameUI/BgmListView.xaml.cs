@@ -174,6 +174,18 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             }
         }
 
+        public EventHandler<RoutedEventArgs> MusicSelectedClicked
+        {
+            get
+            {
+                return musicSelectedClicked;
+            }
+            set
+            {
+                musicSelectedClicked = value;
+            }
+        }
+
         public EventHandler<ItemClickedEventArgs> FolderItemDoubleClicked
         {
             get

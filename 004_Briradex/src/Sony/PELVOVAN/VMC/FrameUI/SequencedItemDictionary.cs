@@ -1,28 +1,17 @@
-// SKELETON (generated from the gap map; to be written for real)
-using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
 
 namespace Sony.PELVOVAN.VMC.FrameUI
 {
-    // used in: FrameUI/StateManager.cs, StateSeqenceManager.cs
-    public partial class SequencedItemDictionary
+    /// <summary>
+    /// The stage items by state; filled by the SequencedItem constructors.
+    /// </summary>
+    public class SequencedItemDictionary : Dictionary<StateEnum, SequencedItem>
     {
-        public static Sony.PELVOVAN.VMC.FrameUI.SequencedItemDictionary Instance { get; set; }
-        public IEnumerable<Sony.PELVOVAN.VMC.FrameUI.SequencedItem> Values { get; set; }
-        public bool ContainsKey(Sony.PELVOVAN.VMC.FrameUI.StateEnum p0) { throw new NotImplementedException(); }
-        public Sony.PELVOVAN.VMC.FrameUI.SequencedItem this[Sony.PELVOVAN.VMC.FrameUI.StateEnum p0] { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+        private static readonly SequencedItemDictionary s_instance = new SequencedItemDictionary();
+
+        public static SequencedItemDictionary Instance
+        {
+            get { return s_instance; }
+        }
     }
 }

@@ -1,25 +1,31 @@
-// SKELETON (generated from the gap map; to be written for real)
 using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
 
 namespace Sony.PELVOVAN.VMC.FrameUI
 {
-    // used in: FrameUI/StateManager.cs, StateDictionary.cs
-    public partial class StateItemFactory
+    /// <summary>
+    /// Creates the page of each stage.
+    /// </summary>
+    public static class StateItemFactory
     {
-        public static Sony.PELVOVAN.VMC.FrameUI.StateItem CreateStateItem(Sony.PELVOVAN.VMC.FrameUI.StateEnum p0) { throw new NotImplementedException(); }
+        public static StateItem CreateStateItem(StateEnum state)
+        {
+            switch (state)
+            {
+                case StateEnum.Project:
+                    return new ProjectStatePage();
+                case StateEnum.Material:
+                    return new MaterialStatePage();
+                case StateEnum.Template:
+                    return new TemplateStatePage();
+                case StateEnum.BGM:
+                    return new BGMStatePage();
+                case StateEnum.Preview:
+                    return new PreviewStatePage();
+                case StateEnum.Edit:
+                    return new EditorStatePage();
+                default:
+                    throw new ArgumentOutOfRangeException("state", state, "No page belongs to this state.");
+            }
+        }
     }
 }

@@ -1,26 +1,67 @@
-// SKELETON (generated from the gap map; to be written for real)
-using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
 
 namespace Sony.PELVOVAN.VMC.FrameUI
 {
-    // used in: BgmListView.xaml.cs, BGMStatePage.xaml.cs, TemplateBGmListView.xaml.cs
-    public partial class VisualTreeUtilities
+    /// <summary>
+    /// Searches below an element in the visual tree (template parts included), depth first.
+    /// </summary>
+    public static class VisualTreeUtilities
     {
-        public static object FindNodeByNameFromVisualTree(ListViewItem p0, string p1) { throw new NotImplementedException(); }
-        public static Grid FindTNodeFromVisualTree<T>(UserControl p0) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The first descendant element with the given name, or null.
+        /// </summary>
+        public static object FindNodeByNameFromVisualTree(DependencyObject root, string name)
+        {
+            if (root == null)
+            {
+                return null;
+            }
+
+            int count = VisualTreeHelper.GetChildrenCount(root);
+            for (int i = 0; i < count; i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(root, i);
+                FrameworkElement element = child as FrameworkElement;
+                if (element != null && element.Name == name)
+                {
+                    return element;
+                }
+
+                object found = FindNodeByNameFromVisualTree(child, name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The first descendant of type T, or null.
+        /// </summary>
+        public static T FindTNodeFromVisualTree<T>(DependencyObject root) where T : DependencyObject
+        {
+            if (root == null)
+            {
+                return null;
+            }
+
+            int count = VisualTreeHelper.GetChildrenCount(root);
+            for (int i = 0; i < count; i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(root, i);
+                T found = child as T;
+                if (found == null)
+                {
+                    found = FindTNodeFromVisualTree<T>(child);
+                }
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
     }
 }

@@ -1,28 +1,83 @@
-// SKELETON (generated from the gap map; to be written for real)
 using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
+using System.Runtime.InteropServices;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
+using System.Windows.Interop;
 using System.Windows.Threading;
 
 namespace Sony.PELVOVAN.VMC.FrameUI
 {
-    // used in: BgmListView.xaml.cs, BGMStatePage.xaml.cs, FlickBox.xaml.cs, MainFrame.cs, TemplateBGmListView.xaml.cs, TemplateListArea.xaml.cs
-    public partial class WpfUtilities
+    /// <summary>
+    /// Small WPF helpers of the stage pages: double-tap detection on list items, modal child
+    /// detection and a pass of the dispatcher queue.
+    /// </summary>
+    public static class WpfUtilities
     {
-        public static void CheckIsDoubleClickedItem(object p0, RoutedEventArgs p1) { throw new NotImplementedException(); }
-        public static bool CheckIsTouchDoubleClickedItem(object p0, RoutedEventArgs p1) { throw new NotImplementedException(); }
-        public static bool HasModelSubWindow(Sony.PELVOVAN.VMC.FrameUI.MainFrame p0) { throw new NotImplementedException(); }
-        public static void UpdateUiImmediately() { throw new NotImplementedException(); }
+        private static object s_LastClickedItem;
+        private static int s_LastClickTime;
+
+        /// <summary>
+        /// Records a click or tap on an item, so that a tap on the same item that follows within
+        /// the system double-click time counts as a double tap.
+        /// </summary>
+        public static void CheckIsDoubleClickedItem(object sender, RoutedEventArgs e)
+        {
+            s_LastClickedItem = sender;
+            s_LastClickTime = Environment.TickCount;
+        }
+
+        /// <summary>
+        /// True when this tap follows a tap on the same item within the double-click time; the
+        /// second tap of a pair is not recorded, so a third tap starts a new pair.
+        /// </summary>
+        public static bool CheckIsTouchDoubleClickedItem(object sender, RoutedEventArgs e)
+        {
+            if (sender != null && sender == s_LastClickedItem
+                && unchecked(Environment.TickCount - s_LastClickTime) <= GetDoubleClickTime())
+            {
+                s_LastClickedItem = null;
+                return true;
+            }
+
+            CheckIsDoubleClickedItem(sender, e);
+            return false;
+        }
+
+        /// <summary>
+        /// True while a modal dialog runs on the window's thread (WPF ShowDialog or a native
+        /// dialog that disabled the window).
+        /// </summary>
+        public static bool HasModelSubWindow(MainFrame mainFrame)
+        {
+            if (ComponentDispatcher.IsThreadModal)
+            {
+                return true;
+            }
+
+            IntPtr handle = new WindowInteropHelper(mainFrame).Handle;
+            return handle != IntPtr.Zero && !IsWindowEnabled(handle);
+        }
+
+        /// <summary>
+        /// Runs the dispatcher queue down to background priority, so pending layout and render
+        /// work is done before the caller goes on.
+        /// </summary>
+        public static void UpdateUiImmediately()
+        {
+            DispatcherFrame frame = new DispatcherFrame();
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new DispatcherOperationCallback(
+                delegate(object f)
+                {
+                    ((DispatcherFrame)f).Continue = false;
+                    return null;
+                }), frame);
+            Dispatcher.PushFrame(frame);
+        }
+
+        [DllImport("user32.dll")]
+        private static extern bool IsWindowEnabled(IntPtr hWnd);
+
+        [DllImport("user32.dll")]
+        private static extern int GetDoubleClickTime();
     }
 }

@@ -1,25 +1,15 @@
-// SKELETON (generated from the gap map; to be written for real)
-using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
+using Sony.PELVOVAN.VMC.FrameUI;
 
 namespace Sony.PELVOVAN.VMC.Dac.Strings
 {
-    // used in: StateSeqenceManager.cs
-    public partial class SeqItemBGM
+    /// <summary>
+    /// The music stage.
+    /// </summary>
+    public class SeqItemBGM : SequencedItem
     {
-        public SeqItemBGM(Sony.PELVOVAN.VMC.Dac.Strings.SeqItemPreview p0) { throw new NotImplementedException(); }
+        public SeqItemBGM(SeqItemPreview rightItem)
+            : base(StateEnum.BGM, rightItem, FlickDirection.Right)
+        {
+        }
     }
 }

@@ -1,25 +1,15 @@
-// SKELETON (generated from the gap map; to be written for real)
-using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
+using Sony.PELVOVAN.VMC.FrameUI;
 
 namespace Sony.PELVOVAN.VMC.Dac.Strings
 {
-    // used in: StateSeqenceManager.cs
-    public partial class SeqItemMaterial
+    /// <summary>
+    /// The material stage.
+    /// </summary>
+    public class SeqItemMaterial : SequencedItem
     {
-        public SeqItemMaterial(Sony.PELVOVAN.VMC.Dac.Strings.SeqItemTemplate p0) { throw new NotImplementedException(); }
+        public SeqItemMaterial(SeqItemTemplate rightItem)
+            : base(StateEnum.Material, rightItem, FlickDirection.Right)
+        {
+        }
     }
 }

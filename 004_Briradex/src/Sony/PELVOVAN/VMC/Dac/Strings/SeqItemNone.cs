@@ -1,25 +1,15 @@
-// SKELETON (generated from the gap map; to be written for real)
-using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
+using Sony.PELVOVAN.VMC.FrameUI;
 
 namespace Sony.PELVOVAN.VMC.Dac.Strings
 {
-    // used in: StateSeqenceManager.cs
-    public partial class SeqItemNone : Sony.PELVOVAN.VMC.FrameUI.SequencedItem
+    /// <summary>
+    /// An end of the stage sequence; not a stage and never reachable.
+    /// </summary>
+    public class SeqItemNone : SequencedItem
     {
-        public SeqItemNone(Sony.PELVOVAN.VMC.Dac.Strings.SeqItemProject p0) { throw new NotImplementedException(); }
+        public SeqItemNone(SequencedItem rightItem)
+            : base(StateEnum.None, rightItem, FlickDirection.None)
+        {
+        }
     }
 }

@@ -1,25 +1,15 @@
-// SKELETON (generated from the gap map; to be written for real)
-using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
+using Sony.PELVOVAN.VMC.FrameUI;
 
 namespace Sony.PELVOVAN.VMC.Dac.Strings
 {
-    // used in: StateSeqenceManager.cs
-    public partial class SeqItemProject
+    /// <summary>
+    /// The project list stage.
+    /// </summary>
+    public class SeqItemProject : SequencedItem
     {
-        public SeqItemProject(Sony.PELVOVAN.VMC.Dac.Strings.SeqItemMaterial p0) { throw new NotImplementedException(); }
+        public SeqItemProject(SeqItemMaterial rightItem)
+            : base(StateEnum.Project, rightItem, FlickDirection.Right)
+        {
+        }
     }
 }

@@ -1,25 +1,15 @@
-// SKELETON (generated from the gap map; to be written for real)
-using System;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
-using System.Windows.Documents;
-using System.Windows.Threading;
+using Sony.PELVOVAN.VMC.FrameUI;
 
 namespace Sony.PELVOVAN.VMC.Dac.Strings
 {
-    // used in: StateSeqenceManager.cs
-    public partial class SeqItemTemplate
+    /// <summary>
+    /// The template stage.
+    /// </summary>
+    public class SeqItemTemplate : SequencedItem
     {
-        public SeqItemTemplate(Sony.PELVOVAN.VMC.Dac.Strings.SeqItemBGM p0) { throw new NotImplementedException(); }
+        public SeqItemTemplate(SeqItemBGM rightItem)
+            : base(StateEnum.Template, rightItem, FlickDirection.Right)
+        {
+        }
     }
 }

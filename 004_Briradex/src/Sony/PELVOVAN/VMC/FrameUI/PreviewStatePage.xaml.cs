@@ -1,0 +1,408 @@
+using System;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Imaging;
+using System.Windows.Threading;
+using Briradex.Export;
+using Briradex.PoolBar.Area.Preview;
+using Briradex.PoolBar.Dialog;
+using Briradex.PoolBar.Dialog.Material;
+using Briradex.PoolBar.Dialog.Preview;
+using PbApplication;
+using PbControls;
+using PbCore;
+
+namespace Sony.PELVOVAN.VMC.FrameUI
+{
+    /// <summary>
+    /// The Preview stage: the movie player (PlayerArea), its play controls and the menu area
+    /// (save, edit, music, settings, help, export). Entering it makes the timeline when the
+    /// project has none. The full screen preview borrows the menu and the play state of this page.
+    /// </summary>
+    public partial class PreviewStatePage : UserControl, StateItem, ILocation, IDisposable, UIInterCmd
+    {
+        private const string WAITHOOK_KEY = "VMC_Preview";
+
+        private FlickDirection m_Location;
+        private HTMLHelpContextID m_HelpID;
+        private double m_CurrentFrame = 0;
+
+        public PreviewStatePage()
+        {
+            InitializeComponent();
+
+            playArea.ButtonStatusChangeHidden += OnPlayStarted;
+            playArea.ButtonStatusChangeVisibile += OnPlayStopped;
+            playArea.PlayerDoubleClick += (sender, e) => ShowFullScreen();
+
+            Menuer.TitleContentEdit += (sender, e) => FlickTo(StateEnum.Edit);
+            Menuer.BGMChange += (sender, e) => FlickTo(StateEnum.BGM);
+            Menuer.TemplateChange += (sender, e) => FlickTo(StateEnum.Template);
+            Menuer.MaterialChange += (sender, e) => FlickTo(StateEnum.Material);
+            Menuer.ProjectSave += OnProjectSave;
+            Menuer.ProjectSaveAs += (sender, e) => SaveProjectAs();
+            Menuer.ExportFile += OnExportFileClick;
+            Menuer.EasyExport += OnExportFileClick;
+            Menuer.ExportSetting += OnSettingClick;
+            Menuer.Setting += OnSettingClick;
+            Menuer.About += OnAboutClick;
+            Menuer.Help += OnHelpClick;
+            Menuer.PELVOVANUpdate += OnUpdateClick;
+            Menuer.PELVOVANUpdateHomePage += (sender, e) => PbPelvovanUpdateManager.GoToHomePageByID(this.Hwnd);
+            Menuer.ActualPixels += (sender, e) => PbProjectMgr.SetPreviewSize(PreviewSizeOption.ActualPixelsSize);
+            Menuer.FitWindow += (sender, e) => PbProjectMgr.SetPreviewSize(PreviewSizeOption.FitWindowSize);
+            // The quality is chosen in the main window's menu; an easy export cannot be stopped.
+            Menuer.IsEnabledQualityItem = false;
+            Menuer.IsEnabledStopEasyExportItem = false;
+        }
+
+        #region StateItem
+
+        public event BackgroundChanged OnSetMainFrameBackground;
+
+        public event SetFlickable OnSetFlickable;
+
+        public event FlickTo OnFlickTo;
+
+        public event RaiseCommandDelegate RaiseCommandEvent;
+
+        public FlickDirection Location
+        {
+            get { return m_Location; }
+            set { m_Location = value; }
+        }
+
+        public HTMLHelpContextID HelpID
+        {
+            get { return m_HelpID; }
+            set { m_HelpID = value; }
+        }
+
+        public void PrepareData()
+        {
+        }
+
+        public void OnEnter(StateEnum oldState)
+        {
+            if (!EnsureTimeline())
+            {
+                // Without material there is no movie: back to the material stage.
+                this.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(() => FlickTo(StateEnum.Material)));
+                return;
+            }
+
+            // Coming back from the editor the player resumes where the editor stopped.
+            if (oldState == StateEnum.Edit)
+            {
+                m_CurrentFrame = EditorStatePage.CurrentFrame;
+            }
+
+            WndWaitHook.RegisteWindow(Application.Current.MainWindow, WAITHOOK_KEY);
+            playArea.WinKey = WAITHOOK_KEY;
+            playArea.IsPreviewMainWindow = true;
+            playArea.PlayerWindowType = PlayerWindType.Preview;
+            playArea.CurrentFrame = m_CurrentFrame;
+            playArea.InitPlay();
+            btnPlay.Focus();
+        }
+
+        public void OnAnimationEnded(StateEnum oldState)
+        {
+        }
+
+        public bool OnLeaving(StateEnum nextState)
+        {
+            if (playArea.HasPlayWindow)
+            {
+                playArea.EndPreivew();
+                playArea.ReleaseTimeline();
+                m_CurrentFrame = playArea.CurrentFrame;
+                EditorStatePage.CurrentFrame = m_CurrentFrame;
+                playArea.ReleasePlayHandle();
+            }
+            return true;
+        }
+
+        public void OnLeave(StateEnum newState)
+        {
+            WndWaitHook.UnRegisteWindow(WAITHOOK_KEY);
+            if (newState != StateEnum.Edit)
+            {
+                m_CurrentFrame = 0;
+            }
+        }
+
+        public bool HandleCommand(UIInterCmdArgs args)
+        {
+            if (args != null && args.CmdType == CommandType.SetFullScreenMode)
+            {
+                ShowFullScreen();
+            }
+            return true;
+        }
+
+        public void Dispose()
+        {
+            SimpleLog.LogNormal("Preview");
+        }
+
+        #endregion
+
+        #region Used by the full screen preview
+
+        public Grid GetPlayCtrlArea
+        {
+            get { return playCtrlGrid; }
+        }
+
+        public PlayerArea GetPlayerArea
+        {
+            get { return playArea; }
+        }
+
+        public PlayerArea Player
+        {
+            get { return playArea; }
+        }
+
+        public void PlayPreview()
+        {
+            playArea.PlayPreview();
+        }
+
+        public void PausePreview()
+        {
+            playArea.PausePreview();
+        }
+
+        public void ForwardPreview()
+        {
+            playArea.ForwardPreview();
+        }
+
+        public void BackwardPreview()
+        {
+            playArea.BackwardPreview();
+        }
+
+        public void FDSlowPreview()
+        {
+            playArea.FDSlowPreview();
+        }
+
+        public void BWSlowPreview()
+        {
+            playArea.BWSlowPreview();
+        }
+
+        #endregion
+
+        private IntPtr Hwnd
+        {
+            get { return WindowHandleGetter.GetWindowHandle(Application.Current.MainWindow); }
+        }
+
+        private void FlickTo(StateEnum state)
+        {
+            if (OnFlickTo != null)
+            {
+                OnFlickTo(state);
+            }
+        }
+
+        /// <summary>
+        /// Makes the timeline when the project has none (the music or template stage destroys
+        /// it), as the old wizard did on its way to the preview. False when no movie can be made.
+        /// </summary>
+        private bool EnsureTimeline()
+        {
+            if (PbProjectMgr.CurrentProject == null)
+            {
+                return false;
+            }
+            if (PbProjectMgr.CurrentProject.TimelineObject != null)
+            {
+                return true;
+            }
+
+            PbProjectMgr.IsLoadingProjectHasTimeline = false;
+            PbMaterialMgr.SaveAllPriority();
+            PbProjectMgr.SetTemplate();
+            PbProjectMgr.AddAudio(false);
+            if (PbProjectMgr.CurrentProject.BadShot)
+            {
+                PbProjectMgr.CurrentProject.BadShot = SamuraiSkillChecker.CheckSkill(SamuraiElementEnum.SkSubtitle);
+            }
+
+            MakeTimelineProgress progress = new MakeTimelineProgress();
+            if (!progress.IsMakeTimelineOK)
+            {
+                return false;
+            }
+            progress.Owner = Application.Current.MainWindow;
+            progress.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            progress.ShowDialog();
+            if (!progress.IsMakeTimelineOK)
+            {
+                return false;
+            }
+
+            PbFacadeManager.CreateHelperFacde().SubmitEventEntry((uint)PbUserBehavior.BehaviorIdCheckUtil.BehaviorEventId.VMCEvent.SettingComplete);
+            PbProjectMgr.SetProjectChanged(this.Hwnd);
+            m_CurrentFrame = 0;
+            return true;
+        }
+
+        private void ShowFullScreen()
+        {
+            if (!playArea.HasPlayWindow)
+            {
+                return;
+            }
+
+            PbProjectMgr.PLAY_STATUS_STOCK.isFullScreen = true;
+            playArea.SetFullScreenMode(true);
+            FullScreenMaskWindow fullScreen = new FullScreenMaskWindow(this, playArea.screenArea, menuGrid);
+            fullScreen.Owner = Application.Current.MainWindow;
+            fullScreen.ShowDialog();
+            playArea.SetFullScreenMode(false);
+
+            if (fullScreen.IsExportMovie)
+            {
+                ExportFile();
+            }
+        }
+
+        private void ExportFile()
+        {
+            playArea.PausePreview();
+            PbExportManager.CurrentExportType = ExportOptionType.EotExportFile;
+            PbExportManager.Initialize();
+            PbExportManager.Export(Application.Current.MainWindow);
+        }
+
+        /// <summary>
+        /// Save As: the project file, a hidden thumbnail of the current frame beside the projects,
+        /// and the project history entry.
+        /// </summary>
+        private void SaveProjectAs()
+        {
+            ISaveFileDialog fileDialog = OpenFileDialogManager.GetProjectFileSaveDialog(this.Hwnd, PbProjectMgr.ProjectIndex);
+            if (VistaFileDialogResualt.Ok != fileDialog.Show())
+            {
+                return;
+            }
+
+            string thumbnailPath = string.Empty;
+            BitmapSource image = null;
+            PbProjectMgr.GetImageByTime(playArea.CurrentTime, out image);
+            if (image != null)
+            {
+                Directory.CreateDirectory(PBEnvironment.ProjectFolder);
+                thumbnailPath = Path.Combine(PBEnvironment.ProjectFolder, "VMC" + Path.GetFileNameWithoutExtension(Path.GetRandomFileName()) + ".JPG");
+                JpegBitmapEncoder encoder = new JpegBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create(image));
+                using (FileStream stream = File.Create(thumbnailPath))
+                {
+                    encoder.Save(stream);
+                }
+                File.SetAttributes(thumbnailPath, FileAttributes.Hidden);
+            }
+            PbExportManager.SaveProject(fileDialog.SaveFileName, thumbnailPath, string.Empty);
+        }
+
+        #region Handlers
+
+        private void OnPlayStarted(object sender, EventArgs e)
+        {
+            btnPlay.Visibility = Visibility.Hidden;
+            btnPause.Visibility = Visibility.Visible;
+        }
+
+        private void OnPlayStopped(object sender, EventArgs e)
+        {
+            btnPause.Visibility = Visibility.Hidden;
+            btnPlay.Visibility = Visibility.Visible;
+        }
+
+        private void OnPlayClick(object sender, RoutedEventArgs e)
+        {
+            PlayPreview();
+        }
+
+        private void OnPauseClick(object sender, RoutedEventArgs e)
+        {
+            PausePreview();
+        }
+
+        private void OnRewClick(object sender, RoutedEventArgs e)
+        {
+            BackwardPreview();
+        }
+
+        private void OnFFClick(object sender, RoutedEventArgs e)
+        {
+            ForwardPreview();
+        }
+
+        private void OnSlowRewClick(object sender, RoutedEventArgs e)
+        {
+            BWSlowPreview();
+        }
+
+        private void OnSlowFFClick(object sender, RoutedEventArgs e)
+        {
+            FDSlowPreview();
+        }
+
+        private void OnFullScreenClick(object sender, RoutedEventArgs e)
+        {
+            ShowFullScreen();
+        }
+
+        private void OnExportFileClick(object sender, RoutedEventArgs e)
+        {
+            ExportFile();
+        }
+
+        private void OnProjectSave(object sender, RoutedEventArgs e)
+        {
+            if (PbProjectMgr.IsNeverSaved)
+            {
+                SaveProjectAs();
+            }
+            else
+            {
+                PbProjectMgr.SaveProject(PbProjectMgr.CurrentProject.Filename, false, this.Hwnd);
+            }
+        }
+
+        private void OnSettingClick(object sender, RoutedEventArgs e)
+        {
+            new OptionWindow { Owner = Application.Current.MainWindow, WindowStartupLocation = WindowStartupLocation.CenterOwner }.ShowDialog();
+        }
+
+        private void OnAboutClick(object sender, RoutedEventArgs e)
+        {
+            new PbAbout { Owner = Application.Current.MainWindow, WindowStartupLocation = WindowStartupLocation.CenterOwner }.ShowDialog();
+        }
+
+        private void OnHelpClick(object sender, RoutedEventArgs e)
+        {
+            MainFrame mainFrame = Application.Current.MainWindow as MainFrame;
+            if (mainFrame != null && mainFrame.StateMgr != null)
+            {
+                mainFrame.StateMgr.ShowHelp();
+            }
+        }
+
+        private void OnUpdateClick(object sender, RoutedEventArgs e)
+        {
+            AppManager.CurrentApp.DownLoadState = DownloadType.downloading;
+            PbPelvovanUpdateManager.UpdateSoftWareByID(this.Hwnd);
+        }
+
+        #endregion
+    }
+}
