@@ -403,6 +403,18 @@ namespace Briradex.PoolBar.State
         }
 
         /// <summary>
+        /// A changed project is offered for saving when the main window closes.
+        /// </summary>
+        private static void OnClosingMainFrame(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            Briradex.PoolBar.App.CommandInterpreter interpreter = PbApplication.AppManager.CurrentApp.CommandReceiver as Briradex.PoolBar.App.CommandInterpreter;
+            if (!e.Cancel && null != interpreter)
+            {
+                interpreter.ClosingWindowHandler(e);
+            }
+        }
+
+        /// <summary>
         /// 作成状態を変更する
         /// MainFrame へ遷移する
         /// </summary>
@@ -437,6 +449,7 @@ namespace Briradex.PoolBar.State
             {
                 mf = new Sony.PELVOVAN.VMC.FrameUI.MainFrame();
                 Application.Current.MainWindow = mf;
+                mf.Closing += OnClosingMainFrame;
 
                 mf.StartState = toState;
 

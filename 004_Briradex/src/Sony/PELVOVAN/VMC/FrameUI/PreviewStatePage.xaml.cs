@@ -104,6 +104,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             playArea.PlayerWindowType = PlayerWindType.Preview;
             playArea.CurrentFrame = m_CurrentFrame;
             playArea.InitPlay();
+            playArea.TimelineStatus.IsEditScence = false;
             btnPlay.Focus();
         }
 

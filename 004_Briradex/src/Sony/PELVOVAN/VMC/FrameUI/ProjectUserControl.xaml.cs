@@ -80,12 +80,6 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             OpenItem(((ListViewItem)sender).Content as IProjectInfo);
         }
 
-        private void OnTouchProjectItem(object sender, TouchEventArgs e)
-        {
-            OpenItem(((ListViewItem)sender).Content as IProjectInfo);
-            e.Handled = true;
-        }
-
         private void OnKeyDownProject(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Enter)
