@@ -83,6 +83,9 @@ namespace PbApplication
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            // The program ends when the main window closes (its state manager shuts it down); the
+            // progress windows of a project loaded at start come before it and must not end it.
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
 
             PoolBarCheckerMgr checkerMgr = new PoolBarCheckerMgr();
             PELVOVANOriginalResault result = checkerMgr.Check();
@@ -107,6 +110,11 @@ namespace PbApplication
             if (null == MainWindow && !PbProjectMgr.IsExecuteQuitCommand)
             {
                 Briradex.PoolBar.State.StateManager.SetState(Briradex.PoolBar.State.AppState.asLoadProject);
+            }
+            else if (null == MainWindow)
+            {
+                // A quit on the first start's own command line: there is no window to close.
+                Shutdown();
             }
         }
 

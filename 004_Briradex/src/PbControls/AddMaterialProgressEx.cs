@@ -1,7 +1,8 @@
 // Adds the files of a folder to the folder view's materials (PbMaterialMgr.AddIexploreMaterial) in
 // the background of the UI thread, one file per dispatcher turn, so the view fills while the user
-// keeps working. The progress shows on the task bar button of the given window (when a handle is
-// given). MaterialAddEnd is raised once, when all files are added or the adding is cancelled.
+// keeps working; the view loads each one's thumbnail. The progress shows on the task bar button of
+// the given window (when a handle is given). MaterialAddEnd is raised once, when all files are
+// added or the adding is cancelled.
 using System;
 using System.Collections.Generic;
 using System.Windows.Threading;
@@ -83,7 +84,14 @@ namespace PbControls
                 return;
             }
             FacadeException error;
+            MaterialAdvanceCollection materials = PbMaterialMgr.GetIexploreMaterialCollection();
+            int count = materials.Count;
             PbMaterialMgr.AddIexploreMaterial(m_Files.Dequeue(), out error);
+            Briradex.PoolBar.Area.Material.FolderView folderView = m_Owner as Briradex.PoolBar.Area.Material.FolderView;
+            if (materials.Count > count && null != folderView)
+            {
+                folderView.LoadThumbnail(materials[count]);
+            }
             m_Done++;
             Taskbar.Instance.SetProgressValue(m_ProgressWindowHandle, m_Done, m_Total);
             m_Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(AddNext));

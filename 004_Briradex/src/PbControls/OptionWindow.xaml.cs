@@ -1,18 +1,28 @@
 // The settings dialog: the project, export and music folders, the export quality of each format,
-// the frame interval of expanded videos in the material tray, and whether hidden messages show again.
-// It edits PBEnvironment; nothing changes until OK.
+// the export file type (use and HD type), TV system and motion smoothing, the frame interval of
+// expanded videos in the material tray, and whether hidden messages show again.
+// It edits PBEnvironment; nothing changes until OK. The export manager then reads the new settings.
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
+using Briradex.Export;
 using Microsoft.Win32;
 using PbCore;
+using Poolbar.DataSource.RenderData;
 
 namespace PbControls
 {
     public partial class OptionWindow : Window
     {
         private const ulong MSEC_PER_SECOND = 1000;
+
+        // The file types offered: HD as AVCHD, HDV or MVC 3D (the HD types), SD as MPEG-2, web as MP4.
+        private const int FILETYPE_AVCHD = VALUEMEANING.HDTYPEAVCHD;
+        private const int FILETYPE_HDV = VALUEMEANING.HDTYPEHDV;
+        private const int FILETYPE_MVC = 2;
+        private const int FILETYPE_MPEG2 = 3;
+        private const int FILETYPE_MP4 = 4;
 
         public OptionWindow()
         {
@@ -45,6 +55,27 @@ namespace PbControls
                 new KeyValuePair<string, int>("AVCHD 5-5-5", VALUEMEANING.AVCHDQUANLITYAVCHD555),
             });
 
+            List<KeyValuePair<string, int>> fileTypes = new List<KeyValuePair<string, int>>
+            {
+                new KeyValuePair<string, int>("AVCHD (.m2ts)", FILETYPE_AVCHD),
+                new KeyValuePair<string, int>("HDV (.m2t)", FILETYPE_HDV),
+                new KeyValuePair<string, int>("MPEG-2 (.mpg)", FILETYPE_MPEG2),
+                new KeyValuePair<string, int>("MP4 (.mp4)", FILETYPE_MP4),
+            };
+            // MVC 3D needs its licence (MVCLisenceChecker).
+            if (PbProjectMgr.IsHaveMVCLisence)
+            {
+                fileTypes.Insert(2, new KeyValuePair<string, int>("MVC 3D (.m2ts)", FILETYPE_MVC));
+            }
+            Fill(fileTypeCombo, CurrentFileType(), fileTypes.ToArray());
+            Fill(formatCombo, VALUEMEANING.VIDEOFORMATNTSC == PBEnvironment.Format ? VALUEMEANING.VIDEOFORMATNTSC : 1, new KeyValuePair<string, int>[]
+            {
+                new KeyValuePair<string, int>("NTSC", VALUEMEANING.VIDEOFORMATNTSC),
+                new KeyValuePair<string, int>("PAL", 1),
+            });
+            optimizeCheck.IsChecked = VALUEMEANING.OPTIMIZEOFF != PBEnvironment.Optimize;
+            webUploadHDCheck.IsChecked = PBEnvironment.WebUploadHD;
+
             // The same steps as the tray's context menu.
             extendIntervalCombo.ItemsSource = new KeyValuePair<string, ulong>[]
             {
@@ -58,6 +89,26 @@ namespace PbControls
 
             showMessagesCheck.IsChecked = false;
             showMessagesCheck.IsEnabled = 0 != PBEnvironment.HiddenMessage;
+        }
+
+        /// <summary>
+        /// The file type of the settings; a use other than SD and web is HD, as the export reads it.
+        /// </summary>
+        private static int CurrentFileType()
+        {
+            if (VALUEMEANING.RESOLUTIONTYPESD == PBEnvironment.UseFor)
+            {
+                return FILETYPE_MPEG2;
+            }
+            if (VALUEMEANING.RESOLUTIONTYPEWEB == PBEnvironment.UseFor)
+            {
+                return FILETYPE_MP4;
+            }
+            if (VALUEMEANING.HDTYPEAVCHD == PBEnvironment.HDType || VALUEMEANING.HDTYPEHDV == PBEnvironment.HDType)
+            {
+                return PBEnvironment.HDType;
+            }
+            return FILETYPE_MVC;
         }
 
         private static void Fill(ComboBox combo, int current, KeyValuePair<string, int>[] choices)
@@ -108,6 +159,37 @@ namespace PbControls
             {
                 PBEnvironment.AVCHDQuality = (int)avchdQualityCombo.SelectedValue;
             }
+            if (null != fileTypeCombo.SelectedValue)
+            {
+                int fileType = (int)fileTypeCombo.SelectedValue;
+                if (FILETYPE_MPEG2 == fileType)
+                {
+                    PBEnvironment.UseFor = VALUEMEANING.RESOLUTIONTYPESD;
+                }
+                else if (FILETYPE_MP4 == fileType)
+                {
+                    PBEnvironment.UseFor = VALUEMEANING.RESOLUTIONTYPEWEB;
+                }
+                else
+                {
+                    PBEnvironment.UseFor = VALUEMEANING.RESOLUTIONTYPEHD;
+                    PBEnvironment.HDType = fileType;
+                }
+            }
+            if (null != formatCombo.SelectedValue)
+            {
+                PBEnvironment.Format = (int)formatCombo.SelectedValue;
+            }
+            PBEnvironment.Optimize = true == optimizeCheck.IsChecked ? 1 : VALUEMEANING.OPTIMIZEOFF;
+            PBEnvironment.WebUploadHD = true == webUploadHDCheck.IsChecked;
+            // The export manager keeps the choices it read at an export; it reads these at the next.
+            PbExportManager.MovieUseFor = PBEnvironment.UseFor;
+            PbExportManager.HDTypeExportMgr = PBEnvironment.HDType;
+            PbExportManager.ExportFileType = ExportMediaType.EmtUnknown;
+            PbExportManager.AVCHDQuality = RenderAVCHDQuality.ERAVCQError;
+            PbExportManager.MPEG2Quality = RenderMPEG2Quality.ERMPEG2QError;
+            PbExportManager.MP4AVCQuality = RenderMP4AVCQuality.ERMP4AVCQError;
+            PbExportManager.VideoMode = ExportStandar.EsdUnknown;
             if (null != extendIntervalCombo.SelectedValue && (ulong)extendIntervalCombo.SelectedValue != PBEnvironment.AnimationExtendInterval)
             {
                 // Through the material manager, so the expanded videos are expanded again.

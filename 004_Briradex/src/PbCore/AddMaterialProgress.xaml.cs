@@ -1,7 +1,8 @@
 // The modal progress window of the material tray: it adds the files one by one to the project's
-// materials (PbMaterialMgr.AddMaterial), shows how far it got, and stops on Cancel or when the
-// material limit (PBEnvironment.MaterialMax) is reached. More files can be queued while it runs
-// (AddMaterial). Files that could not be added are listed at the end and ErrorExisted is raised.
+// materials (PbMaterialMgr.AddMaterial) and has their thumbnails made, shows how far it got, and
+// stops on Cancel or when the material limit (PBEnvironment.MaterialMax) is reached. More files can
+// be queued while it runs (AddMaterial). Files that could not be added are listed at the end and
+// ErrorExisted is raised.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -97,9 +98,29 @@ namespace PbCore
             {
                 m_FailedFiles.Add(path);
             }
+            else
+            {
+                PbMaterialMgr.GetMaterialCollection().Add(material);
+                AttachImageTaskCommand attachImage = new AttachImageTaskCommand();
+                attachImage.AttachImageMaterialList.Add(material);
+                attachImage.TaskWorking += OnThumbnailMade;
+                ThreadTaskManager.Instance.AddCommand(attachImage);
+            }
             m_Done++;
             UpdateProgress(path);
             Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(AddNext));
+        }
+
+        /// <summary>
+        /// Shows the thumbnail made on the task thread on the material, on the UI thread.
+        /// </summary>
+        private static void OnThumbnailMade(object sender, TaskWorkingEventArgs e)
+        {
+            AttachImageTaskWorkingEventArgs made = (AttachImageTaskWorkingEventArgs)e;
+            ((AttachImageTaskCommand)sender).Dispatcher.BeginInvoke(new Action(delegate
+            {
+                made.Material.ThumbnailImage = made.ImageSource;
+            }));
         }
 
         private static int MaterialLimit

@@ -54,7 +54,7 @@ namespace PbCore
             {
                 if (!File.Exists(m_helpFile))
                 {
-                    throw new FileNotFoundException("The help file is missing.", m_helpFile);
+                    throw new FileNotFoundException("The help file is missing: " + m_helpFile, m_helpFile);
                 }
                 if (IntPtr.Zero == HtmlHelp(m_callerHwnd, m_helpFile, HH_HELP_CONTEXT, (IntPtr)(int)m_contextID))
                 {

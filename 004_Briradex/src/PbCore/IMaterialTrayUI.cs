@@ -5,5 +5,9 @@ namespace PbCore
     /// </summary>
     public interface IMaterialTrayUI
     {
+        /// <summary>
+        /// The materials the tray's list shows.
+        /// </summary>
+        MaterialAdvanceCollection MaterialCollection { get; }
     }
 }

@@ -104,6 +104,16 @@ namespace PbCore
             ReleaseWindow();
             m_Border = border;
             border.Child = m_Surface;
+            ApplySize();
+        }
+
+        /// <summary>
+        /// Fitted to the window the picture fills it; at actual pixels it keeps the preview's size.
+        /// </summary>
+        internal void ApplySize()
+        {
+            m_Image.MaxWidth = EnableWindowChange ? double.PositiveInfinity : WindowWidth;
+            m_Image.MaxHeight = EnableWindowChange ? double.PositiveInfinity : WindowHeight;
         }
 
         /// <summary>

@@ -39,6 +39,8 @@ namespace PbCore
             }
             string current = Convert.ToString(MovieConfigureBasePage.GetValue(MovieConfigureValueOption.Aspect));
             aspectCombo.SelectedItem = aspectCombo.Items.Contains(current) ? current : aspect16R9;
+            // With one choice (a 3D template) the project's aspect (3D) is kept as it is.
+            aspectCombo.IsEnabled = 1 < aspectCombo.Items.Count;
 
             object length = MovieConfigureBasePage.GetValue(MovieConfigureValueOption.MovieLength);
             lengthBox.Text = (null == length ? 0 : Convert.ToInt64(length) / MSEC_PER_SECOND).ToString(CultureInfo.CurrentCulture);
@@ -87,7 +89,10 @@ namespace PbCore
                 return;
             }
 
-            MovieConfigureBasePage.ChangeValue(this, MovieConfigureValueOption.Aspect, aspectCombo.SelectedItem as string);
+            if (aspectCombo.IsEnabled)
+            {
+                MovieConfigureBasePage.ChangeValue(this, MovieConfigureValueOption.Aspect, aspectCombo.SelectedItem as string);
+            }
             MovieConfigureBasePage.ChangeValue(this, MovieConfigureValueOption.MovieLength, seconds * MSEC_PER_SECOND);
             if (voiceCombo.IsEnabled)
             {

@@ -58,7 +58,8 @@ namespace PbCore
         }
 
         /// <summary>
-        /// The scene of a material: a photo for PHOTO_SCENE_LENGTH, a video whole.
+        /// The scene of a material: a photo for PHOTO_SCENE_LENGTH, a video whole (a step of an
+        /// expanded video from where the step begins).
         /// </summary>
         public static Source SceneOf(IMaterialAdvanceBase material)
         {
@@ -69,7 +70,9 @@ namespace PbCore
             {
                 length = facts.Timelength;
             }
-            return new Source(isVideo ? SourceType.Video : SourceType.Image, material.Filename, 0, length, null);
+            IAnimation step = material as IAnimation;
+            ulong inPoint = isVideo && null != step ? step.StartPoint : 0;
+            return new Source(isVideo ? SourceType.Video : SourceType.Image, material.Filename, inPoint, length, null);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -365,7 +366,7 @@ namespace PbCore
             if (TacticOrderOfMaterials.ShootingDate == rule)
             {
                 // A stable sort keeps the steps of a video (same date) in their order.
-                order = order.OrderBy(m => Convert.ToString(m.DateTime, CultureInfo.InvariantCulture), StringComparer.Ordinal).ToList();
+                order = order.OrderBy(m => ShootingDate(m)).ToList();
             }
             else if (TacticOrderOfMaterials.Random == rule)
             {
@@ -379,6 +380,22 @@ namespace PbCore
             }
             s_PriorityOrder.Clear();
             s_PriorityOrder.AddRange(order);
+        }
+
+        /// <summary>
+        /// The date a material was taken: the file's date ("s" form) or the photo library's
+        /// (written as that culture writes dates); the earliest date when it has none.
+        /// </summary>
+        private static DateTime ShootingDate(MaterialAdvanceBase material)
+        {
+            string text = Convert.ToString(material.DateTime, CultureInfo.InvariantCulture);
+            DateTime date;
+            if (DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out date)
+                || DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+            {
+                return date;
+            }
+            return DateTime.MinValue;
         }
 
         /// <summary>
@@ -409,10 +426,20 @@ namespace PbCore
         #region the views
         /// <summary>
         /// The list that shows the tray now (the preview steps through its items); null unbinds.
+        /// A list not yet bound is bound to the materials of the tray (IMaterialTrayUI) it is in.
         /// </summary>
         public static void BindingItemsControl(ItemsControl itemsControl)
         {
             s_BindingItemsControl = itemsControl;
+            DependencyObject owner = itemsControl;
+            while (null != owner && !(owner is IMaterialTrayUI))
+            {
+                owner = LogicalTreeHelper.GetParent(owner);
+            }
+            if (null != owner && null == itemsControl.ItemsSource)
+            {
+                itemsControl.ItemsSource = ((IMaterialTrayUI)owner).MaterialCollection;
+            }
         }
 
         public static ItemsControl GetBindingItemsControl()

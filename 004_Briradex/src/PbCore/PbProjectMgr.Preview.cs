@@ -201,6 +201,10 @@ namespace PbCore
         public static void SetPreviewSize(PreviewSizeOption option)
         {
             s_SizeOption = option;
+            if (null != s_PreviewWindow)
+            {
+                s_PreviewWindow.ApplySize();
+            }
             if (null != s_SizeOptionChanged)
             {
                 s_SizeOptionChanged(new PreviewSizeOptionChangedEventArgs(option));

@@ -130,7 +130,7 @@ namespace PbCore
                 template = (Template)CurrentProject.TemplateObject;
             }
             List<Source> scenes = new List<Source>();
-            foreach (IMaterialAdvanceBase material in PbMaterialMgr.GetMaterialCollection())
+            foreach (IMaterialAdvanceBase material in PbMaterialMgr.GetPriorityMaterials())
             {
                 scenes.Add(MovieTimeline.SceneOf(material));
             }

@@ -62,6 +62,16 @@ namespace PbCore
             }
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+            // Once closed it no longer holds off a quit command.
+            if (this == PbApplication.AppManager.CurrentApp.WindowWithProgressBar)
+            {
+                PbApplication.AppManager.CurrentApp.WindowWithProgressBar = null;
+            }
+        }
+
         private void LoadProject()
         {
             if (m_IsLoadStarted)

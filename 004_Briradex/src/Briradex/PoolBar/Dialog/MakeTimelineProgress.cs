@@ -57,7 +57,9 @@ namespace Briradex.PoolBar.Dialog
             m_IsMade = true;
             IsMakeTimelineOK = PbProjectMgr.MakeTimeline();
             PbProjectMgr.IsMakeTimelineOK = IsMakeTimelineOK;
-            if (Application.Current.MainWindow == this)
+            // WPF makes the first window of the program its main window by itself, so the
+            // wizard's use is told by its state (a project loaded at start comes before any).
+            if (AppState.asMakeTimeline == StateManager.CurrentState && Application.Current.MainWindow == this)
             {
                 // The next window of the wizard takes over and closes this one.
                 StateManager.SetState(IsMakeTimelineOK ? AppState.asPreview : AppState.asMaterial, true);

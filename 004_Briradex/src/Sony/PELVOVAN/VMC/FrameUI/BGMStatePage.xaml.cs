@@ -627,22 +627,22 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         }
 
         /// <summary>
-        /// Aborts the loader threads before detaching handlers, so no worker dispatches into
-        /// disposed views.
+        /// Interrupts the loader threads (they end at their next wait) before detaching handlers,
+        /// so no worker dispatches into disposed views.
         /// </summary>
         public void Dispose()
         {
             if (m_loadDefultMusicInfomation != null)
             {
-                m_loadDefultMusicInfomation.Abort();
+                m_loadDefultMusicInfomation.Interrupt();
             }
             if (m_RefershMusicInfomation != null)
             {
-                m_RefershMusicInfomation.Abort();
+                m_RefershMusicInfomation.Interrupt();
             }
             if (m_loadTempalteBGMInfomation != null)
             {
-                m_loadTempalteBGMInfomation.Abort();
+                m_loadTempalteBGMInfomation.Interrupt();
             }
             PbCore.SimpleLog.LogNormal("BGM");
             this.bgmListView.FolderItemClicked -= new System.EventHandler<ItemClickedEventArgs>(this.OnItemClicked);
@@ -867,19 +867,19 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             }
         }
         /// <summary>
-        /// Aborts both folder threads before clearing, so no worker adds to lists that are being
-        /// emptied. Resetting the flag to -1 and the cursor to 0 makes a new refresher start from
+        /// Interrupts both folder threads (they end at their next wait) before clearing, so no
+        /// worker adds to lists that are being emptied. Resetting the flag to -1 and the cursor to 0 makes a new refresher start from
         /// scratch.
         /// </summary>
         private void ClearList()
         {
             if (m_RefershMusicInfomation != null)
             {
-                m_RefershMusicInfomation.Abort();
+                m_RefershMusicInfomation.Interrupt();
             }
             if (this.m_loadDefultMusicInfomation != null)
             {
-                m_loadDefultMusicInfomation.Abort();
+                m_loadDefultMusicInfomation.Interrupt();
             }
             if (0 < Track01List.Count)
             {
@@ -1142,6 +1142,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         /// </summary>
         private void RefreshInfoamtion()
         {
+            try
+            {
             do
             {
                 // Work waits until the loader has added an item past the refresh cursor. Otherwise
@@ -1224,6 +1226,10 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             // Track-one cover art is shared out to sibling tracks only after all tags are read. It
             // needs the complete Track01List and NeedCheckForderJPGBGMList.
             GetTrack01ThumbNail();
+            }
+            catch (ThreadInterruptedException)
+            {
+            }
         }
         /// <summary>
         /// Gives each queued track the cached thumbnail of a track-one item with the same album and
@@ -2284,14 +2290,14 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 PortStateManager.GetPortStateManager().ShowDisconnectMessage -= new RoutedEventHandler(m_PortStateManager_ShowDisconnectMessage);
                 SelectFolder.FolderChange -= new SelectFolderUserControl.FolderChangeDelegate(OnFolderChange);
             }
-            // Returning to BGM keeps the lists. Any other destination aborts the loader threads
+            // Returning to BGM keeps the lists. Any other destination interrupts the loader threads
             // and empties both collections.
             if (nextState != StateEnum.BGM)
             {
                 ClearList();
                 if (this.m_loadTempalteBGMInfomation != null)
                 {
-                    m_loadTempalteBGMInfomation.Abort();
+                    m_loadTempalteBGMInfomation.Interrupt();
                 }
                 if (this.TemplateBgmCollection.Count != 0)
                 {

@@ -713,6 +713,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 			expander.SetWndWaitHook(m_WaitHook);
             
 			expander.CommonFontUseChanged += Onexpander_CommonUseChanged;
+			expander.AllReseted += OnAllReseted;
 			expander.FontInfomationChange += expander_FontInfomationChange;
 
 			storyBoardArea.PreviewItemClick += OnStoryBoardItemMouseClick;
@@ -775,6 +776,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 			PbSourceMgr.IsClosedTxtDlg = true;
 
 			expander.CommonFontUseChanged -= Onexpander_CommonUseChanged;
+			expander.AllReseted -= OnAllReseted;
 			expander.FontInfomationChange -= expander_FontInfomationChange;
 			storyBoardArea.PreviewItemClick -= OnStoryBoardItemMouseClick;
 			storyBoardArea.SourceDoubleClicked -= OnstoryBoardArea_SourceDoubleClicked;

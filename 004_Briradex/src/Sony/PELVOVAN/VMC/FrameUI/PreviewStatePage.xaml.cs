@@ -9,6 +9,7 @@ using Briradex.PoolBar.Area.Preview;
 using Briradex.PoolBar.Dialog;
 using Briradex.PoolBar.Dialog.Material;
 using Briradex.PoolBar.Dialog.Preview;
+using Briradex.PoolBar.FrameUI.CustomControls;
 using PbApplication;
 using PbControls;
 using PbCore;
@@ -27,6 +28,9 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         private FlickDirection m_Location;
         private HTMLHelpContextID m_HelpID;
         private double m_CurrentFrame = 0;
+        private FullScreenMaskWindow m_FullScreen;
+        // An export asked for in the full screen preview runs once it has closed.
+        private ExportOptionType m_ExportAfterFullScreen = ExportOptionType.EotUnknown;
 
         public PreviewStatePage()
         {
@@ -34,6 +38,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
             playArea.ButtonStatusChangeHidden += OnPlayStarted;
             playArea.ButtonStatusChangeVisibile += OnPlayStopped;
+            playArea.PreviewStart += OnPlayerStarted;
             playArea.PlayerDoubleClick += (sender, e) => ShowFullScreen();
 
             Menuer.TitleContentEdit += (sender, e) => FlickTo(StateEnum.Edit);
@@ -257,7 +262,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
         private void ShowFullScreen()
         {
-            if (!playArea.HasPlayWindow)
+            if (!playArea.HasPlayWindow || PbProjectMgr.PLAY_STATUS_STOCK.isFullScreen)
             {
                 return;
             }
@@ -266,21 +271,55 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             playArea.SetFullScreenMode(true);
             FullScreenMaskWindow fullScreen = new FullScreenMaskWindow(this, playArea.screenArea, menuGrid);
             fullScreen.Owner = Application.Current.MainWindow;
+            // The preview window shows in the full screen window while it is open.
+            Border fullScreenBorder = new Border();
+            fullScreen.rootGrid.Children.Insert(0, fullScreenBorder);
+            PbProjectMgr.BindPlayWindow(fullScreenBorder);
+            m_FullScreen = fullScreen;
+            m_ExportAfterFullScreen = ExportOptionType.EotUnknown;
             fullScreen.ShowDialog();
+            m_FullScreen = null;
+            if (playArea.HasPlayWindow)
+            {
+                PbProjectMgr.BindPlayWindow(playArea.playBorder);
+            }
             playArea.SetFullScreenMode(false);
 
             if (fullScreen.IsExportMovie)
             {
-                ExportFile();
+                m_ExportAfterFullScreen = ExportOptionType.EotExportFile;
+            }
+            if (ExportOptionType.EotUnknown != m_ExportAfterFullScreen)
+            {
+                Export(m_ExportAfterFullScreen);
             }
         }
 
-        private void ExportFile()
+        /// <summary>
+        /// Exports the movie to a file, the web (after the service is chosen) or a disc, with the
+        /// export settings (the settings dialog). In full screen the preview closes first.
+        /// </summary>
+        private void Export(ExportOptionType type)
         {
+            if (null != m_FullScreen)
+            {
+                m_ExportAfterFullScreen = type;
+                m_FullScreen.Close();
+                return;
+            }
             playArea.PausePreview();
-            PbExportManager.CurrentExportType = ExportOptionType.EotExportFile;
+            if (ExportOptionType.EotWebUpload == type && !ServiceChooser.Choose(Application.Current.MainWindow))
+            {
+                return;
+            }
+            PbExportManager.CurrentExportType = type;
             PbExportManager.Initialize();
             PbExportManager.Export(Application.Current.MainWindow);
+            // A quit command that stopped the export ends the program once the export is over.
+            if (PbProjectMgr.IsExecuteQuitCommand)
+            {
+                Application.Current.MainWindow.Close();
+            }
         }
 
         /// <summary>
@@ -327,6 +366,21 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             btnPlay.Visibility = Visibility.Visible;
         }
 
+        /// <summary>
+        /// A (re)bound player starts in the status it had: the buttons follow it.
+        /// </summary>
+        private void OnPlayerStarted(object sender, PlayEventArgs e)
+        {
+            if (PlayStatus.Play == playArea.PlayStatus)
+            {
+                OnPlayStarted(sender, e);
+            }
+            else
+            {
+                OnPlayStopped(sender, e);
+            }
+        }
+
         private void OnPlayClick(object sender, RoutedEventArgs e)
         {
             PlayPreview();
@@ -364,7 +418,23 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
         private void OnExportFileClick(object sender, RoutedEventArgs e)
         {
-            ExportFile();
+            Export(ExportOptionType.EotExportFile);
+        }
+
+        private void OnUploadClick(object sender, RoutedEventArgs e)
+        {
+            Export(ExportOptionType.EotWebUpload);
+        }
+
+        private void OnExportToDiscClick(object sender, RoutedEventArgs e)
+        {
+            Export(ExportOptionType.EotExportToDisc);
+        }
+
+        private void OnExportMenuOpened(object sender, RoutedEventArgs e)
+        {
+            menuUpload.IsEnabled = PbExportManager.ExporterAvailable(ExportOptionType.EotWebUpload);
+            menuExportToDisc.IsEnabled = PbExportManager.ExporterAvailable(ExportOptionType.EotExportToDisc);
         }
 
         private void OnProjectSave(object sender, RoutedEventArgs e)

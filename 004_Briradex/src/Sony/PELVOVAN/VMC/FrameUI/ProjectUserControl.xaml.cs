@@ -12,8 +12,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
     /// <summary>
     /// The project list of the Project stage: a "new project" tile, then the projects of the
     /// project history in the order the sort box chooses. The new tile starts an empty project
-    /// and goes on to Material; a project tile loads that project, and the loader moves on to the
-    /// stage the project is ready for.
+    /// and goes on to Material; a project tile loads that project and goes on to Preview, or the
+    /// loader moves on to the stage the project is ready for when no movie can be made.
     /// </summary>
     public partial class ProjectUserControl : UserControl
     {
@@ -110,9 +110,13 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             }
 
             CommandInterpreter interpreter = PbApplication.AppManager.CurrentApp.CommandReceiver as CommandInterpreter;
-            if (interpreter != null)
+            // With a timeline the loader keeps the current stage: the movie is shown from here.
+            if (interpreter != null &&
+                interpreter.SelectLoadProjectFile(Window.GetWindow(this), project.VmpPath) &&
+                null != PbProjectMgr.CurrentProject.TimelineObject &&
+                OnSelectItem != null)
             {
-                interpreter.SelectLoadProjectFile(Window.GetWindow(this), project.VmpPath);
+                OnSelectItem(StateEnum.Preview);
             }
         }
     }

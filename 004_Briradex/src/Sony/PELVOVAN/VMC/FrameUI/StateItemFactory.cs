@@ -1,9 +1,11 @@
 using System;
+using PbCore;
 
 namespace Sony.PELVOVAN.VMC.FrameUI
 {
     /// <summary>
-    /// Creates the page of each stage.
+    /// Creates the page of each stage, with the help topic of the stages that have one (those the
+    /// old template and music views opened; the editor picks its own by its tab).
     /// </summary>
     public static class StateItemFactory
     {
@@ -16,9 +18,9 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 case StateEnum.Material:
                     return new MaterialStatePage();
                 case StateEnum.Template:
-                    return new TemplateStatePage();
+                    return new TemplateStatePage { HelpID = HTMLHelpContextID.SelectTemplatePage };
                 case StateEnum.BGM:
-                    return new BGMStatePage();
+                    return new BGMStatePage { HelpID = HTMLHelpContextID.MIDAS31 };
                 case StateEnum.Preview:
                     return new PreviewStatePage();
                 case StateEnum.Edit:

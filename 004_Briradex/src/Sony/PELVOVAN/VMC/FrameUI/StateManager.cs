@@ -157,7 +157,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         private void OnClosingMainWindow(object sender, CancelEventArgs e)
         {
             // notify the current state this state is about to leave. and check the return value.
-            if (!this.GetItem(this.State).OnLeaving(StateEnum.None))
+            // A close already refused (the save prompt was cancelled) leaves the page as it is.
+            if (!e.Cancel && !this.GetItem(this.State).OnLeaving(StateEnum.None))
             {
                 // A page that refuses to be left keeps the window open. Because OnLeaving runs
                 // here, Closed is reached only after the current page has agreed to leave.
