@@ -6,11 +6,21 @@
 // The ids are FontDef.LANG_SUPPORT in 002_PbResource/src/FontDef.cs. LC_ALL, then LC_MESSAGES,
 // then LANG decides (the POSIX order); an empty, "C" / "POSIX" or unknown locale gives English.
 //
-// Built by 002_PbResource/PbResource.csproj (target PbBuildNativeStub) when not on Windows:
+// On Windows the user's UI language (GetUserDefaultUILanguage) decides instead.
+//
+// Built by 002_PbResource/PbResource.csproj (target PbCompileNativeStub) when not on Windows:
 //   g++ -shared -fPIC -O2 -o PELVOVANUpdate.dll.so PELVOVANUpdate.cpp
+// The Windows DLL beside it (win-x64/PELVOVANUpdate.dll) is built with MinGW:
+//   x86_64-w64-mingw32-g++ -shared -O2 -static -o win-x64/PELVOVANUpdate.dll PELVOVANUpdate.cpp
 
 #include <cstdlib>
 #include <cstring>
+#ifdef _WIN32
+#include <windows.h>
+#define STUB_API extern "C" __declspec(dllexport)
+#else
+#define STUB_API extern "C" __attribute__((visibility("default")))
+#endif
 
 namespace
 {
@@ -34,6 +44,18 @@ namespace
 
     const char* UiLocale()
     {
+#ifdef _WIN32
+        // "ja-JP" is read as "ja_JP".
+        static char buffer[LOCALE_NAME_MAX_LENGTH];
+        wchar_t name[LOCALE_NAME_MAX_LENGTH];
+        int length = LCIDToLocaleName(MAKELCID(GetUserDefaultUILanguage(), SORT_DEFAULT), name, LOCALE_NAME_MAX_LENGTH, 0);
+        for (int i = 0; i < length; i++)
+        {
+            buffer[i] = name[i] == L'-' ? '_' : (char)name[i];
+        }
+        buffer[length > 0 ? length - 1 : 0] = '\0';
+        return buffer;
+#endif
         const char* names[] = { "LC_ALL", "LC_MESSAGES", "LANG" };
         for (const char* name : names)
         {
@@ -85,7 +107,7 @@ namespace
     }
 }
 
-extern "C" __attribute__((visibility("default"))) int GetLanguage()
+STUB_API int GetLanguage()
 {
     return LanguageOf(UiLocale());
 }

@@ -8,7 +8,8 @@
 // it answers the length, then fills a buffer of that length plus the terminator.
 //
 // Build: g++ -shared -fPIC -O2 -o UFBMenuWrapper.dll.so ufbmenuwrapper.cpp
-//   Windows (MinGW): g++ -shared -O2 -static -Wl,--kill-at -o UFBMenuWrapper.dll ufbmenuwrapper.cpp
+//   Windows (MinGW, the DLL in win-x64/ beside it):
+//   x86_64-w64-mingw32-g++ -shared -O2 -static -Wl,--kill-at -o win-x64/UFBMenuWrapper.dll ufbmenuwrapper.cpp
 
 #ifdef _WIN32
 #define UFB_API extern "C" __declspec(dllexport)
