@@ -60,7 +60,7 @@ namespace PbResource
         {
             // The XML path is relative to the working directory, while the Help folder scanned
             // below is relative to the application base directory.
-            string path = Path.Combine("..", "PbApplication", "PbResource", "HelpPathResource", "HelpPath.xml");
+            string path = "..\\PbApplication\\PbResource\\HelpPathResource\\HelpPath.xml";
             XmlDocument doc = new XmlDocument();
             
             try
@@ -70,7 +70,7 @@ namespace PbResource
                     doc.Load(path);
                 }
 
-                string url = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help");
+                string url = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help\\");
                 // A missing Help folder throws, and the catch discards the whole document, not
                 // only the scanned files.
                 string[] files = System.IO.Directory.GetFiles(url);

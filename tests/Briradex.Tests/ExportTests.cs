@@ -85,6 +85,9 @@ namespace Briradex.Tests
             Assert.Equal(wanted, PbExportManager.FilePath);
 
             File.WriteAllText(wanted, "taken");
+            Assert.True(PbExportManager.IsFilePathValid(wanted));
+            Assert.Equal(Path.Combine(m_Folder, "movie(1).m2ts"), PbExportManager.FilePath);
+
             File.WriteAllText(Path.Combine(m_Folder, "movie(1).m2ts"), "taken");
             Assert.True(PbExportManager.IsFilePathValid(wanted));
             Assert.Equal(Path.Combine(m_Folder, "movie(2).m2ts"), PbExportManager.FilePath);

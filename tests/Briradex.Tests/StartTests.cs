@@ -52,6 +52,16 @@ namespace Briradex.Tests
             public CommandOption FirstStarstOption { get; set; }
         }
 
+        /// <summary>
+        /// A command line handed over as by a second start; the receiver keeps what it got.
+        /// </summary>
+        private static Receiver Hand(params string[] args)
+        {
+            Receiver receiver = new Receiver();
+            new CommandLineMgr(receiver).Receive(args);
+            return receiver;
+        }
+
         [Fact]
         public void CommandLine_GivesOneCommandPerArgument()
         {
@@ -82,23 +92,21 @@ namespace Briradex.Tests
         [Fact]
         public void CommandLine_Quit()
         {
-            CommandLineMgr mgr = new CommandLineMgr(null);
-            Assert.Equal(CommandOption.Quit, mgr.Collect(new[] { "/QUIT" }));
-            Assert.IsType<QuitCommand>(mgr.Commands[0]);
+            Receiver receiver = Hand("/QUIT");
+            Assert.Equal(CommandOption.Quit, receiver.Option);
+            Assert.IsType<QuitCommand>(Assert.Single(receiver.Received));
         }
 
         [Fact]
         public void CommandLine_TempProject()
         {
-            CommandLineMgr mgr = new CommandLineMgr(null);
-            Assert.Equal(CommandOption.TempProject, mgr.Collect(new[] { "/tmp", m_project }));
-            Assert.Single(mgr.Commands);
-            TempProjectParameterArgs kept = (TempProjectParameterArgs)mgr.Commands[0].Parameter.CommandValue;
+            Receiver receiver = Hand("/tmp", m_project);
+            Assert.Equal(CommandOption.TempProject, receiver.Option);
+            TempProjectParameterArgs kept = (TempProjectParameterArgs)Assert.Single(receiver.Received).Parameter.CommandValue;
             Assert.Equal(m_project, kept.FileName);
             Assert.False(kept.IsDeleteProject);
 
-            mgr.Collect(new[] { "/tmp", "x", m_project });
-            TempProjectParameterArgs deleted = (TempProjectParameterArgs)mgr.Commands[0].Parameter.CommandValue;
+            TempProjectParameterArgs deleted = (TempProjectParameterArgs)Assert.Single(Hand("/tmp", "x", m_project).Received).Parameter.CommandValue;
             Assert.Equal(m_project, deleted.FileName);
             Assert.True(deleted.IsDeleteProject);
         }
@@ -106,20 +114,16 @@ namespace Briradex.Tests
         [Fact]
         public void CommandLine_SwitchWithoutFileGivesNoCommand()
         {
-            CommandLineMgr mgr = new CommandLineMgr(null);
-            Assert.Equal(CommandOption.UnKnown, mgr.Collect(new[] { "/tmp" }));
-            Assert.Empty(mgr.Commands);
-            Assert.Equal(CommandOption.UnKnown, mgr.Collect(new[] { "/delete", m_image }));
-            Assert.Empty(mgr.Commands);
+            Assert.Empty(Hand("/tmp").Received);
+            Assert.Empty(Hand("/delete", m_image).Received);
         }
 
         [Fact]
         public void CommandLine_DeleteProject()
         {
-            CommandLineMgr mgr = new CommandLineMgr(null);
-            Assert.Equal(CommandOption.DeleteProject, mgr.Collect(new[] { "/delete", m_project }));
-            Assert.Single(mgr.Commands);
-            Assert.Equal(m_project, mgr.Commands[0].Parameter.CommandValue);
+            Receiver receiver = Hand("/delete", m_project);
+            Assert.Equal(CommandOption.DeleteProject, receiver.Option);
+            Assert.Equal(m_project, Assert.Single(receiver.Received).Parameter.CommandValue);
         }
 
         [Fact]
@@ -138,10 +142,9 @@ namespace Briradex.Tests
             // The receiver deletes each file named after /input, so a photo must not get there.
             string playlist = Path.Combine(m_dir, "list.mpl");
             File.WriteAllText(playlist, "x");
-            CommandLineMgr mgr = new CommandLineMgr(null);
-            Assert.Equal(CommandOption.Input, mgr.Collect(new[] { "/input", playlist, m_image }));
-            Assert.Single(mgr.Commands);
-            ArrayList files = (ArrayList)mgr.Commands[0].Parameter.CommandValue;
+            Receiver receiver = Hand("/input", playlist, m_image);
+            Assert.Equal(CommandOption.Input, receiver.Option);
+            ArrayList files = (ArrayList)Assert.Single(receiver.Received).Parameter.CommandValue;
             Assert.Equal(new object[] { playlist }, files.ToArray());
         }
 

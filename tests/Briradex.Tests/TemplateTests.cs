@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Xml;
 using PbCore;
+using Poolbar.DataSource.ProjectData;
 using Poolbar.DataSource.TemplateData;
+using Poolbar.EngineFacade;
 using Xunit;
 
 namespace Briradex.Tests
@@ -78,41 +79,73 @@ namespace Briradex.Tests
 
             Assert.Equal("Stereo", PbTemplateMgr.GetCurrentTemplate().Name);
             Assert.Equal("My Movie", again.FindTitle(Title.TYPE_MAINTITLE).Description);
+            Assert.Equal(40UL, again.FindTitle(Title.TYPE_MAINTITLE).TitleEx.DefaultTextSize);
             Assert.Null(PbTemplateMgr.FindTemplate("no-such-uuid"));
         }
 
         [Fact]
-        public void TimelineKeepsTheMaterialOrderWithTitlesAndSurvivesSaveAndLoad()
+        public void TimelineOfThreeMaterialsInPriorityOrderSurvivesSaveAndLoad()
         {
-            Template template = CurrentBasicTemplate();
-            Source[] scenes =
+            string dir = Path.Combine(Path.GetTempPath(), "tpl-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string music = WriteWav(12);
+            try
             {
-                new Source(SourceType.Image, @"C:\m\b.jpg", 0, MovieTimeline.PHOTO_SCENE_LENGTH, null),
-                new Source(SourceType.Video, @"C:\m\a.mp4", 0, 6000, null),
-                new Source(SourceType.Image, @"C:\m\c.jpg", 0, MovieTimeline.PHOTO_SCENE_LENGTH, null),
-            };
-            MovieTimeline timeline = MovieTimeline.Build(scenes, template);
-            timeline.Scenes[1].Title.Description = "At the sea";
+                PbProjectMgr.CreateProject();
+                PbMaterialMgr.RemoveClearMaterial();
+                string[] files = { Path.Combine(dir, "c.jpg"), Path.Combine(dir, "a.mp4"), Path.Combine(dir, "b.jpg") };
+                string[] dates = { "2021-03-01T00:00:00", "2019-01-01T00:00:00", "2020-01-01T00:00:00" };
+                for (int i = 0; i < files.Length; i++)
+                {
+                    File.WriteAllText(files[i], "x");
+                    FacadeException error;
+                    MaterialAdvanceBase material = 1 == i ? new Animation(files[i], false, 6000) : PbMaterialMgr.AddMaterial(files[i], out error);
+                    material.DateTime = dates[i];
+                    PbMaterialMgr.GetMaterialCollection().Add(material);
+                }
+                PbProjectMgr.CurrentProject.TacticOrder = TacticOrderOfMaterials.ShootingDate;
+                PbProjectMgr.CurrentProject.AudioFile = music;
+                PbTemplateMgr.SetCurrentTemplate(0, 1);
+                // Job 16: priority, template, music, timeline.
+                PbProjectMgr.DestroyTimeline();
+                PbMaterialMgr.SaveAllPriority();
+                Assert.True(PbProjectMgr.SetTemplate());
+                PbProjectMgr.AddAudio(false);
+                Assert.True(PbProjectMgr.MakeTimeline());
+                ((MovieTimeline)PbProjectMgr.CurrentProject.TimelineObject).Scenes[1].Title.Description = "At the sea";
+                string file = Path.Combine(dir, "p.vmp");
+                Assert.True(PbProjectMgr.SaveProject(file, false, IntPtr.Zero));
 
-            XmlDocument doc = new XmlDocument();
-            doc.AppendChild(doc.CreateElement("Project")).AppendChild(timeline.ToXml(doc));
-            string file = Path.Combine(Path.GetTempPath(), "tpl-" + Guid.NewGuid().ToString("N") + ".vmp");
-            doc.Save(file);
-            XmlDocument read = new XmlDocument();
-            read.Load(file);
-            MovieTimeline loaded = MovieTimeline.FromXml((XmlElement)read.SelectSingleNode("//Timeline"));
-            Template reloaded = PbTemplateMgr.FindTemplate(template.Uuid);
-            loaded.BindTitles(reloaded);
+                PbProjectMgr.CreateProject();
+                PbMaterialMgr.RemoveClearMaterial();
+                PbTemplateMgr.SetCurrentTemplate(0, 0);
+                Assert.True(PbProjectMgr.CheckHasTimeline(file));
+                Assert.True(PbProjectMgr.LoadProject(file));
+                // As the load goes on to the preview (CommandInterpreter.ChangeToStateWithTimeline).
+                PbMaterialMgr.SaveAllPriority();
+                PbProjectMgr.SetTemplate();
+                PbProjectMgr.AddAudio(false);
+                PbTemplateMgr.SetOldProjectTemplateIndex();
 
-            Assert.True(PbProjectMgr.CheckHasTimeline(file));
-            Assert.Equal(new[] { @"C:\m\b.jpg", @"C:\m\a.mp4", @"C:\m\c.jpg" }, loaded.Scenes.Select(s => s.MaterialFile));
-            Assert.Equal(new ulong[] { 0, 4000, 10000 }, loaded.Scenes.Select(s => s.TimelineRange.TimeBegin));
-            Assert.Equal(14000UL, loaded.Length);
-            Assert.Same(reloaded.FindTitle(Title.TYPE_MAINTITLE), loaded.Scenes[0].Title);
-            Assert.Equal("At the sea", loaded.Scenes[1].Title.Description);
-            Assert.Equal(Title.TYPE_ENDING, loaded.Scenes[2].Title.TitleType);
-            Assert.Equal(@"C:\m\a.mp4", loaded.Scenes[1].VedioFile);
-            File.Delete(file);
+                MovieTimeline loaded = (MovieTimeline)PbProjectMgr.CurrentProject.TimelineObject;
+                Template template = PbTemplateMgr.GetCurrentTemplate();
+                Assert.Equal("Bright", template.Name);
+                Assert.Same(template, PbProjectMgr.CurrentProject.TemplateObject);
+                Assert.Equal(new[] { files[1], files[2], files[0] }, loaded.Scenes.Select(s => s.MaterialFile));
+                Assert.Equal(new ulong[] { 0, 6000, 6000 + MovieTimeline.PHOTO_SCENE_LENGTH }, loaded.Scenes.Select(s => s.TimelineRange.TimeBegin));
+                Assert.Same(template.FindTitle(Title.TYPE_MAINTITLE), loaded.Scenes[0].Title);
+                Assert.Equal("At the sea", loaded.Scenes[1].Title.Description);
+                Assert.Equal(Title.TYPE_ENDING, loaded.Scenes[2].Title.TitleType);
+                Assert.Equal(music, loaded.AudioFile);
+            }
+            finally
+            {
+                PbProjectMgr.DestroyTimeline();
+                PbProjectMgr.CreateProject();
+                PbMaterialMgr.RemoveClearMaterial();
+                Directory.Delete(dir, true);
+                File.Delete(music);
+            }
         }
 
         [Fact]

@@ -39,14 +39,6 @@ namespace PbApplication
         }
 
         /// <summary>
-        /// The commands of the last Collect (the receiver clears it once handled).
-        /// </summary>
-        public Collection<ICommandLineCmd> Commands
-        {
-            get { return m_commands; }
-        }
-
-        /// <summary>
         /// Replaces the batch by the commands of the arguments; arguments that fail their check
         /// give no command.
         /// </summary>

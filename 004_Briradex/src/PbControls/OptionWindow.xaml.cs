@@ -1,6 +1,7 @@
 // The settings dialog: the project, export and music folders, the export quality of each format,
 // the export file type (use and HD type), TV system and motion smoothing, the frame interval of
-// expanded videos in the material tray, and whether hidden messages show again.
+// expanded videos in the material tray, whether material and music folders are searched with
+// their subfolders, and whether hidden messages show again.
 // It edits PBEnvironment; nothing changes until OK. The export manager then reads the new settings.
 using System.Collections.Generic;
 using System.IO;
@@ -86,6 +87,8 @@ namespace PbControls
                 new KeyValuePair<string, ulong>("5 minutes", 300 * MSEC_PER_SECOND),
             };
             extendIntervalCombo.SelectedValue = PBEnvironment.AnimationExtendInterval;
+            trayRecursionCheck.IsChecked = 0 != PBEnvironment.CracbTrayReg;
+            bgmRecursionCheck.IsChecked = 0 != PBEnvironment.CracbBGMReg;
 
             showMessagesCheck.IsChecked = false;
             showMessagesCheck.IsEnabled = 0 != PBEnvironment.HiddenMessage;
@@ -195,6 +198,8 @@ namespace PbControls
                 // Through the material manager, so the expanded videos are expanded again.
                 PbMaterialMgr.SetExtendInternal((int)(ulong)extendIntervalCombo.SelectedValue);
             }
+            PBEnvironment.CracbTrayReg = true == trayRecursionCheck.IsChecked ? 1 : 0;
+            PBEnvironment.CracbBGMReg = true == bgmRecursionCheck.IsChecked ? 1 : 0;
             if (true == showMessagesCheck.IsChecked)
             {
                 PBEnvironment.HiddenMessage = 0;

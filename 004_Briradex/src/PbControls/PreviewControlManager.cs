@@ -11,12 +11,7 @@ namespace PbControls
     {
         public static MaterialEditor CreateMaterialEditor(object frameBegin, object timeBegin, Window owner)
         {
-            MaterialEditor editor = new MaterialEditor(frameBegin, timeBegin);
-            if (null != owner)
-            {
-                editor.Owner = owner;
-            }
-            return editor;
+            return new MaterialEditor(frameBegin, timeBegin, owner);
         }
 
         /// <summary>

@@ -31,6 +31,7 @@ namespace PbControls
         private bool m_IsItemClickRaise;
         private bool m_IsKeyDownRaise;
         private bool m_PrepareDragItem;
+        private bool m_IsScrollAvail = true;
         private StoryBoardListViewItem m_LastDragItem;
         private IAllowDragOutItemsControls m_OutDragOutItemsControl;
         private StoryBoardDragTypeEnum m_StoryBoardDragType = StoryBoardDragTypeEnum.StoryBoardDragType_None;
@@ -44,6 +45,8 @@ namespace PbControls
             AllowDrop = true;
             AddHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(delegate { m_IsDragThumb = true; }), true);
             AddHandler(Thumb.DragCompletedEvent, new DragCompletedEventHandler(delegate { m_IsDragThumb = false; }), true);
+            AddHandler(ScrollBar.ScrollEvent, new ScrollEventHandler(delegate { m_IsScrollAvail = false; }), true);
+            PreviewMouseWheel += delegate { m_IsScrollAvail = false; };
         }
 
         private static RoutedEvent Register(string name)
@@ -113,9 +116,15 @@ namespace PbControls
         }
 
         /// <summary>
-        /// Whether the strip may scroll the selected scene into view (set again when a playback ends).
+        /// Whether the strip may scroll the played scene into view. Cleared when the user scrolls the
+        /// strip (scroll bar or wheel), so the player does not pull it back; the owner sets it again
+        /// when a playback ends.
         /// </summary>
-        public bool IsScrollAvail { get; set; } = true;
+        public bool IsScrollAvail
+        {
+            get { return m_IsScrollAvail; }
+            set { m_IsScrollAvail = value; }
+        }
 
         /// <summary>
         /// The scene the last drag was over (kept after the drop).

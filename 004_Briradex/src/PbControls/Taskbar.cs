@@ -27,24 +27,7 @@ namespace PbControls
             {
                 return;
             }
-            switch (state)
-            {
-                case TaskbarButtonProgressState.Indeterminate:
-                    info.ProgressState = TaskbarItemProgressState.Indeterminate;
-                    break;
-                case TaskbarButtonProgressState.Normal:
-                    info.ProgressState = TaskbarItemProgressState.Normal;
-                    break;
-                case TaskbarButtonProgressState.Error:
-                    info.ProgressState = TaskbarItemProgressState.Error;
-                    break;
-                case TaskbarButtonProgressState.Paused:
-                    info.ProgressState = TaskbarItemProgressState.Paused;
-                    break;
-                default:
-                    info.ProgressState = TaskbarItemProgressState.None;
-                    break;
-            }
+            info.ProgressState = TaskbarButtonProgressState.Normal == state ? TaskbarItemProgressState.Normal : TaskbarItemProgressState.None;
         }
 
         /// <summary>

@@ -4,9 +4,6 @@ namespace PbControls
     public enum TaskbarButtonProgressState
     {
         None,
-        Indeterminate,
         Normal,
-        Error,
-        Paused,
     }
 }

@@ -125,11 +125,7 @@ namespace PbCore
 
         private static int MaterialLimit
         {
-            get
-            {
-                object max = PBEnvironment.MaterialMax;
-                return null == max ? int.MaxValue : Convert.ToInt32(max);
-            }
+            get { return PBEnvironment.MaterialMax; }
         }
 
         private void UpdateProgress(string currentFile)

@@ -21,7 +21,9 @@ namespace PbCore
             Setup(boldCheck, CommonUseEnum.BLOD, editedSettings, disabledSettings);
             Setup(italicCheck, CommonUseEnum.ITALIC, editedSettings, disabledSettings);
             Setup(sizeCheck, CommonUseEnum.FONTSIZE, editedSettings, disabledSettings);
+            Setup(bigFontCheck, CommonUseEnum.AUTOSIZE, editedSettings, disabledSettings);
             Setup(colorCheck, CommonUseEnum.FONTCOLOR, editedSettings, disabledSettings);
+            Setup(edgeCheck, CommonUseEnum.BORDERCOLOR, editedSettings, disabledSettings);
             Setup(shadowCheck, CommonUseEnum.SHADOWCOLOR, editedSettings, disabledSettings);
             applyAllRadio.IsChecked = true;
         }
@@ -70,7 +72,7 @@ namespace PbCore
         private void OnOkClick(object sender, RoutedEventArgs e)
         {
             CommonUseEnum chosen = CommonUseEnum.NONE;
-            foreach (CheckBox check in new CheckBox[] { fontCheck, boldCheck, italicCheck, sizeCheck, colorCheck, shadowCheck })
+            foreach (CheckBox check in new CheckBox[] { fontCheck, boldCheck, italicCheck, sizeCheck, bigFontCheck, colorCheck, edgeCheck, shadowCheck })
             {
                 if (check.IsEnabled && true == check.IsChecked)
                 {

@@ -46,6 +46,8 @@ namespace PbCore
         public Title Clone()
         {
             Title copy = new Title(TitleType, Description, DefaultFont);
+            TitleEx ex = m_TitleEx;
+            copy.m_TitleEx.SetDefaults(ex.DefaultIsBold, ex.DefaultIsItalic, ex.DefaultIsOver, ex.DefaultTextSize, ex.DefaultTextColor, ex.EdgeColor, ex.DefaultShadowColor);
             copy.CopyFrom(this);
             return copy;
         }

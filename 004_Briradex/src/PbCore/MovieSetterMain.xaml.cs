@@ -13,6 +13,7 @@ namespace PbCore
         private const long MSEC_PER_SECOND = 1000;
 
         private bool m_IsAspectOnly16R9;
+        private long m_ShownSeconds;
 
         public MovieSetterMain()
         {
@@ -43,7 +44,8 @@ namespace PbCore
             aspectCombo.IsEnabled = 1 < aspectCombo.Items.Count;
 
             object length = MovieConfigureBasePage.GetValue(MovieConfigureValueOption.MovieLength);
-            lengthBox.Text = (null == length ? 0 : Convert.ToInt64(length) / MSEC_PER_SECOND).ToString(CultureInfo.CurrentCulture);
+            m_ShownSeconds = null == length ? 0 : Convert.ToInt64(length) / MSEC_PER_SECOND;
+            lengthBox.Text = m_ShownSeconds.ToString(CultureInfo.CurrentCulture);
 
             FillEnumChoices(voiceCombo, MovieConfigureBasePage.GetValue(MovieConfigureValueOption.VoiceChoice));
             FillEnumChoices(orderCombo, MovieConfigureBasePage.GetValue(MovieConfigureValueOption.TacticOrder));
@@ -93,7 +95,11 @@ namespace PbCore
             {
                 MovieConfigureBasePage.ChangeValue(this, MovieConfigureValueOption.Aspect, aspectCombo.SelectedItem as string);
             }
-            MovieConfigureBasePage.ChangeValue(this, MovieConfigureValueOption.MovieLength, seconds * MSEC_PER_SECOND);
+            // The box shows whole seconds; an unchanged box keeps the exact length.
+            if (seconds != m_ShownSeconds)
+            {
+                MovieConfigureBasePage.ChangeValue(this, MovieConfigureValueOption.MovieLength, seconds * MSEC_PER_SECOND);
+            }
             if (voiceCombo.IsEnabled)
             {
                 MovieConfigureBasePage.ChangeValue(this, MovieConfigureValueOption.VoiceChoice, voiceCombo.SelectedItem);

@@ -184,31 +184,12 @@ namespace PbCore
         }
 
         /// <summary>
-        /// Length of the audio in milliseconds, 0 when the file is not readable audio.
+        /// Length of the audio in milliseconds as the engine reads it, 0 when it can't.
         /// </summary>
         private static ulong ReadAudioLength(string filePath)
         {
-            if (string.IsNullOrEmpty(filePath) || !File.Exists(filePath))
-            {
-                return 0;
-            }
-            try
-            {
-                using (TagLib.File file = TagLib.File.Create(filePath))
-                {
-                    if (null == file.Properties || 0 == (file.Properties.MediaTypes & TagLib.MediaTypes.Audio))
-                    {
-                        return 0;
-                    }
-                    return (ulong)file.Properties.Duration.TotalMilliseconds;
-                }
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException
-                || e is ArgumentException || e is NotSupportedException
-                || e is TagLib.UnsupportedFormatException || e is TagLib.CorruptFileException)
-            {
-                return 0;
-            }
+            long length = PbFacadeManager.CreateFacade().GetMediaLength(filePath);
+            return 0 < length ? (ulong)length : 0;
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using Poolbar.DataSource.TemplateData;
 
 namespace PbCore
 {
@@ -151,6 +152,11 @@ namespace PbCore
             }
             PbMaterialMgr.RemoveClearMaterial();
             s_CurrentProject = project;
+            // The project's template becomes the current one, which SetTemplate gives it again.
+            if (null != project.TemplateObject)
+            {
+                PbTemplateMgr.SetOldProjectTemplateIndex();
+            }
             MaterialAdvanceCollection tray = PbMaterialMgr.GetMaterialCollection();
             foreach (KeyValuePair<MaterialAdvanceBase, ulong> material in materials)
             {

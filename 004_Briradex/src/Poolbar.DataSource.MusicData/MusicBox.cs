@@ -4,12 +4,14 @@ using System.Windows;
 using System.Windows.Controls;
 using PbCore;
 using Poolbar.DataSource.TemplateData;
+using Sony.PELVOVAN.VMC.FrameUI;
 
 namespace Poolbar.DataSource.MusicData
 {
     /// <summary>
     /// Lets the user choose a track: from the library's music channels (tab 0) or from a folder
-    /// (tab 1). OK writes the choice into the parameters.
+    /// (tab 1). With auto play a selected track plays (its chorus only when that is chosen too).
+    /// OK writes the choice into the parameters; the two play options are written back on close.
     /// </summary>
     public class MusicBox : Window, IMessageBoxParent
     {
@@ -21,6 +23,10 @@ namespace Poolbar.DataSource.MusicData
         private readonly ListBox m_ChannelTracks = new ListBox();
         private readonly ListBox m_FolderTracks = new ListBox();
         private readonly TextBlock m_Folder = new TextBlock();
+        private readonly CheckBox m_AutoPlay = new CheckBox { Content = "_Play a track when it is selected" };
+        private readonly CheckBox m_PlaySabi = new CheckBox { Content = "Play only its _chorus" };
+        private readonly Border m_Host = new Border();
+        private readonly BgmPlayer m_Player;
 
         public MusicBox(MusicBoxInitializeParam param)
         {
@@ -35,6 +41,13 @@ namespace Poolbar.DataSource.MusicData
                 m_Channels.Items.Add(channel.Name);
             }
             m_Channels.SelectionChanged += delegate { ShowChannel(); };
+            m_Player = new BgmPlayer(m_Host);
+            m_ChannelTracks.SelectionChanged += delegate { PlaySelected(m_ChannelTracks); };
+            m_FolderTracks.SelectionChanged += delegate { PlaySelected(m_FolderTracks); };
+            m_AutoPlay.IsChecked = param.IsAutoPlay;
+            m_PlaySabi.IsChecked = param.IsPlaySabi;
+            m_AutoPlay.Unchecked += delegate { m_Player.Stop(); };
+            Closed += OnClosed;
             DockPanel channelPage = new DockPanel();
             DockPanel.SetDock(m_Channels, Dock.Top);
             channelPage.Children.Add(m_Channels);
@@ -51,8 +64,8 @@ namespace Poolbar.DataSource.MusicData
             folderPage.Children.Add(folderBar);
             folderPage.Children.Add(m_FolderTracks);
 
-            m_Tabs.Items.Add(new TabItem { Header = "1", Content = channelPage });
-            m_Tabs.Items.Add(new TabItem { Header = "2", Content = folderPage });
+            m_Tabs.Items.Add(new TabItem { Header = "Music library", Content = channelPage });
+            m_Tabs.Items.Add(new TabItem { Header = "Folder", Content = folderPage });
 
             Button ok = new Button { Content = PbResource.StringLoader.GlobalStringLoader.GetHai(), Width = 80, IsDefault = true };
             ok.Click += delegate { Accept(); };
@@ -60,11 +73,17 @@ namespace Poolbar.DataSource.MusicData
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
             buttons.Children.Add(ok);
             buttons.Children.Add(cancel);
+            StackPanel options = new StackPanel { Margin = new Thickness(0, 6, 0, 6) };
+            options.Children.Add(m_AutoPlay);
+            options.Children.Add(m_PlaySabi);
             DockPanel root = new DockPanel();
             DockPanel.SetDock(buttons, Dock.Bottom);
+            DockPanel.SetDock(options, Dock.Bottom);
             root.Children.Add(buttons);
+            root.Children.Add(options);
             root.Children.Add(m_Tabs);
-            Content = root;
+            m_Host.Child = root;
+            Content = m_Host;
 
             m_Channels.SelectedIndex = param.SelectedChannelNum < m_Channels.Items.Count ? param.SelectedChannelNum : -1;
             ShowFolder(param.PathLocation);
@@ -90,6 +109,23 @@ namespace Poolbar.DataSource.MusicData
                     }
                 }
             }
+        }
+
+        private void PlaySelected(ListBox list)
+        {
+            string file = list.SelectedItem as string;
+            if (true != m_AutoPlay.IsChecked || null == file)
+            {
+                return;
+            }
+            m_Player.Play(file, true == m_PlaySabi.IsChecked ? new FadePlayData(file, PbFacadeManager.CreateFacade().GetMediaLength(file)) : null);
+        }
+
+        private void OnClosed(object sender, System.EventArgs e)
+        {
+            m_Player.Stop();
+            m_Param.IsAutoPlay = true == m_AutoPlay.IsChecked;
+            m_Param.IsPlaySabi = true == m_PlaySabi.IsChecked;
         }
 
         private void BrowseFolder()

@@ -5,7 +5,8 @@ namespace Poolbar.DataSource.PreviewData
     /// <summary>
     /// The events of a preview player: start (once the player is up, with the lengths), play (the
     /// position moved), end (the play reached an end), error and the 3D face-detect state. The
-    /// engine raises them through the raise_* methods.
+    /// engine raises start, play and end through the raise_* methods; the engine stand-in has no
+    /// errors or face tracker to report.
     /// </summary>
     public class PreviewHandler
     {
@@ -18,8 +19,6 @@ namespace Poolbar.DataSource.PreviewData
         public void raise_OnPreviewStart(object sender, IPreviewEventArgs param) { Raise(OnPreviewStart, sender, param); }
         public void raise_OnPreviewPlay(object sender, IPreviewEventArgs param) { Raise(OnPreviewPlay, sender, param); }
         public void raise_OnPreviewEnd(object sender, IPreviewEventArgs param) { Raise(OnPreviewEnd, sender, param); }
-        public void raise_OnPreviewError(object sender, IPreviewEventArgs param) { Raise(OnPreviewError, sender, param); }
-        public void raise_OnPreviewSeefrontFaceDetect(object sender, IPreviewEventArgs param) { Raise(OnPreviewSeefrontFaceDetect, sender, param); }
 
         private static void Raise(EventHandler<IPreviewEventArgs> handler, object sender, IPreviewEventArgs param)
         {

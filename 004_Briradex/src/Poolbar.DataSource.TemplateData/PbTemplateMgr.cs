@@ -16,30 +16,11 @@ namespace Poolbar.DataSource.TemplateData
     public class PbTemplateMgr
     {
         private static readonly object s_Lock = new object();
-        private static string s_LibraryPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates", "Templates.xml");
+        private static readonly string s_LibraryPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates", "Templates.xml");
         private static TemplateAdvanceCollection s_Templates;
         private static List<TemplateCategory> s_Categories;
         private static List<MusicChannel> s_Channels;
         private static Template s_CurrentTemplate;
-
-        /// <summary>
-        /// The catalogue file; setting it drops the library read so far.
-        /// </summary>
-        public static string LibraryPath
-        {
-            get { return s_LibraryPath; }
-            set
-            {
-                lock (s_Lock)
-                {
-                    s_LibraryPath = value;
-                    s_Templates = null;
-                    s_Categories = null;
-                    s_Channels = null;
-                    s_CurrentTemplate = null;
-                }
-            }
-        }
 
         public static int CurrentCategoryIndex { get; private set; }
         public static int CurrentTemplateIndex { get; private set; }
@@ -236,7 +217,7 @@ namespace Poolbar.DataSource.TemplateData
         {
             string categoryId = element.GetAttribute("Id");
             bool is3D = TemplateAdvance.STEREOSCOPIC_3D == element.GetAttribute("Stereoscopic");
-            categories.Add(new TemplateCategory(categoryIndex, categoryId, element.GetAttribute("Name"), is3D));
+            categories.Add(new TemplateCategory(categoryIndex, element.GetAttribute("Name"), is3D));
             int templateIndex = 0;
             foreach (XmlNode node in element.ChildNodes)
             {

@@ -5,16 +5,14 @@ namespace Poolbar.DataSource.TemplateData
     /// </summary>
     public class TemplateCategory
     {
-        internal TemplateCategory(int index, string id, string name, bool is3D)
+        internal TemplateCategory(int index, string name, bool is3D)
         {
             Index = index;
-            Id = id;
             Name = name;
             Is3D = is3D;
         }
 
         public int Index { get; private set; }
-        public string Id { get; private set; }
         public string Name { get; private set; }
         public bool Is3D { get; private set; }
     }

@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Media.Imaging;
 using Poolbar.DataSource.RenderData;
 using Poolbar.EngineFacade;
@@ -14,11 +13,6 @@ namespace Qualeno.EngineFacade
     {
         private const int THUMBNAIL_WIDTH = 160;
         private const int THUMBNAIL_HEIGHT = 120;
-
-        /// <summary>
-        /// Raised by ObtainImage with the engine material and its picture.
-        /// </summary>
-        public static event Action<object, BitmapSource> ImageObtained;
 
         /// <summary>
         /// A render of the timeline (an IEngineTimeline); settings are set on it before it starts.
@@ -61,16 +55,15 @@ namespace Qualeno.EngineFacade
         }
 
         /// <summary>
-        /// Reads the picture of an engine material (a Qualeno IMaterial) and hands it to
-        /// ImageObtained. frame is the movie frame wanted; a still has only one.
+        /// Reads the picture of an engine material (a tray's material) and shows it with the
+        /// material (its ImageSource). frame is the movie frame wanted; a still has only one.
         /// </summary>
         public void ObtainImage(object material, int frame)
         {
-            Qualeno.DataSource.ProjectData.IMaterial engineMaterial = material as Qualeno.DataSource.ProjectData.IMaterial;
-            Action<object, BitmapSource> handler = ImageObtained;
-            if (null != engineMaterial && null != handler)
+            PbCore.MaterialAdvanceBase engineMaterial = material as PbCore.MaterialAdvanceBase;
+            if (null != engineMaterial)
             {
-                handler(material, MediaInfo.GetThumbnail(engineMaterial.Filename, THUMBNAIL_WIDTH, THUMBNAIL_HEIGHT));
+                engineMaterial.ImageSource = MediaInfo.GetThumbnail(engineMaterial.Filename, THUMBNAIL_WIDTH, THUMBNAIL_HEIGHT);
             }
         }
     }

@@ -14,7 +14,7 @@ using Poolbar.DataSource.RenderData;
 using Poolbar.DataSource.TemplateData;
 using Poolbar.EngineFacade;
 using Poolbar.HelperFacade;
-using PreviewMgr = PbCore.PbPreviewMgr;
+using PreviewMgr = Poolbar.Timeline.PreviewMgr;
 using PbApplication;
 using Briradex.PoolBar.FrameUI.DataModule.Project;
 using m_GlobalVideoStandardMgr = Poolbar.Timeline.UIMgr.GlobalVideoStandardMgr;

@@ -679,7 +679,7 @@ namespace Briradex.PoolBar.Area.Material
             {
                 System.Collections.ArrayList Items = new ArrayList();
                 Items.Add(changeButtonBase.Tag);
-                if (changeButtonBase.ChangeStatus == ChangeStatus.Normal)//Extend
+                if (changeButtonBase.ChangeStatus == ChangeStatus.Close)//Extend
                 {
                     ExtendMore(Items);
                 }

@@ -1,3 +1,4 @@
+using System;
 using PbCore;
 
 namespace Briradex.PoolBar.Area.Preview
@@ -9,4 +10,11 @@ namespace Briradex.PoolBar.Area.Preview
         object sender,
         FontSettingEvevtArgs e
         );
+
+    /// <summary>
+    /// Arguments of a font setting event; it carries nothing beyond the event itself.
+    /// </summary>
+    public class FontSettingEvevtArgs : EventArgs
+    {
+    }
 }

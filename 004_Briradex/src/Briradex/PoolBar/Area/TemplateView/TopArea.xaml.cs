@@ -45,7 +45,15 @@ namespace Briradex.PoolBar.Area.TemplateView
                 Window window = Window.GetWindow(this);
                 m_Help.CallerHwnd = null == window ? IntPtr.Zero : WindowHandleGetter.GetWindowHandle(window);
                 m_Help.ContextID = HTMLHelpContextID;
-                m_Help.Show();
+                try
+                {
+                    m_Help.Show();
+                }
+                catch (Exception ex)
+                {
+                    // As the main window's help: a missing help file is logged.
+                    SimpleLog.LogError(ex.Message);
+                }
             }
         }
     }

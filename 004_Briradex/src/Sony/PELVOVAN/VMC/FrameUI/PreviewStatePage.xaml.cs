@@ -314,6 +314,11 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             }
             PbExportManager.CurrentExportType = type;
             PbExportManager.Initialize();
+            // A taken export file name gets the first free "name(n)"; an unusable one stops here.
+            if (ExportOptionType.EotExportFile == type && !PbExportManager.IsFilePathValid(PbExportManager.FilePath))
+            {
+                return;
+            }
             PbExportManager.Export(Application.Current.MainWindow);
             // A quit command that stopped the export ends the program once the export is over.
             if (PbProjectMgr.IsExecuteQuitCommand)

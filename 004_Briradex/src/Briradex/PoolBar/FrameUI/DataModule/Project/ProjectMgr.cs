@@ -31,11 +31,6 @@ namespace Briradex.PoolBar.FrameUI.DataModule.Project
             m_HistoryFilePath = historyFilePath;
         }
 
-        public string HistoryFilePath
-        {
-            get { return m_HistoryFilePath; }
-        }
-
         /// <summary>
         /// Records a saved project: its entry is made new (an older entry of the same file goes).
         /// </summary>

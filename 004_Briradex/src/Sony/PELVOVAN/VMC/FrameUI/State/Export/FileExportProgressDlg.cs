@@ -71,8 +71,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI.State.Export
 
         private void On_ExportSucceed(object sender, EventArgs e)
         {
-            // Same switch to the finished page as the timer path; the button becomes the default
-            // close action.
+            // Switches to the finished page; the button becomes the default close action.
             m_bIsProgressPageShow = false;
             m_FileExportFinishedPage = new FileExportFinishedPage();
             fraExport.Navigate(m_FileExportFinishedPage);
