@@ -421,11 +421,12 @@ namespace Briradex.PoolBar.State
         /// <param name="nextState"></param>
         public static void SetState(AppState nextState)
         {
-            // States not listed in the switch, such as asMakeTimeline, asUpdateTemplate and
-            // asUpdateBGM, fall back to Begin, the same as asLoadProject.
+            // States not listed in the switch fall back to Begin, the same as asLoadProject. The
+            // Preview stage makes the timeline when it has none.
             Sony.PELVOVAN.VMC.FrameUI.StateEnum toState = Sony.PELVOVAN.VMC.FrameUI.StateEnum.Begin;
             switch(nextState)
             {
+                case AppState.asMakeTimeline:
                 case AppState.asPreview:
                     toState = Sony.PELVOVAN.VMC.FrameUI.StateEnum.Preview;
                     break;
@@ -436,9 +437,11 @@ namespace Briradex.PoolBar.State
                     toState = Sony.PELVOVAN.VMC.FrameUI.StateEnum.Material;
                     break;
                 case AppState.asSelectBGM:
+                case AppState.asUpdateBGM:
                     toState = Sony.PELVOVAN.VMC.FrameUI.StateEnum.BGM;
                     break;
                 case AppState.asSelectTemplate:
+                case AppState.asUpdateTemplate:
                     toState = Sony.PELVOVAN.VMC.FrameUI.StateEnum.Template;
                     break;
             }
