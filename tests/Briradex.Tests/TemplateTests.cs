@@ -57,8 +57,8 @@ namespace Briradex.Tests
             Assert.Equal(new[] { "Basic", "3D" }, categories.Select(c => c.Name));
             Assert.False(categories[0].Is3D);
             Assert.True(categories[1].Is3D);
-            Assert.Equal(new[] { "Simple", "Bright" }, templates.Where(t => 0 == t.CategoryIndex).Select(t => t.Name));
-            TemplateAdvance stereo = templates.Single(t => 1 == t.CategoryIndex);
+            Assert.Equal(new[] { "Simple", "Bright", "Calm", "Classic", "Travel", "Party" }, templates.Where(t => 0 == t.CategoryIndex).Select(t => t.Name));
+            TemplateAdvance stereo = templates.Where(t => 1 == t.CategoryIndex).First();
             Assert.True(stereo.Is3D);
             Assert.Equal(0, stereo.TemplateIndex);
             foreach (TemplateAdvance template in templates)

@@ -1,7 +1,10 @@
-// The template list: a list that scrolls so the selected template is always in view.
+// The template list: a row of templates in a paging VmcScrollViewer (the template area looks it up
+// to page by category) that scrolls so the selected template is always in view.
 using System;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Briradex.PoolBar.FrameUI.CustomControls;
 
 namespace PbControls
 {
@@ -11,6 +14,20 @@ namespace PbControls
         /// A double click on a template of the list.
         /// </summary>
         public event EventHandler ListViewDoubleClick;
+
+        public TemplateListView()
+        {
+            FrameworkElementFactory viewer = new FrameworkElementFactory(typeof(VmcScrollViewer));
+            viewer.SetValue(ScrollViewer.HorizontalScrollBarVisibilityProperty, ScrollBarVisibility.Auto);
+            viewer.SetValue(ScrollViewer.VerticalScrollBarVisibilityProperty, ScrollBarVisibility.Disabled);
+            viewer.AppendChild(new FrameworkElementFactory(typeof(ItemsPresenter)));
+            ControlTemplate template = new ControlTemplate(typeof(TemplateListView));
+            template.VisualTree = viewer;
+            Template = template;
+            FrameworkElementFactory panel = new FrameworkElementFactory(typeof(StackPanel));
+            panel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            ItemsPanel = new ItemsPanelTemplate(panel);
+        }
 
         protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
         {

@@ -102,6 +102,8 @@ namespace PbCore
             {
                 PbMaterialMgr.GetMaterialCollection().Add(material);
                 AttachImageTaskCommand attachImage = new AttachImageTaskCommand();
+                // Ahead of the folder view's pictures still waiting, so the tray shows its own first.
+                attachImage.Priority = TaskPriority.Medium;
                 attachImage.AttachImageMaterialList.Add(material);
                 attachImage.TaskWorking += OnThumbnailMade;
                 ThreadTaskManager.Instance.AddCommand(attachImage);

@@ -110,9 +110,13 @@ namespace PbCore
             }
         }
 
+        /// <summary>
+        /// At the end the file stays open at its start, so MusicPlay plays it again.
+        /// </summary>
         private void OnMediaEnded(object sender, EventArgs e)
         {
-            Stop();
+            m_Timer.Stop();
+            m_Player.Stop();
         }
 
         private void OnTick(object sender, EventArgs e)

@@ -151,13 +151,13 @@ namespace PbCore
         public static string VCExporterPath { get { return GetString("VCExporterPath", string.Empty); } set { SetString("VCExporterPath", value); } }
         public static string VCExporterVersion { get { return GetString("VCExporterVersion", string.Empty); } set { SetString("VCExporterVersion", value); } }
 
-        // ---- Folders. The project folder ends with a separator: callers append file names to it.
+        // ---- Folders. The project folder has no closing separator: callers put one before the file name.
         public static string ProjectFolder
         {
             get
             {
                 string folder = GetFolder("ProjectFolder", Environment.SpecialFolder.MyDocuments, "Briradex Projects");
-                return folder.EndsWith(Path.DirectorySeparatorChar.ToString()) ? folder : folder + Path.DirectorySeparatorChar;
+                return Path.TrimEndingDirectorySeparator(folder);
             }
             set { SetString("ProjectFolder", value); }
         }

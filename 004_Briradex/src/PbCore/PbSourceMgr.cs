@@ -222,12 +222,20 @@ namespace PbCore
         }
 
         /// <summary>
-        /// A picture of the material at most width x height; its StrongImage is null when it
-        /// cannot be read.
+        /// A picture of the material at most width x height, turned as the material is turned; its
+        /// StrongImage is null when it cannot be read.
         /// </summary>
         public static void GetStillImage(object material, uint width, uint height, out IThumbnailImage image)
         {
-            image = new StillImage(ReadPicture(MaterialFile(material), width, height));
+            ImageSource picture = ReadPicture(MaterialFile(material), width, height);
+            IMaterialAdvanceBase turned = material as IMaterialAdvanceBase;
+            if (picture is BitmapSource && null != turned && StillOrientationEnum.Landscape != turned.Orientation)
+            {
+                TransformedBitmap bitmap = new TransformedBitmap((BitmapSource)picture, new RotateTransform(90 * (int)turned.Orientation));
+                bitmap.Freeze();
+                picture = bitmap;
+            }
+            image = new StillImage(picture);
         }
 
         private static void Fill(MovieTimeline timeline)

@@ -43,6 +43,8 @@ namespace Briradex.PoolBar.Area.Edit
             MaterialListBox.SelectionChanged += OnEditSelectionChanged;
             MaterialAdded += OnMaterialAdded;
             Unloaded += delegate { HookEditBox(false); };
+            // The flick box re-adds its pages when it is resized: the edit box is hooked again.
+            Loaded += delegate { HookEditBox(null != m_PreviewArea); };
         }
 
         public new SourceAdvanceCollection SourceCollection

@@ -33,6 +33,11 @@ namespace Briradex.PoolBar.Area.Material
 
         private void DoFadeOutGrid()
         {
+            // The overlay closes once; a second Close (a double click) while it fades is ignored.
+            if (null != m_MaterialAreaFadeOutAnimation)
+            {
+                return;
+            }
             DoubleAnimation opacityAnimation = new DoubleAnimation();
             opacityAnimation.Duration = new Duration(TimeSpan.FromMilliseconds(500));
             opacityAnimation.To = 0.0;
@@ -53,6 +58,7 @@ namespace Briradex.PoolBar.Area.Material
             // Detaches the handler so it fires only once for this storyboard.
             m_MaterialAreaFadeOutAnimation.Completed -= new EventHandler(m_MaterialAreaFadeOutAnimation_Completed);
             Sony.PELVOVAN.VMC.FrameUI.MainFrame.materialPreviewGrid.Children.Clear();
+            FolderArea.FolderView.OnLeaving();
             // Throws if no one subscribed to the close event.
             CloseAddDlgEvent();
         }

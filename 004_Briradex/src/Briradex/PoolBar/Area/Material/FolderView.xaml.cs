@@ -2594,6 +2594,8 @@ namespace Briradex.PoolBar.Area.Material
                 if (arg != null && arg.Material != null)
                 {
                     arg.Material.ThumbnailImage = arg.ImageSource;
+                    // Kept by path, so a container scrolled away and back gets its picture again.
+                    PbMaterialMgr.GetFileThumbnails()[arg.Material.Filename] = arg.Material.ImageSource;
                     arg.Material.ReleaseFacadeMaterial();
                 }
             }

@@ -2143,6 +2143,9 @@ namespace Briradex.QualeNo.Area.Material
         void OnCloseAddDlgEvent()
         {
             closeEvent();
+            // The tray's shortcuts, removed while the dialog was open, come back.
+            this.Unregistshortkey(null, null);
+            this.OnIsShortKeyabledChanged();
             if (m_AddMaterialDlg != null)
             {
                 this.m_AddMaterialDlg.CloseAddDlgEvent -= OnCloseAddDlgEvent;

@@ -3000,7 +3000,9 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             PbCore.SimpleLog.LogNormal("OnEnter");
             this.creatmoviebtn.Focus();
             // The description tooltip is removed when no trimming is applied, since the full text
-            // is then already visible.
+            // is then already visible. The page may not have been laid out yet, so the button's
+            // template is applied first.
+            selectedtemplate.ApplyTemplate();
             TextBlock template_textblock = selectedtemplate.Template.FindName("templatedescription", selectedtemplate) as TextBlock;
             if (template_textblock.TextTrimming == TextTrimming.None)
             {

@@ -213,9 +213,9 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 touchAppResDict.Source = touchAppXaml;
                 Resources.MergedDictionaries.Add(touchAppResDict);
 
-                // The path is relative, so XmlReader resolves it against the current working
-                // directory, not the executable's folder.
-                ResourceDictionary animationRes = (ResourceDictionary)XamlReader.Load(XmlReader.Create("FrameUI/Animation/Animations.xml"));
+                // Read from the program's folder, whatever the working directory (a file opened
+                // from Explorer starts the program in that file's folder).
+                ResourceDictionary animationRes = (ResourceDictionary)XamlReader.Load(XmlReader.Create(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FrameUI/Animation/Animations.xml")));
                 this.Resources.MergedDictionaries.Add(animationRes);
 
                 logFunc.LogNormal("MergedDictionaries of TouchCentric style");
