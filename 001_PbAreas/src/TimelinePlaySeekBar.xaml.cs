@@ -240,7 +240,7 @@ namespace PbAreas
             }
 
             //先得到总的长度
-            foreach (SourceAdvance sa in this.m_SACollection)
+            foreach (var sa in this.m_SACollection)
             {
                 totalTimelineLength += sa.Duration;
             }
@@ -253,7 +253,7 @@ namespace PbAreas
             }
 
             // 重新计算在listbox中素材的长度
-            foreach (SourceAdvance sa in this.m_SACollection)
+            foreach (var sa in this.m_SACollection)
             {
                 // Durations are overwritten in place with pixel widths, so 10 and 30 in a 200-wide
                 // list become 50 and 150. The next resize then sums to the old width and rescales

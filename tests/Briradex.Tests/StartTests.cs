@@ -190,6 +190,24 @@ namespace Briradex.Tests
             }
         }
 
+        [Fact]
+        public void MvcLicence_NoSettingGivesMvcExportWithoutIt()
+        {
+            int oldType = PBEnvironment.HDType;
+            try
+            {
+                Assert.False(PbProjectMgr.IsHaveMVCLisence);
+                PBEnvironment.HDType = 2;
+                Assert.Equal(VALUEMEANING.HDTYPEAVCHD, PBEnvironment.HDType);
+                PBEnvironment.HDType = VALUEMEANING.HDTYPEHDV;
+                Assert.Equal(VALUEMEANING.HDTYPEHDV, PBEnvironment.HDType);
+            }
+            finally
+            {
+                PBEnvironment.HDType = oldType;
+            }
+        }
+
         private class CountingChecker : IAppChecker
         {
             public int Runs;

@@ -28,7 +28,7 @@ namespace PbApplication
                 return false;
             }
 
-            // Dots are stripped and the digits read as one number, so "1.46.00.0000" gives
+            // Dots are stripped and the digits read as one number, so "1.46.0.0000" gives
             // 146000000; components of differing widths compare by concatenated digits, not per
             // part.
             string newVersion = versionStr.Replace(".", "");

@@ -84,13 +84,11 @@ namespace PbControls
                 return;
             }
             FacadeException error;
-            MaterialAdvanceCollection materials = PbMaterialMgr.GetIexploreMaterialCollection();
-            int count = materials.Count;
-            PbMaterialMgr.AddIexploreMaterial(m_Files.Dequeue(), out error);
+            MaterialAdvanceBase material = PbMaterialMgr.AddIexploreMaterial(m_Files.Dequeue(), out error);
             Briradex.PoolBar.Area.Material.FolderView folderView = m_Owner as Briradex.PoolBar.Area.Material.FolderView;
-            if (materials.Count > count && null != folderView)
+            if (null != material && null != folderView)
             {
-                folderView.LoadThumbnail(materials[count]);
+                folderView.LoadThumbnail(material);
             }
             m_Done++;
             Taskbar.Instance.SetProgressValue(m_ProgressWindowHandle, m_Done, m_Total);

@@ -13,6 +13,13 @@ namespace PbCore
     {
         private static readonly string[] MATERIAL_FORMATS = { typeof(StillPicture).FullName, typeof(Animation).FullName };
 
+        // A drag asks again at every move over a tray (the same data each time): its folders are
+        // searched once per drag.
+        private static WeakReference s_LastData = new WeakReference(null);
+        private static DirectoryLevel s_LastLevel;
+        private static MaterialArrayList s_LastFiles;
+
+        private readonly IDataObject m_Data;
         private readonly string[] m_DroppedPaths;
         private readonly IList m_Materials;
         private MaterialArrayList m_Files;
@@ -20,6 +27,7 @@ namespace PbCore
 
         public DragDropFileCollector(IDataObject data)
         {
+            m_Data = data;
             if (null == data)
             {
                 return;
@@ -118,15 +126,24 @@ namespace PbCore
             }
             else if (null != m_DroppedPaths)
             {
-                FileFinder finder = new FileFinder();
-                finder.FoundFile(m_DroppedPaths, 0 != PBEnvironment.CracbTrayReg ? DirectoryLevel.Current : DirectoryLevel.Single);
-                foreach (string file in finder.MaterialList)
+                DirectoryLevel level = 0 != PBEnvironment.CracbTrayReg ? DirectoryLevel.Current : DirectoryLevel.Single;
+                if (!ReferenceEquals(s_LastData.Target, m_Data) || level != s_LastLevel)
                 {
-                    if (FileChecker.IsOfType(file, FileType.SupportFile))
+                    FileFinder finder = new FileFinder();
+                    finder.FoundFile(m_DroppedPaths, level);
+                    MaterialArrayList found = new MaterialArrayList();
+                    foreach (string file in finder.MaterialList)
                     {
-                        m_Files.Add(file);
+                        if (FileChecker.IsOfType(file, FileType.SupportFile))
+                        {
+                            found.Add(file);
+                        }
                     }
+                    s_LastData = new WeakReference(m_Data);
+                    s_LastLevel = level;
+                    s_LastFiles = found;
                 }
+                m_Files.AddRange(s_LastFiles);
             }
             return m_Files;
         }

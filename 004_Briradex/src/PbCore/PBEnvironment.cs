@@ -205,7 +205,20 @@ namespace PbCore
 
         // ---- Export options (values from VALUEMEANING).
         public static int UseFor { get { return GetInt("UseFor", VALUEMEANING.RESOLUTIONTYPEHD); } set { SetString("UseFor", value.ToString(CultureInfo.InvariantCulture)); } }
-        public static int HDType { get { return GetInt("HDType", VALUEMEANING.HDTYPEAVCHD); } set { SetString("HDType", value.ToString(CultureInfo.InvariantCulture)); } }
+        /// <summary>
+        /// An HD type other than AVCHD and HDV is MVC 3D, which needs its licence: without it the HD
+        /// export stays AVCHD, whatever the settings file holds.
+        /// </summary>
+        public static int HDType
+        {
+            get
+            {
+                int type = GetInt("HDType", VALUEMEANING.HDTYPEAVCHD);
+                bool isMVC = VALUEMEANING.HDTYPEAVCHD != type && VALUEMEANING.HDTYPEHDV != type;
+                return isMVC && !PbProjectMgr.IsHaveMVCLisence ? VALUEMEANING.HDTYPEAVCHD : type;
+            }
+            set { SetString("HDType", value.ToString(CultureInfo.InvariantCulture)); }
+        }
         public static int AVCHDQuality { get { return GetInt("AVCHDQuality", VALUEMEANING.AVCHDQUANLITYAVCHD555); } set { SetString("AVCHDQuality", value.ToString(CultureInfo.InvariantCulture)); } }
         public static int MPEG2Quality { get { return GetInt("MPEG2Quality", VALUEMEANING.MPEG2HD); } set { SetString("MPEG2Quality", value.ToString(CultureInfo.InvariantCulture)); } }
         public static int MP4Quality { get { return GetInt("MP4Quality", VALUEMEANING.MP4QUALITYAVCPF30); } set { SetString("MP4Quality", value.ToString(CultureInfo.InvariantCulture)); } }

@@ -7,7 +7,8 @@ namespace PbCore
 {
     /// <summary>
     /// Shows the play controls of the full-screen preview while the mouse moves over the window
-    /// and hides them once it has rested MOUSE_INTERVAL_TIME ms. Stop keeps them shown (the
+    /// and hides them once it has rested MOUSE_INTERVAL_TIME ms; ShowPlayArea comes only when they
+    /// were hidden (the window's show animation starts from nothing). Stop keeps them shown (the
     /// pointer is over them or a menu), Start lets them hide again. SeefrontFaceDetectDelegate
     /// carries the face tracker's reports (is the viewer's face where the 3D panel can follow it).
     /// </summary>
@@ -21,6 +22,7 @@ namespace PbCore
         private readonly Window m_Window;
         private readonly DispatcherTimer m_HideTimer;
         private bool m_IsStarted = true;
+        private bool m_IsShown = true;
         private Point m_LastPosition = new Point(double.NaN, double.NaN);
 
         public event RoutedEventHandler ShowPlayArea;
@@ -51,7 +53,11 @@ namespace PbCore
 
         public void ShowPlayControlArea()
         {
-            Raise(ShowPlayArea);
+            if (!m_IsShown)
+            {
+                m_IsShown = true;
+                Raise(ShowPlayArea);
+            }
             if (m_IsStarted)
             {
                 m_HideTimer.Stop();
@@ -82,6 +88,7 @@ namespace PbCore
         private void OnHideTimerTick(object sender, EventArgs e)
         {
             m_HideTimer.Stop();
+            m_IsShown = false;
             Raise(HidePlayArea);
         }
 

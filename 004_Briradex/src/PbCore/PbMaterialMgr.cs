@@ -30,6 +30,7 @@ namespace PbCore
         private static readonly MaterialAdvanceCollection s_IexploreMaterials = new MaterialAdvanceCollection();
         private static readonly List<MaterialAdvanceBase> s_PriorityOrder = new List<MaterialAdvanceBase>();
         private static readonly Random s_Random = new Random();
+        private static bool s_IexploreByTakenDate;
         private static ItemsControl s_BindingItemsControl;
         private static IMaterialAdvanceBase s_CurrentPlayMaterial;
         private static event ExtendIntervalChangedEventHandler s_ExtendIntervalChanged;
@@ -84,15 +85,60 @@ namespace PbCore
         }
 
         /// <summary>
-        /// Adds the material of a file to the folder view's pool.
+        /// Adds the material of a file to the folder view's pool, in the pool's order; gives it
+        /// (null when the file gave none).
         /// </summary>
-        public static void AddIexploreMaterial(string filePath, out FacadeException error)
+        public static MaterialAdvanceBase AddIexploreMaterial(string filePath, out FacadeException error)
         {
             MaterialAdvanceBase material = AddMaterial(filePath, out error);
             if (null != material)
             {
-                s_IexploreMaterials.Add(material);
+                int place = s_IexploreMaterials.Count;
+                while (0 < place && 0 < CompareInIexplore(s_IexploreMaterials[place - 1], material))
+                {
+                    place--;
+                }
+                s_IexploreMaterials.Insert(place, material);
             }
+            return material;
+        }
+
+        /// <summary>
+        /// Orders the folder view's pool by file name, or by the date taken (then by name); the
+        /// steps of an expanded video stay after it. Materials added later keep the order.
+        /// </summary>
+        public static void SortIexploreMaterials(bool byTakenDate)
+        {
+            s_IexploreByTakenDate = byTakenDate;
+            List<MaterialAdvanceBase> order = new List<MaterialAdvanceBase>(s_IexploreMaterials);
+            order.Sort(CompareInIexplore);
+            for (int i = 0; i < order.Count; i++)
+            {
+                int at = s_IexploreMaterials.IndexOf(order[i]);
+                if (at != i)
+                {
+                    s_IexploreMaterials.Move(at, i);
+                }
+            }
+        }
+
+        private static int CompareInIexplore(MaterialAdvanceBase x, MaterialAdvanceBase y)
+        {
+            Animation videoX = x as Animation;
+            Animation videoY = y as Animation;
+            MaterialAdvanceBase headerX = null == videoX ? x : (MaterialAdvanceBase)videoX.Header;
+            MaterialAdvanceBase headerY = null == videoY ? y : (MaterialAdvanceBase)videoY.Header;
+            int result = s_IexploreByTakenDate ? ShootingDate(headerX).CompareTo(ShootingDate(headerY)) : 0;
+            if (0 == result)
+            {
+                // As the folder's files are listed (ArrayList.Sort).
+                result = string.Compare(headerX.Filename, headerY.Filename, StringComparison.CurrentCulture);
+            }
+            if (0 == result)
+            {
+                result = (null == videoX ? 0 : videoX.StartPoint).CompareTo(null == videoY ? 0 : videoY.StartPoint);
+            }
+            return result;
         }
 
         public static void ClearIexploreMaterial()

@@ -52,6 +52,11 @@ namespace PbCore
             return result;
         }
 
+        public static void ShowMaterialMissing(IMessageBoxParent parent)
+        {
+            Show(parent, "Some materials of the project cannot be found. They may have been moved or deleted, and are left out.", MessageBoxButton.OK, MessageBoxImage.Warning);
+        }
+
         public static void ShowMaterialBeyondInfo(IMessageBoxParent parent)
         {
             Show(parent, "Some materials were not added because the project has reached its maximum number of materials.", MessageBoxButton.OK, MessageBoxImage.Information);

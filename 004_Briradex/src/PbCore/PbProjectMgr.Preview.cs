@@ -52,11 +52,12 @@ namespace PbCore
         public static bool IsPreview2D3DModeChanging { get; set; }
 
         /// <summary>
-        /// A 3D template makes a 3D movie, which the 3D player can play.
+        /// A 3D template makes a 3D movie, which the 3D player can play on a connected 3D display
+        /// (without one the full screen preview plays in 2D, with its play controls).
         /// </summary>
         public static bool IsCan3DPlayer
         {
-            get { return IsCurrent3DTemplate; }
+            get { return IsCurrent3DTemplate && Is3DDeviceReadyForUse; }
         }
 
         public static void BindPlayWindow(Border border)

@@ -115,6 +115,7 @@ namespace PbCore
         /// </summary>
         public static void CreateProject()
         {
+            RestoreFileReadOnly(s_CurrentProject.Filename);
             s_CurrentProject = new PbProject();
             s_IsChanged = false;
             IsTempProject = false;
@@ -148,6 +149,8 @@ namespace PbCore
             int missing;
             if (string.IsNullOrEmpty(path) || !ProjectFile.Load(path, out project, out materials, out missing))
             {
+                // The file that failed keeps the read-only bit the loading cleared.
+                RestoreFileReadOnly(path);
                 return false;
             }
             PbMaterialMgr.RemoveClearMaterial();
@@ -190,18 +193,40 @@ namespace PbCore
             }
             if (!isSaveCopy)
             {
-                // The read-only state belonged to the file loaded; a file saved under a new name
-                // is writable.
+                // The read-only state belonged to the file loaded, which gets it back; a file saved
+                // under a new name is writable.
                 string oldFile = s_CurrentProject.Filename;
                 if (0 < oldFile.Length && !string.Equals(Path.GetFullPath(path), Path.GetFullPath(oldFile), StringComparison.OrdinalIgnoreCase))
                 {
-                    IsProjectFileReadOnly = false;
+                    RestoreFileReadOnly(oldFile);
                 }
                 s_CurrentProject.Filename = path;
                 IsTempProject = false;
                 s_IsChanged = false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Gives the project file back the read-only bit that loading cleared (IsProjectFileReadOnly),
+        /// before another project takes its place.
+        /// </summary>
+        public static void RestoreFileReadOnly(string file)
+        {
+            if (IsProjectFileReadOnly && File.Exists(file))
+            {
+                try
+                {
+                    new FileInfo(file).IsReadOnly = true;
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+            }
+            IsProjectFileReadOnly = false;
         }
 
         #region load events

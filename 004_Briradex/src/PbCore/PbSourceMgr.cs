@@ -179,9 +179,13 @@ namespace PbCore
                 Source first = order[from];
                 order[from] = order[to];
                 order[to] = first;
-                SourceAdvance item = scenes[from];
-                scenes[from] = scenes[to];
-                scenes[to] = item;
+                // Two moves, not replaces: the story board keeps its items (and the selection).
+                scenes.Move(from, to);
+                int back = from < to ? to - 1 : to + 1;
+                if (back != from)
+                {
+                    scenes.Move(back, from);
+                }
             }
             else
             {

@@ -137,7 +137,7 @@ namespace PbCore
             }
 
             project = new PbProject();
-            project.Filename = path;
+            project.Filename = Path.GetFullPath(path);
             XmlElement settings = root["Settings"];
             if (null != settings)
             {
@@ -173,7 +173,14 @@ namespace PbCore
             XmlElement timeline = root[MovieTimeline.ELEMENT_NAME];
             if (null != timeline)
             {
-                project.TimelineObject = MovieTimeline.FromXml(timeline);
+                try
+                {
+                    project.TimelineObject = MovieTimeline.FromXml(timeline);
+                }
+                catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException)
+                {
+                    // A timeline that cannot be read is made again from the materials.
+                }
             }
             return true;
         }

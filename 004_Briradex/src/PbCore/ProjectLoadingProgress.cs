@@ -1,5 +1,6 @@
 // The modal window shown while a project file (PbProjectMgr.NewProjectFilePathToLoad) is loaded.
-// Once shown it loads the file, tells of music the project names but that is missing, and closes;
+// Once shown it loads the file, tells of materials and music the project names but that are
+// missing (the rest of the project stays), and closes;
 // the caller then reads how the load went. Closing it before the load has run cancels the load.
 using System;
 using System.Windows;
@@ -59,6 +60,7 @@ namespace PbCore
             {
                 m_IsLoadStarted = true;
                 LoadProjectCancel = true;
+                PbProjectMgr.RestoreFileReadOnly(PbProjectMgr.NewProjectFilePathToLoad);
             }
         }
 
@@ -84,6 +86,11 @@ namespace PbCore
             int materialNum = LoadProjectSucess ? PbMaterialMgr.GetMaterialNum() : 0;
             IsLoadProjectMaterialNoEmpty = 0 < materialNum;
             IsEmptyProject = 0 == materialNum;
+            if (LoadProjectSucess && PbProjectMgr.IsLoadMissMaterialMusic)
+            {
+                PbMessageBox.ShowMaterialMissing(this);
+                LoadProjectMsgShowed = true;
+            }
             if (LoadProjectSucess && PbProjectMgr.IsLoadProjectMissAudio)
             {
                 PbMessageBox.ShowBackMusicMissing(this);

@@ -1,6 +1,6 @@
 // Wait cursors by key: a page registers its window under a key and the areas inside it switch the
 // wait cursor through the key. A key with no registered window gets a hook that sets the wait
-// cursor for the whole program.
+// cursor on the main window (for the whole program while there is none).
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -87,10 +87,13 @@ namespace PbCore
                 return;
             }
             Cursor cursor = isWait ? Cursors.Wait : null;
-            if (null != m_window)
+            // A key with no window of its own waits on the main window, so a dialog opened over it
+            // (the scene adjust) keeps the normal cursor.
+            Window window = (null != m_window) ? m_window : Application.Current.MainWindow;
+            if (null != window)
             {
-                m_window.Cursor = cursor;
-                m_window.ForceCursor = isWait;
+                window.Cursor = cursor;
+                window.ForceCursor = isWait;
             }
             else
             {

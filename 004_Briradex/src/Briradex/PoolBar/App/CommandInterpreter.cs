@@ -477,10 +477,9 @@ namespace Briradex.PoolBar.App
             if (0 < materials.Count)
             {
                 MainFrame mf = Application.Current.MainWindow as MainFrame;
-                // Materials are added only when the main frame started in the material state
-                // (a frame made just now adds them once it has loaded). Otherwise the collected
-                // list is dropped.
-                if (mf != null && mf.StartState == StateEnum.Material && mf.StateMgr != null)
+                // The main frame's material stage adds them (a frame made just now adds them
+                // once it has loaded).
+                if (mf != null && mf.StateMgr != null)
                 {
                     mf.StateMgr.RaiseAddMaterialCommand(materials);
                 }

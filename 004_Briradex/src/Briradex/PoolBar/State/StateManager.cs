@@ -415,6 +415,23 @@ namespace Briradex.PoolBar.State
         }
 
         /// <summary>
+        /// Follows the stage the MainFrame shows, so the command line sees it as its state: the
+        /// project list counts as the start (asUnknown), the editor as the preview.
+        /// </summary>
+        public static void FollowFrameState(Sony.PELVOVAN.VMC.FrameUI.StateEnum state)
+        {
+            switch (state)
+            {
+                case Sony.PELVOVAN.VMC.FrameUI.StateEnum.Material: currentState = AppState.asMaterial; break;
+                case Sony.PELVOVAN.VMC.FrameUI.StateEnum.Template: currentState = AppState.asSelectTemplate; break;
+                case Sony.PELVOVAN.VMC.FrameUI.StateEnum.BGM: currentState = AppState.asSelectBGM; break;
+                case Sony.PELVOVAN.VMC.FrameUI.StateEnum.Preview:
+                case Sony.PELVOVAN.VMC.FrameUI.StateEnum.Edit: currentState = AppState.asPreview; break;
+                default: currentState = AppState.asUnknown; break;
+            }
+        }
+
+        /// <summary>
         /// 作成状態を変更する
         /// MainFrame へ遷移する
         /// </summary>

@@ -50,7 +50,12 @@ namespace Briradex.PoolBar.Area.Edit
         public new SourceAdvanceCollection SourceCollection
         {
             get { return base.SourceCollection; }
-            set { MaterialListBox.ItemsSource = value; }
+            set
+            {
+                MaterialListBox.ItemsSource = value;
+                // The scenes of a timeline made since the story board was built get their pictures.
+                PbSourceMgr.AttachImage(0, null == value ? 0 : value.Count, MaterialListBox);
+            }
         }
 
         public EditorStatus editorStatus
@@ -124,7 +129,7 @@ namespace Briradex.PoolBar.Area.Edit
 
         public void SetOutDragOutControl(object dragOutControl)
         {
-            SetOutDragOutControl(dragOutControl as IAllowDragOutItemsControls);
+            base.SetOutDragOutControl(dragOutControl as IAllowDragOutItemsControls);
         }
 
         private void SetItemContextMenu(StoryBoardListViewItem item)
@@ -299,6 +304,8 @@ namespace Briradex.PoolBar.Area.Edit
             {
                 source.CommentInfo = box.Text;
                 m_IsCommentOrTitleChange = true;
+                // Now, so that closing the program from here offers to save the caption.
+                PbProjectMgr.SetProjectChanged(IntPtr.Zero);
             }
         }
 

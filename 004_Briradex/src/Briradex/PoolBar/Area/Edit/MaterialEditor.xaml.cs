@@ -29,13 +29,13 @@ namespace Briradex.PoolBar.Area.Edit
             if (null != m_Source)
             {
                 fileText.Text = Path.GetFileName(Convert.ToString(m_Source.Material));
-                Animation video = FindVideo(Convert.ToString(m_Source.Material));
+                ulong mediaLength = VideoLength(Convert.ToString(m_Source.Material));
                 ulong duration = m_Source.ActiveRange.TimeDuration;
-                if (SourceType.Video == m_Source.Type && null != video && video.MediaLength > duration)
+                if (SourceType.Video == m_Source.Type && mediaLength > duration)
                 {
-                    maxStart = video.MediaLength - duration;
+                    maxStart = mediaLength - duration;
                 }
-                infoText.Text = string.Format("Scene length {0}, video length {1}", FormatTime(duration), FormatTime(null == video ? 0 : video.MediaLength));
+                infoText.Text = string.Format("Scene length {0}, video length {1}", FormatTime(duration), FormatTime(mediaLength));
             }
             if (0 == maxStart)
             {
@@ -53,17 +53,22 @@ namespace Briradex.PoolBar.Area.Edit
         /// </summary>
         public bool IsScenceMoved { get; private set; }
 
-        private static Animation FindVideo(string file)
+        /// <summary>
+        /// The length (ms) of the video as the tray knows it, else as the engine reads the file
+        /// (the video may have left the tray); 0 when unknown.
+        /// </summary>
+        private static ulong VideoLength(string file)
         {
             foreach (IMaterialAdvanceBase material in PbMaterialMgr.GetMaterialCollection())
             {
                 Animation video = material as Animation;
                 if (null != video && string.Equals(video.Filename, file, StringComparison.OrdinalIgnoreCase))
                 {
-                    return video;
+                    return video.MediaLength;
                 }
             }
-            return null;
+            long length = PbFacadeManager.CreateFacade().GetMediaLength(file);
+            return 0 < length ? (ulong)length : 0;
         }
 
         private static string FormatTime(ulong msec)

@@ -33,11 +33,6 @@ namespace Briradex.PoolBar.Area.Material
 
         private void DoFadeOutGrid()
         {
-            // The overlay closes once; a second Close (a double click) while it fades is ignored.
-            if (null != m_MaterialAreaFadeOutAnimation)
-            {
-                return;
-            }
             DoubleAnimation opacityAnimation = new DoubleAnimation();
             opacityAnimation.Duration = new Duration(TimeSpan.FromMilliseconds(500));
             opacityAnimation.To = 0.0;

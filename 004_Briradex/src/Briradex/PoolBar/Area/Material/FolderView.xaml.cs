@@ -2110,9 +2110,11 @@ namespace Briradex.PoolBar.Area.Material
 
         public void SortByTakenDate()
         {
+            PbMaterialMgr.SortIexploreMaterials(true);
         }
         public void SortByFileName()
         {
+            PbMaterialMgr.SortIexploreMaterials(false);
         }
         public void OnMaterialSelectedChanged()
         {

@@ -383,6 +383,8 @@ namespace Briradex.PoolBar.Area.Preview
             //当初始化的时候MaterialListBox.SelectedIndex == InVisual_Index || MaterialListBox.SelectedIndex == -1 直接退出
             if (!m_IsInitialize || MaterialListBox.SelectedIndex < 0)
             {
+                // No scene is current now (also when the scenes were made anew for a new timeline).
+                m_CurrentIndex = INVALID_INDEX;
                 return;
             }
 

@@ -1,4 +1,5 @@
 using System;
+
 namespace Briradex.PoolBar.Area.TemplateView
 {
     /// <summary>

@@ -1130,7 +1130,9 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 case PelvovanUpdateCommand.Update5:
                 case PelvovanUpdateCommand.Update5Runtime:
                 case PelvovanUpdateCommand.RestartUpdate5:
-                    // Update failed, re-enable PELVOVANUpdate
+                    // Update failed, re-enable PELVOVANUpdate (no download runs now, so it stays
+                    // enabled on the next visit to Preview)
+                    PbApplication.AppManager.CurrentApp.DownLoadState = DownloadType.State_Idle;
                     this.menuPELVOVANUpdate5.IsEnabled = true;
                     break;
                 default:

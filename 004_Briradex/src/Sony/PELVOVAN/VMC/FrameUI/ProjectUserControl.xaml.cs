@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -91,7 +92,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
         private void OpenItem(IProjectInfo project)
         {
-            if (project == null)
+            // A changed project is offered for saving before another takes its place.
+            if (project == null || (PbProjectMgr.IsChanged && !SaveChangedProject()))
             {
                 return;
             }
@@ -109,6 +111,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 return;
             }
 
+            PbProjectMgr.RestoreFileReadOnly(PbProjectMgr.CurrentProject.Filename);
             CommandInterpreter interpreter = PbApplication.AppManager.CurrentApp.CommandReceiver as CommandInterpreter;
             // With a timeline the loader keeps the current stage: the movie is shown from here.
             if (interpreter != null &&
@@ -117,6 +120,31 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 OnSelectItem != null)
             {
                 OnSelectItem(StateEnum.Preview);
+            }
+        }
+
+        /// <summary>
+        /// Asks whether to save the changed project and saves it on Yes (a new one under the name
+        /// the save dialog gives). False when the user cancels.
+        /// </summary>
+        private bool SaveChangedProject()
+        {
+            Window window = Window.GetWindow(this);
+            IntPtr hwnd = WindowHandleGetter.GetWindowHandle(window);
+            switch (PbMessageBox.ShowSaveProjectInfo(window as IMessageBoxParent))
+            {
+                case MessageBoxResult.Yes:
+                    if (!PbProjectMgr.IsNeverSaved)
+                    {
+                        PbProjectMgr.SaveProject(PbProjectMgr.CurrentProject.Filename, false, hwnd);
+                        return true;
+                    }
+                    Briradex.PoolBar.Dialog.Material.ISaveFileDialog dialog = OpenFileDialogManager.GetProjectFileSaveDialog(hwnd, PbProjectMgr.ProjectIndex);
+                    return VistaFileDialogResualt.OK == dialog.Show() && PbProjectMgr.SaveProject(dialog.SaveFileName, false, hwnd);
+                case MessageBoxResult.No:
+                    return true;
+                default:
+                    return false;
             }
         }
     }

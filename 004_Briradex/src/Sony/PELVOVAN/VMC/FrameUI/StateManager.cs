@@ -382,6 +382,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     // Raises StateChangedHandler, which leads to OnStateChangedHandler on this
                     // same UI thread.
                     this._stateSeqMgr.ToState((StateEnum)state);
+                    Briradex.PoolBar.State.StateManager.FollowFrameState(this._stateSeqMgr.Current);
                 }
                 catch (Exception e)
                 {

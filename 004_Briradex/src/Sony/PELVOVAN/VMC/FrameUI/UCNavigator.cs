@@ -19,6 +19,9 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         {
             m_Panel.Orientation = Orientation.Horizontal;
             this.Content = m_Panel;
+            // The main window docks it last in its top dock, which stretches the last child over
+            // the rest of the window; kept at its own height it leaves the pages below free.
+            this.VerticalAlignment = VerticalAlignment.Top;
         }
 
         public event FlickTo NavigateToState;

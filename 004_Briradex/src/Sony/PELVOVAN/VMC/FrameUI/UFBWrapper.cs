@@ -108,19 +108,16 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         }
 
 
-        /// <summary>
-        /// Handles are held as int, so the return values are truncated to 32 bits.
-        /// </summary>
         [DllImport("kernel32.dll", EntryPoint = "LoadLibrary")]
-        internal static extern int LoadLibrary(
+        internal static extern IntPtr LoadLibrary(
             [MarshalAs(UnmanagedType.LPStr)] string lpLibFileName);
 
         [DllImport("kernel32.dll", EntryPoint = "GetProcAddress")]
-        internal static extern IntPtr GetProcAddress(int hModule,
+        internal static extern IntPtr GetProcAddress(IntPtr hModule,
             [MarshalAs(UnmanagedType.LPStr)] string lpProcName);
 
         [DllImport("kernel32.dll", EntryPoint = "FreeLibrary")]
-        internal static extern int FreeLibrary(int hModule);
+        internal static extern int FreeLibrary(IntPtr hModule);
 
         
         private static string GetUFBInfoDllPath()
@@ -137,8 +134,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             try
             {
                 // FreeLibrary also runs when loading failed and the handle is 0.
-                int nHandle = LoadLibrary(GetUFBInfoDllPath());
-                if (0 != nHandle)
+                IntPtr nHandle = LoadLibrary(GetUFBInfoDllPath());
+                if (IntPtr.Zero != nHandle)
                 {
                     IntPtr procAdd = GetProcAddress(nHandle, "IsFeedbackPageAvailable");
                     if (IntPtr.Zero != procAdd)
@@ -179,8 +176,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             try
             {
                 //申請区分画面で使用するテキスト取得
-                int nHandle = LoadLibrary(GetUFBInfoDllPath());
-                if (0 != nHandle)
+                IntPtr nHandle = LoadLibrary(GetUFBInfoDllPath());
+                if (IntPtr.Zero != nHandle)
                 {
                     IntPtr procAdd = GetProcAddress(nHandle, "GetLocalizedResource");
                     if (IntPtr.Zero != procAdd)
@@ -223,8 +220,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             iMessageID = Convert.ToInt32("0x80004005", 16);
             try
             {
-                int nHandle = LoadLibrary(GetUFBInfoDllPath());
-                if (0 != nHandle)
+                IntPtr nHandle = LoadLibrary(GetUFBInfoDllPath());
+                if (IntPtr.Zero != nHandle)
                 {
                     IntPtr procAdd = GetProcAddress(nHandle, "ShowFeedbackPage");
                     if (IntPtr.Zero != procAdd)
