@@ -221,6 +221,18 @@ namespace Briradex.PoolBar.State
                 return;
             }
 
+            // The MainFrame is the preview window and stays (closing it would end the program):
+            // coming back out of 3D its player goes to 2D at once and the window is restored.
+            if (bReturn && null != mf)
+            {
+                PbProjectMgr.PLAY_STATUS_STOCK.isSetTo2D = false;
+                PbProjectMgr.PLAY_STATUS_STOCK.ps = PlayStatus.Nothing;
+                PbProjectMgr.ChangePreview2D3DMode(false, IntPtr.Zero);
+                mf.WindowState = WindowState.Normal;
+                SetState(AppState.asPreview);
+                return;
+            }
+
             //アプリケーションを終了させる
             if (AppState.asQuit == nextState)
             {

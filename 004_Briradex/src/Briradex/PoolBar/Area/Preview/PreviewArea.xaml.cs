@@ -557,7 +557,7 @@ namespace Briradex.PoolBar.Area.Preview
 
             //playerControl is replace with btnGridoklick popup -- modify
             RowDefinition FindrowControl = playArea.FindName("GrdPlayThree") as RowDefinition;
-            Grid FindControl = playArea.FindName("GrdPlay") as Grid;
+            Grid FindControl = playArea.FindName("screenArea") as Grid;
             Grid FindrowState = playArea.FindName("gPlayState") as Grid;
 
             // The row is collapsed to zero height so that the player's built-in control row leaves
@@ -570,6 +570,8 @@ namespace Briradex.PoolBar.Area.Preview
             // this line throws. The state grid must leave its old parent before it can be added to
             // btn_slider_Grid.
             FindControl.Children.Remove(FindrowState);
+            // The emptied screenArea now covers the screen: the Edit stage shows a still picture in it.
+            Grid.SetRow(FindControl, 0);
 
             btn_slider_Grid.Children.Add(FindrowState);
             // Column 1 is the star-sized slider column, placed beside the play and pause buttons
