@@ -16,13 +16,13 @@ namespace Briradex.Tests
     /// order fixed by SaveAllPriority, a split video as its steps (job 10), on the chosen template
     /// with the chosen music.
     /// </summary>
-    public class JobTestsr2 : IDisposable
+    public class TimelineOrderTests : IDisposable
     {
         private readonly string m_dir;
 
-        public JobTestsr2()
+        public TimelineOrderTests()
         {
-            m_dir = Path.Combine(Path.GetTempPath(), "JobTestsr2_" + Guid.NewGuid().ToString("N"));
+            m_dir = Path.Combine(Path.GetTempPath(), "TimelineOrderTests_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_dir);
             PbProjectMgr.CreateProject();
             PbMaterialMgr.RemoveClearMaterial();

@@ -11,11 +11,11 @@ namespace Briradex.Tests
     /// The sort box of the add-material overlay's folder view (FolderArea → FolderView.SortBy... →
     /// PbMaterialMgr): the folder's pool by date taken or by name, also for files added later.
     /// </summary>
-    public class JobTestsw5 : IDisposable
+    public class FolderViewSortTests : IDisposable
     {
         private readonly string m_dir = Path.Combine(Path.GetTempPath(), "w5-" + Guid.NewGuid().ToString("N"));
 
-        public JobTestsw5()
+        public FolderViewSortTests()
         {
             Directory.CreateDirectory(m_dir);
             PbMaterialMgr.ClearIexploreMaterial();

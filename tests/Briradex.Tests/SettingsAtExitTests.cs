@@ -10,13 +10,13 @@ namespace Briradex.Tests
     /// Exit (job 30) and the remembered UI choices (job 34): what the main window and the pages
     /// put into PBEnvironment is in the per-user settings file the program writes at exit.
     /// </summary>
-    public class JobTestsr1
+    public class SettingsAtExitTests
     {
         [Fact]
         public void WindowLayoutAndUiChoicesAreInTheSettingsFileWrittenAtExit()
         {
             string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            string dir = Path.Combine(Path.GetTempPath(), "JobTestsr1_" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "SettingsAtExitTests_" + Guid.NewGuid().ToString("N"));
             string maximize = PBEnvironment.WindowMaximize;
             double width = PBEnvironment.Width;
             string bgmFolder = PBEnvironment.BgmHistoryFilePath;

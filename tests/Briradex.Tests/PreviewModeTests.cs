@@ -10,7 +10,7 @@ namespace Briradex.Tests
     /// The preview's quality and size (job 19) and its 2D/3D switch (job 18), as the menus and the
     /// full-screen window call them.
     /// </summary>
-    public class JobTestsr3
+    public class PreviewModeTests
     {
         [Fact]
         public void QualityChangeLetsPlayersGoBeforeItAndBindAgainAfterAndSizeIsTold()

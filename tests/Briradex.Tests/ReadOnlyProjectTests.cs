@@ -9,11 +9,11 @@ namespace Briradex.Tests
     /// A read-only project file (CommandInterpreter.PrepareLoading clears the bit to load it,
     /// PbProjectMgr gives it back): after a load that fails, and when a new project replaces it.
     /// </summary>
-    public class JobTestsw6 : IDisposable
+    public class ReadOnlyProjectTests : IDisposable
     {
         private readonly string m_dir = Path.Combine(Path.GetTempPath(), "w6-" + Guid.NewGuid().ToString("N"));
 
-        public JobTestsw6()
+        public ReadOnlyProjectTests()
         {
             Directory.CreateDirectory(m_dir);
             PbProjectMgr.CreateProject();

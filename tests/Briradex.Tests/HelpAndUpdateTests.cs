@@ -10,7 +10,7 @@ namespace Briradex.Tests
     /// Help (job 28) and the software update (job 31) as the main window's menus call them; the
     /// windows themselves are WPF and do not run here.
     /// </summary>
-    public class JobTestsr4
+    public class HelpAndUpdateTests
     {
         [Fact]
         public void AMissingHelpFileIsReportedWithItsPath()
