@@ -13,7 +13,7 @@ namespace Briradex.Tests
     /// </summary>
     public class FolderViewSortTests : IDisposable
     {
-        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "w5-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "FolderViewSortTests_" + Guid.NewGuid().ToString("N"));
 
         public FolderViewSortTests()
         {

@@ -11,7 +11,7 @@ namespace Briradex.Tests
     /// </summary>
     public class ReadOnlyProjectTests : IDisposable
     {
-        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "w6-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "ReadOnlyProjectTests_" + Guid.NewGuid().ToString("N"));
 
         public ReadOnlyProjectTests()
         {
