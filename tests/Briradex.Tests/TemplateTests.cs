@@ -24,7 +24,7 @@ namespace Briradex.Tests
             return PbTemplateMgr.GetCurrentTemplate();
         }
 
-        private static string WriteWav(int seconds)
+        internal static string WriteWav(int seconds)
         {
             const int rate = 8000;
             int count = seconds * rate;

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using PbCore;
 using Poolbar.DataSource.ProjectData;
 using Poolbar.DataSource.TemplateData;
@@ -43,30 +42,6 @@ namespace Briradex.Tests
             return path;
         }
 
-        private string WriteWav(int seconds)
-        {
-            const int rate = 8000;
-            int count = seconds * rate;
-            string path = Path.Combine(m_dir, "music.wav");
-            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
-            {
-                writer.Write(Encoding.ASCII.GetBytes("RIFF"));
-                writer.Write(36 + count);
-                writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-                writer.Write(16);
-                writer.Write((short)1);
-                writer.Write((short)1);
-                writer.Write(rate);
-                writer.Write(rate);
-                writer.Write((short)1);
-                writer.Write((short)8);
-                writer.Write(Encoding.ASCII.GetBytes("data"));
-                writer.Write(count);
-                writer.Write(Enumerable.Repeat((byte)0x80, count).ToArray());
-            }
-            return path;
-        }
-
         [Fact]
         public void TimelineTakesMaterialsByShootingDateOnChosenTemplateAndMusic()
         {
@@ -82,7 +57,9 @@ namespace Briradex.Tests
 
             PbTemplateMgr.SetCurrentTemplate(0, 0);
             Template template = PbTemplateMgr.GetCurrentTemplate();
-            string music = WriteWav(12);
+            string music = TemplateTests.WriteWav(12);
+            File.Move(music, Path.Combine(m_dir, "music.wav"));
+            music = Path.Combine(m_dir, "music.wav");
             PbProjectMgr.CurrentProject.AudioFile = music;
             PbProjectMgr.CurrentProject.TacticOrder = TacticOrderOfMaterials.ShootingDate;
 
