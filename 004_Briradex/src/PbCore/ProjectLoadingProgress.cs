@@ -16,22 +16,8 @@ namespace PbCore
 
         public ProjectLoadingProgress()
         {
-            Title = StringLoader.GlobalStringLoader.GetString("PB_CMMN_PROGRAM_NAME");
-            SizeToContent = SizeToContent.WidthAndHeight;
-            ResizeMode = ResizeMode.NoResize;
+            SetBusyContent(this, "Loading the project...");
             ShowInTaskbar = false;
-            StackPanel panel = new StackPanel();
-            panel.Margin = new Thickness(20);
-            TextBlock text = new TextBlock();
-            text.Text = "Loading the project...";
-            text.Margin = new Thickness(0, 0, 0, 10);
-            ProgressBar bar = new ProgressBar();
-            bar.IsIndeterminate = true;
-            bar.Width = 300;
-            bar.Height = 16;
-            panel.Children.Add(text);
-            panel.Children.Add(bar);
-            Content = panel;
             ContentRendered += OnContentRendered;
             Closing += OnClosing;
         }
@@ -98,5 +84,27 @@ namespace PbCore
             }
             Close();
         }
-    }
+
+        /// <summary>
+        /// The look of a modal wait window: the program's name, a line of text and a running bar.
+        /// </summary>
+        public static void SetBusyContent(Window window, string message)
+        {
+            window.Title = StringLoader.GlobalStringLoader.GetString("PB_CMMN_PROGRAM_NAME");
+            window.SizeToContent = SizeToContent.WidthAndHeight;
+            window.ResizeMode = ResizeMode.NoResize;
+            StackPanel panel = new StackPanel();
+            panel.Margin = new Thickness(20);
+            TextBlock text = new TextBlock();
+            text.Text = message;
+            text.Margin = new Thickness(0, 0, 0, 10);
+            ProgressBar bar = new ProgressBar();
+            bar.IsIndeterminate = true;
+            bar.Width = 300;
+            bar.Height = 16;
+            panel.Children.Add(text);
+            panel.Children.Add(bar);
+            window.Content = panel;
+        }
+}
 }

@@ -4,11 +4,9 @@
 // PoolBar wizard, it then goes on to the preview, or back to the material when making failed.
 using System;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Threading;
 using Briradex.PoolBar.State;
 using PbCore;
-using PbResource;
 using StateManager = Briradex.PoolBar.State.StateManager;
 
 namespace Briradex.PoolBar.Dialog
@@ -19,21 +17,7 @@ namespace Briradex.PoolBar.Dialog
 
         public MakeTimelineProgress()
         {
-            Title = StringLoader.GlobalStringLoader.GetString("PB_CMMN_PROGRAM_NAME");
-            SizeToContent = SizeToContent.WidthAndHeight;
-            ResizeMode = ResizeMode.NoResize;
-            StackPanel panel = new StackPanel();
-            panel.Margin = new Thickness(20);
-            TextBlock text = new TextBlock();
-            text.Text = "Making the movie...";
-            text.Margin = new Thickness(0, 0, 0, 10);
-            ProgressBar bar = new ProgressBar();
-            bar.IsIndeterminate = true;
-            bar.Width = 300;
-            bar.Height = 16;
-            panel.Children.Add(text);
-            panel.Children.Add(bar);
-            Content = panel;
+            ProjectLoadingProgress.SetBusyContent(this, "Making the movie...");
             IsMakeTimelineOK = null != PbProjectMgr.CurrentProject && 0 < PbMaterialMgr.GetMaterialNum();
             ContentRendered += OnContentRendered;
             Closed += delegate { IsColsed = true; };
