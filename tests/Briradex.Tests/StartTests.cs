@@ -90,6 +90,32 @@ namespace Briradex.Tests
         }
 
         [Fact]
+        public void CommandLine_FolderGivesPicturesAndVideosOnly()
+        {
+            File.WriteAllText(Path.Combine(m_subFolder, "c.mp3"), "x");
+            ArrayList folderFiles = (ArrayList)Assert.Single(Hand(m_subFolder).Received).Parameter.CommandValue;
+            Assert.Equal(new object[] { Path.Combine(m_subFolder, "b.png") }, folderFiles.ToArray());
+        }
+
+        [Fact]
+        public void CommandLine_FullPathsLeaveSwitchWords()
+        {
+            // A folder bearing a switch's name (C:\tmp, .\quit) leaves the word a switch.
+            Directory.CreateDirectory(Path.Combine(m_dir, "quit"));
+            string oldDir = Directory.GetCurrentDirectory();
+            try
+            {
+                Directory.SetCurrentDirectory(m_dir);
+                string[] args = CommandLineMgr.ToFullPaths(new[] { "quit", "a.jpg" });
+                Assert.Equal(new[] { "quit", Path.Combine(Directory.GetCurrentDirectory(), "a.jpg") }, args);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(oldDir);
+            }
+        }
+
+        [Fact]
         public void CommandLine_Quit()
         {
             Receiver receiver = Hand("/QUIT");

@@ -53,11 +53,17 @@ namespace PbApplication
                     if (CommandBuildChecker.Check(commandValue, CommandOption.Directory))
                     {
                         FileFinder find = new FileFinder();
-                        // Only the top level of the folder is scanned; a folder with no usable
-                        // media yields no command.
+                        // Only the top level of the folder is scanned, for pictures and videos
+                        // (FileFinder finds music too); a folder with none yields no command.
                         find.FoundFile(new string[] { commandValue }, DirectoryLevel.Single);
-                        if (find.MaterialList != null && find.MaterialList.Count > 0)
-                            commandLineCmd = new DirectoryCommand(new DirectoryParameter(find.MaterialList));
+                        MaterialArrayList files = new MaterialArrayList();
+                        foreach (string file in find.MaterialList)
+                        {
+                            if (FileChecker.IsOfType(file, FileType.SupportFile))
+                                files.Add(file);
+                        }
+                        if (files.Count > 0)
+                            commandLineCmd = new DirectoryCommand(new DirectoryParameter(files));
                     }
                     break;
                 case CommandOption.Project:
@@ -118,7 +124,7 @@ namespace PbApplication
         /// <summary>
         /// Order matters: the switches are tested first, then the value is treated as a path.
         /// </summary>
-        private static CommandOption GetCommandOption(string commnadValue)
+        internal static CommandOption GetCommandOption(string commnadValue)
         {
             if ("quit".Equals(commnadValue.ToLower()) ||
                 "-quit".Equals(commnadValue.ToLower()) ||

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 
 namespace PbApplication
 {
@@ -114,6 +115,22 @@ namespace PbApplication
             }
             m_receiver.ReceiveCommand(this, m_commands);
             return true;
+        }
+
+        /// <summary>
+        /// Arguments naming an existing file or folder are made full paths, because the program
+        /// works from its own folder; the switch words (Input to ShopDemo) stay as they are, though
+        /// a file or folder of that name may exist.
+        /// </summary>
+        public static string[] ToFullPaths(IList<string> args)
+        {
+            string[] result = new string[args.Count];
+            for (int i = 0; i < args.Count; i++)
+            {
+                bool isPath = CommandOption.Input > CommandBuilder.GetCommandOption(args[i]) && (File.Exists(args[i]) || Directory.Exists(args[i]));
+                result[i] = isPath ? Path.GetFullPath(args[i]) : args[i];
+            }
+            return result;
         }
 
         private void Add(ICommandLineCmd command)

@@ -18,6 +18,11 @@ namespace PbApplication
         /// </summary>
         private const int HAND_OVER_TIMEOUT = 10000;
 
+        /// <summary>
+        /// AllowSetForegroundWindow: any process may set the foreground window.
+        /// </summary>
+        private const int ASFW_ANY = -1;
+
         private readonly CommandLineMgr m_commandLineMgr = new CommandLineMgr(null);
         private readonly PbProcessSharer m_processSharer = new PbProcessSharer();
 
@@ -55,8 +60,10 @@ namespace PbApplication
 
             if (PbProcessSharer.IsAnotherInstanceRunning())
             {
-                // The running program brings itself to the front and takes the arguments.
-                PbProcessSharer.SendData(ToFullPaths(args), HAND_OVER_TIMEOUT);
+                // The running program brings itself to the front, which Windows allows it only
+                // when this start gives it the right, and takes the arguments.
+                APIs.AllowSetForegroundWindow(ASFW_ANY);
+                PbProcessSharer.SendData(CommandLineMgr.ToFullPaths(args), HAND_OVER_TIMEOUT);
                 return (int)PELVOVANOriginalResault.Cancel;
             }
 
@@ -65,24 +72,13 @@ namespace PbApplication
             return app.Run();
         }
 
-        /// <summary>
-        /// Arguments naming an existing file or folder are made full paths, because the running
-        /// program resolves relative ones against its own folder.
-        /// </summary>
-        public static string[] ToFullPaths(string[] args)
-        {
-            string[] result = new string[args.Length];
-            for (int i = 0; i < args.Length; i++)
-            {
-                bool isPath = File.Exists(args[i]) || Directory.Exists(args[i]);
-                result[i] = isPath ? Path.GetFullPath(args[i]) : args[i];
-            }
-            return result;
-        }
-
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            // The data beside the program (..\PbApplication\PbResource) is read relative to the
+            // working folder: once its arguments are full paths, the program works from its own.
+            string[] args = CommandLineMgr.ToFullPaths(e.Args);
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
             // The program ends when the main window closes (its state manager shuts it down); the
             // progress windows of a project loaded at start come before it and must not end it.
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
@@ -103,7 +99,7 @@ namespace PbApplication
             m_processSharer.StartListening();
 
             IsStartUp = true;
-            m_commandLineMgr.Start(e.Args);
+            m_commandLineMgr.Start(args);
 
             // Materials and projects on the command line open the main window at their stage;
             // otherwise it opens at the project list.

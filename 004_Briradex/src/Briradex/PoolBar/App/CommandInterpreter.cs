@@ -17,7 +17,6 @@ using PbControls;
 using Poolbar.DataSource.TemplateData;
 using Sony.PELVOVAN.VMC.FrameUI;
 
-using IWin32Window = System.Windows.Forms.IWin32Window;
 using Application = System.Windows.Application;
 using StateManager = Briradex.PoolBar.State.StateManager;
 
@@ -727,7 +726,7 @@ namespace Briradex.PoolBar.App
             }
             else
             {
-                ForegroundSetter.ActiveForeWindow(((IWin32Window)parent).Handle);
+                ForegroundSetter.ActiveForeWindow(parent.WPFWindow);
             }
             return;
         }
