@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using PbCore;
 using Poolbar.DataSource.ProjectData;
@@ -49,21 +50,51 @@ namespace Briradex.Tests
         }
 
         [Fact]
-        public void TemplatesLoadFromTheShippedCatalogueByCategory()
+        public void TemplatesLoadFromTheShippedCatalogueAsEightCategoriesOfSix()
         {
             IList<TemplateCategory> categories = PbTemplateMgr.GetCategoryCollection();
             TemplateAdvanceCollection templates = PbTemplateMgr.GetTemplateCollection();
 
-            Assert.Equal(new[] { "Basic", "3D" }, categories.Select(c => c.Name));
-            Assert.False(categories[0].Is3D);
-            Assert.True(categories[1].Is3D);
+            // The template stage pages the list by eight categories (TemplateListArea.MoveItems) and
+            // takes list item i as template i % 6 of category i / 6.
+            Assert.Equal(8, categories.Count);
+            Assert.Equal(48, templates.Count);
+            Assert.Equal(new[] { false, true, false, false, false, false, false, false }, categories.Select(c => c.Is3D));
             Assert.Equal(new[] { "Simple", "Bright", "Calm", "Classic", "Travel", "Party" }, templates.Where(t => 0 == t.CategoryIndex).Select(t => t.Name));
-            TemplateAdvance stereo = templates.Where(t => 1 == t.CategoryIndex).First();
-            Assert.True(stereo.Is3D);
-            Assert.Equal(0, stereo.TemplateIndex);
-            foreach (TemplateAdvance template in templates)
+            for (int i = 0; i < templates.Count; i++)
             {
+                TemplateAdvance template = templates[i];
+                Assert.Equal(i / 6, template.CategoryIndex);
+                Assert.Equal(i % 6, template.TemplateIndex);
+                Assert.Equal(categories[i / 6].Is3D, template.Is3D);
                 Assert.True(File.Exists(template.MovieFile) && File.Exists(template.PictureFile) && File.Exists(template.AudioFile));
+            }
+        }
+
+        [Fact]
+        public void BeforeAnyChoiceTheTemplateLastSetOnTheTemplateStageIsCurrent()
+        {
+            string categoryId = PBEnvironment.CategoryID;
+            string templateId = PBEnvironment.TemplateID;
+            FieldInfo current = typeof(PbTemplateMgr).GetField("s_CurrentTemplate", BindingFlags.NonPublic | BindingFlags.Static);
+            try
+            {
+                TemplateAdvance saved = PbTemplateMgr.GetTemplateCollection()[8];
+                PBEnvironment.CategoryID = saved.CategoryId;
+                PBEnvironment.TemplateID = saved.Id;
+                current.SetValue(null, null);
+                Assert.Equal(saved.Uuid, PbTemplateMgr.GetCurrentTemplate().Uuid);
+                Assert.True(PbTemplateMgr.IsCurrent3DTemplate);
+
+                PBEnvironment.TemplateID = "no-such-template";
+                current.SetValue(null, null);
+                Assert.Equal("Simple", PbTemplateMgr.GetCurrentTemplate().Name);
+            }
+            finally
+            {
+                PBEnvironment.CategoryID = categoryId;
+                PBEnvironment.TemplateID = templateId;
+                PbTemplateMgr.SetCurrentTemplate(0, 0);
             }
         }
 

@@ -188,6 +188,7 @@ namespace PbControls
             // The export manager keeps the choices it read at an export; it reads these at the next.
             PbExportManager.MovieUseFor = PBEnvironment.UseFor;
             PbExportManager.HDTypeExportMgr = PBEnvironment.HDType;
+            PbExportManager.ExportFolderExportMgr = PBEnvironment.ExporteFolder;
             PbExportManager.ExportFileType = ExportMediaType.EmtUnknown;
             PbExportManager.AVCHDQuality = RenderAVCHDQuality.ERAVCQError;
             PbExportManager.MPEG2Quality = RenderMPEG2Quality.ERMPEG2QError;

@@ -36,7 +36,8 @@ namespace PbCore
         private static event ExtendIntervalChangedEventHandler s_ExtendIntervalChanged;
 
         /// <summary>
-        /// Set when the music stage is left back towards the project list.
+        /// Set when the project list starts a new project; the music stage then drops the choice
+        /// of the project before and takes the template's music.
         /// </summary>
         public static bool m_IsBackToProject;
 

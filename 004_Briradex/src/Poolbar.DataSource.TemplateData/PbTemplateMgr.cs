@@ -75,19 +75,25 @@ namespace Poolbar.DataSource.TemplateData
         }
 
         /// <summary>
-        /// The current template; before any choice, the first template of the library.
+        /// The current template; before any choice, the template last set on the template stage
+        /// (PBEnvironment.CategoryID, TemplateID), or the first template of the library when the
+        /// library has no such template.
         /// </summary>
         public static Template GetCurrentTemplate()
         {
             if (null == s_CurrentTemplate)
             {
+                TemplateAdvance start = null;
                 foreach (TemplateAdvance item in GetTemplateCollection())
                 {
-                    if (!item.IsSplittor)
+                    if (!item.IsSplittor && (null == start || (PBEnvironment.CategoryID == item.CategoryId && PBEnvironment.TemplateID == item.Id)))
                     {
-                        SetCurrent(new Template(item));
-                        break;
+                        start = item;
                     }
+                }
+                if (null != start)
+                {
+                    SetCurrent(new Template(start));
                 }
             }
             return s_CurrentTemplate;

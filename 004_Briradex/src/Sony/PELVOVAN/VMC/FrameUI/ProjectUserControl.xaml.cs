@@ -104,6 +104,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 PbSourceMgr.ClearOldCollection();
                 PbSourceMgr.StopAttachImage();
                 PbMaterialMgr.RemoveClearMaterial();
+                PbMaterialMgr.m_IsBackToProject = true;
                 if (OnSelectItem != null)
                 {
                     OnSelectItem(StateEnum.Material);
