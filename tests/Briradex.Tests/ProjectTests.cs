@@ -116,6 +116,57 @@ namespace Briradex.Tests
             Assert.False(PbProjectMgr.IsNeverSaved);
         }
 
+        /// <summary>
+        /// Every save under the project's own name reaches the history the project list shows;
+        /// the entry that Save As or an export wrote keeps its movie.
+        /// </summary>
+        [Fact]
+        public void SavedProjectIsInTheHistoryAndKeepsItsEntry()
+        {
+            string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
+            try
+            {
+                string path = Path.Combine(m_dir, "p.vmp");
+                ProjectMgr history = new ProjectMgr();
+                Assert.StartsWith(m_dir, PBEnvironment.SettingsFilePath);
+
+                Assert.True(PbProjectMgr.SaveProject(path, false, IntPtr.Zero));
+                Assert.Equal(path, Assert.Single(history.ProjectInfoList).VmpPath);
+
+                history.WriteXml(path, "t.jpg", "movie.mp4");
+                Assert.True(PbProjectMgr.SaveProject(path, false, IntPtr.Zero));
+                Assert.Equal("movie.mp4", Assert.Single(history.ProjectInfoList).ExportFilePathOrURL);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+            }
+        }
+
+        /// <summary>
+        /// The saved timeline loses the scenes of files that are gone and is laid out again;
+        /// with none left the project has no timeline.
+        /// </summary>
+        [Fact]
+        public void ScenesOfMissingFilesAreLeftOutOfTheLoadedTimeline()
+        {
+            string path = Path.Combine(m_dir, "p.vmp");
+            File.WriteAllText(path, "<VMCreatorProject><Timeline>"
+                + "<Scene Type=\"Video\" File=\"" + Path.Combine(m_dir, "gone.mp4") + "\" In=\"0\" Duration=\"5000\"/>"
+                + "<Scene Type=\"Image\" File=\"" + m_picture + "\" In=\"0\" Duration=\"4000\"/>"
+                + "</Timeline></VMCreatorProject>");
+
+            Assert.True(PbProjectMgr.LoadProject(path));
+            Source scene = Assert.Single(((MovieTimeline)PbProjectMgr.CurrentProject.TimelineObject).Scenes);
+            Assert.Equal(m_picture, scene.MaterialFile);
+            Assert.Equal(0ul, scene.TimelineRange.TimeBegin);
+
+            File.Delete(m_picture);
+            Assert.True(PbProjectMgr.LoadProject(path));
+            Assert.Null(PbProjectMgr.CurrentProject.TimelineObject);
+        }
+
         [Fact]
         public void LoadOfNoProjectFailsAndKeepsTheCurrentProject()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Xml;
 using Poolbar.DataSource.ProjectData;
 using Poolbar.DataSource.TemplateData;
@@ -203,6 +204,9 @@ namespace PbCore
             return element;
         }
 
+        /// <summary>
+        /// The saved timeline, without the scenes whose file is gone. Null without a scene.
+        /// </summary>
         public static MovieTimeline FromXml(XmlElement element)
         {
             MovieTimeline timeline = new MovieTimeline();
@@ -211,6 +215,10 @@ namespace PbCore
             timeline.AudioLength = Number(element.GetAttribute("AudioLength"));
             foreach (XmlElement sceneElement in element.SelectNodes("Scene"))
             {
+                if (!File.Exists(sceneElement.GetAttribute("File")))
+                {
+                    continue;
+                }
                 XmlElement titleElement = sceneElement.SelectSingleNode("Title") as XmlElement;
                 timeline.m_Scenes.Add(new Source(
                     (SourceType)Enum.Parse(typeof(SourceType), sceneElement.GetAttribute("Type")),
@@ -218,6 +226,10 @@ namespace PbCore
                     Number(sceneElement.GetAttribute("In")),
                     Number(sceneElement.GetAttribute("Duration")),
                     null == titleElement ? null : TitleFromXml(titleElement)));
+            }
+            if (0 == timeline.m_Scenes.Count)
+            {
+                return null;
             }
             timeline.Layout();
             return timeline;

@@ -6,6 +6,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Interop;
 using PbResource;
 
 namespace PbCore
@@ -94,6 +95,15 @@ namespace PbCore
         public static void ShowProjectFileReadErrorInfo(IMessageBoxParent parent)
         {
             Show(parent, "The project file cannot be read.", MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
+        /// <summary>
+        /// The owner is the saving window, given by its handle.
+        /// </summary>
+        public static void ShowProjectFileWriteErrorInfo(IntPtr parent)
+        {
+            HwndSource source = HwndSource.FromHwnd(parent);
+            Show(null == source ? null : source.RootVisual, "The project file cannot be saved. It may be read-only, or its folder may have been moved or deleted.", MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         public static MessageBoxResult ShowSaveProjectInfo(IMessageBoxParent parent)

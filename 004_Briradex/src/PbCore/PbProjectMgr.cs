@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using Briradex.PoolBar.FrameUI.DataModule.Project;
 using Poolbar.DataSource.TemplateData;
 
 namespace PbCore
@@ -177,9 +179,10 @@ namespace PbCore
         }
 
         /// <summary>
-        /// Writes the project to path; unless it is only a copy, path becomes the project's file
-        /// and the project counts as saved. False when the file cannot be written (the project
-        /// then stays changed). The window is the one saving.
+        /// Writes the project to path; unless it is only a copy, path becomes the project's file,
+        /// the project counts as saved and is in the project history. False when the file cannot
+        /// be written: the saving window (none: IntPtr.Zero) tells the user, and the project stays
+        /// changed.
         /// </summary>
         public static bool SaveProject(string path, bool isSaveCopy, IntPtr savingWindow)
         {
@@ -189,6 +192,10 @@ namespace PbCore
             }
             if (!ProjectFile.Save(s_CurrentProject, PbMaterialMgr.GetMaterialCollection(), path))
             {
+                if (IntPtr.Zero != savingWindow)
+                {
+                    PbMessageBox.ShowProjectFileWriteErrorInfo(savingWindow);
+                }
                 return false;
             }
             if (!isSaveCopy)
@@ -203,6 +210,12 @@ namespace PbCore
                 s_CurrentProject.Filename = path;
                 IsTempProject = false;
                 s_IsChanged = false;
+                // The entry that Save As or an export made keeps its thumbnail and movie.
+                ProjectMgr history = new ProjectMgr();
+                if (!history.ProjectInfoList.Any(p => string.Equals(p.VmpPath, path, StringComparison.OrdinalIgnoreCase)))
+                {
+                    history.WriteXml(path, string.Empty, string.Empty);
+                }
             }
             return true;
         }

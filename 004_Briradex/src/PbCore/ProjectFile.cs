@@ -113,7 +113,8 @@ namespace PbCore
         /// <summary>
         /// Reads a project file: the project, and its materials in order, each expanded video
         /// followed by the step length it was expanded with (0: not expanded). Materials whose
-        /// file is gone are left out and counted in missing. False when the file is no project.
+        /// file is gone are left out and counted in missing, and so are their scenes (no timeline
+        /// when none is left). False when the file is no project.
         /// </summary>
         public static bool Load(string path, out PbProject project, out List<KeyValuePair<MaterialAdvanceBase, ulong>> materials, out int missing)
         {

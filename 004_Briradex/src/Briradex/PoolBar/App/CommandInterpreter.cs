@@ -1218,9 +1218,9 @@ namespace Briradex.PoolBar.App
             catch
             {
             }
-            // Only the preview window asks to save before the open dialog. Elsewhere, unsaved
-            // changes are replaced without a prompt.
-            bool isPreview = (parentWindow is PreviewDlg);
+            // Only the preview (the old preview window or the Preview stage) asks to save before
+            // the open dialog. Elsewhere, unsaved changes are replaced without a prompt.
+            bool isPreview = (parentWindow is PreviewDlg) || AppState.asPreview == StateManager.CurrentState;
             if (isPreview && PbProjectMgr.IsChanged)
             {
                 MessageBoxResult result = MessageBoxResult.Yes;

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Briradex.Export;
+using Briradex.PoolBar.App;
 using Briradex.PoolBar.Area.Preview;
 using Briradex.PoolBar.Dialog;
 using Briradex.PoolBar.Dialog.Material;
@@ -45,6 +46,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             Menuer.BGMChange += (sender, e) => FlickTo(StateEnum.BGM);
             Menuer.TemplateChange += (sender, e) => FlickTo(StateEnum.Template);
             Menuer.MaterialChange += (sender, e) => FlickTo(StateEnum.Material);
+            Menuer.ProjectOpen += OnProjectOpen;
             Menuer.ProjectSave += OnProjectSave;
             Menuer.ProjectSaveAs += (sender, e) => SaveProjectAs();
             Menuer.ExportFile += OnExportFileClick;
@@ -111,6 +113,14 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             playArea.InitPlay();
             playArea.TimelineStatus.IsEditScence = false;
             btnPlay.Focus();
+
+            // A project opened while this stage shows (command line, second start, Open) is
+            // followed: the player lets the old movie go and plays the new one.
+            if (Interpreter != null)
+            {
+                Interpreter.BeforeMakeTimeline += OnBeforeMakeTimeline;
+                Interpreter.TimelineMaked += OnTimelineMaked;
+            }
         }
 
         public void OnAnimationEnded(StateEnum oldState)
@@ -133,6 +143,11 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         public void OnLeave(StateEnum newState)
         {
             WndWaitHook.UnRegisteWindow(WAITHOOK_KEY);
+            if (Interpreter != null)
+            {
+                Interpreter.BeforeMakeTimeline -= OnBeforeMakeTimeline;
+                Interpreter.TimelineMaked -= OnTimelineMaked;
+            }
             if (newState != StateEnum.Edit)
             {
                 m_CurrentFrame = 0;
@@ -207,6 +222,11 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         private IntPtr Hwnd
         {
             get { return WindowHandleGetter.GetWindowHandle(Application.Current.MainWindow); }
+        }
+
+        private CommandInterpreter Interpreter
+        {
+            get { return AppManager.CurrentApp.CommandReceiver as CommandInterpreter; }
         }
 
         private void FlickTo(StateEnum state)
@@ -386,6 +406,24 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             }
         }
 
+        private void OnBeforeMakeTimeline(object sender, EventArgs e)
+        {
+            if (playArea.HasPlayWindow)
+            {
+                playArea.EndPreivew();
+                playArea.ReleaseTimeline();
+                playArea.ReleasePlayHandle();
+            }
+            m_CurrentFrame = 0;
+        }
+
+        private void OnTimelineMaked(object sender, EventArgs e)
+        {
+            playArea.CurrentFrame = m_CurrentFrame;
+            playArea.InitPlay();
+            playArea.TimelineStatus.IsEditScence = false;
+        }
+
         private void OnPlayClick(object sender, RoutedEventArgs e)
         {
             PlayPreview();
@@ -440,6 +478,14 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         {
             menuUpload.IsEnabled = PbExportManager.ExporterAvailable(ExportOptionType.EotWebUpload);
             menuExportToDisc.IsEnabled = PbExportManager.ExporterAvailable(ExportOptionType.EotExportToDisc);
+        }
+
+        private void OnProjectOpen(object sender, RoutedEventArgs e)
+        {
+            if (Interpreter != null)
+            {
+                Interpreter.SelectAndLoadProjectFile(Application.Current.MainWindow);
+            }
         }
 
         private void OnProjectSave(object sender, RoutedEventArgs e)
