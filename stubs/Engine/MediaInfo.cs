@@ -32,7 +32,7 @@ namespace Poolbar.Timeline
                 }
             }
             catch (Exception ex) when (ex is TagLib.UnsupportedFormatException || ex is TagLib.CorruptFileException
-                || ex is IOException || ex is UnauthorizedAccessException)
+                || ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException)
             {
                 return -1;
             }

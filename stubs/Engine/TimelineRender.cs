@@ -1,9 +1,10 @@
 // Stand-in for the video engine's renderer (the native encoder that turns a timeline into an
 // MPEG-2, MP4, HDV, AVCHD or MVC movie). It writes, instead of a movie, a plain description of the
-// movie to the export file: format and settings, length, music and the scenes in order. It works on
-// a worker thread in steps of half a second of movie, raising start, progress and end; Cancel (or a
-// handler's IsCancel) stops it between steps, removes the unfinished file and raises the cancel
-// event. A write failure raises the error event (RENDER_SPACE_NOT_ENOUGH when the disk is full).
+// movie to the export file: format and settings, length, music and sound (voice choice, mix rate)
+// and the scenes in order. It works on a worker thread in steps of half a second of movie, raising
+// start, progress and end; Cancel (or a handler's IsCancel) stops it between steps, removes the
+// unfinished file and raises the cancel event. A write failure raises the error event
+// (RENDER_SPACE_NOT_ENOUGH when the disk is full).
 using System;
 using System.Globalization;
 using System.IO;
@@ -47,9 +48,11 @@ namespace Poolbar.Timeline
         public uint Height { get; set; }
         public RenderMP4AVCQuality Mp4AvcQuality { get; set; }
         public RenderMPEG2Quality Mpeg2Quality { get; set; }
+        public uint MixRate { get; set; }
         public RenderCommand Operate { get { return m_Command; } }
         public uint Rendermode { get; set; }
         public ExportStandar StandarType { get; set; }
+        public VoiceType VoiceChoice { get; set; }
         public uint Width { get; set; }
 
         public void Cancel()
@@ -123,7 +126,8 @@ namespace Poolbar.Timeline
                 + ", enhance: " + EnhanceVideo + ", mode: " + Rendermode);
             writer.WriteLine("Length: " + total.ToString(CultureInfo.InvariantCulture) + " ms, "
                 + GlobalVideoStandardMgr.MsToFrames(total).ToString(CultureInfo.InvariantCulture) + " frames");
-            writer.WriteLine("Music: " + (string.IsNullOrEmpty(m_Timeline.AudioFile) ? "none" : m_Timeline.AudioFile));
+            writer.WriteLine("Music: " + (string.IsNullOrEmpty(m_Timeline.AudioFile) ? "none" : m_Timeline.AudioFile)
+                + ", sound: " + VoiceChoice + ", mix rate: " + MixRate);
 
             long sceneStart = 0;
             long done = 0;

@@ -229,6 +229,26 @@ namespace Briradex.Tests
         }
 
         [Fact]
+        public void TimelineFrames_AreTheEnginesFrames()
+        {
+            // A scene ten minutes into the movie: the story board counts the frames the player reports.
+            SourceRange range = new SourceRange(600000, 4000);
+            Assert.Equal(GlobalVideoStandardMgr.MsToFrames(600000), range.FrameBegin);
+            Assert.Equal(GlobalVideoStandardMgr.MsToFrames(604000), range.FrameBegin + range.FrameDuration);
+        }
+
+        [Fact]
+        public void MediaLength_OfAnEmptyFileIsUnreadable()
+        {
+            foreach (string name in new[] { "empty.wmv", "empty.wma", "empty.mp4" })
+            {
+                string path = Path.Combine(m_dir, name);
+                File.WriteAllBytes(path, new byte[0]);
+                Assert.Equal(-1, MediaInfo.GetLength(path));
+            }
+        }
+
+        [Fact]
         public void SlowRate_StepsToSlowerSpeedsAndBack()
         {
             ITimelinePreviewRate rate = TimelinePreviewRate.GetCurrentRate();

@@ -181,6 +181,8 @@ namespace Briradex.Tests
             scenes.Add(new Scene { Filename = "b.mov", Duration = 3000 });
             PbProjectMgr.CurrentProject.TimelineObject = new Timeline { Scenes = scenes };
             PbProjectMgr.CurrentProject.Aspect = AspectType.Aspect4X3;
+            PbProjectMgr.CurrentProject.VoiceChoice = VoiceType.Mix;
+            PbProjectMgr.CurrentProject.MixRate = 30;
             PbExportManager.ExportFileType = ExportMediaType.EmtAvchdFile;
             PbExportManager.AVCHDQuality = RenderAVCHDQuality.ERAVCQAvchd555;
             PbExportManager.VideoMode = ExportStandar.EsdPAL;
@@ -217,6 +219,27 @@ namespace Briradex.Tests
             Assert.Contains("AVCHD " + RenderAVCHDQuality.ERAVCQAvchd555, written);
             Assert.Contains("1440x1080, aspect: " + RenderAspectType.ERATStandard + ", standard: " + ExportStandar.EsdPAL, written);
             Assert.Contains("b.mov", written);
+            Assert.Contains("sound: " + VoiceType.Mix + ", mix rate: 30", written);
+        }
+
+        [Fact]
+        public void AFileExportRendersIn2DUnlessTheTemplateIs3DWhateverAnUploadLeft()
+        {
+            bool old3D = PbTemplateMgr.IsCurrent3DTemplate;
+            string movie = Path.Combine(m_Folder, "movie.m2ts");
+            PbProjectMgr.CurrentProject.TimelineObject = new Timeline { Scenes = new List<IEngineScene>() };
+            try
+            {
+                PbTemplateMgr.IsCurrent3DTemplate = false;
+                PbExportManager.ExportMode = false;
+                Assert.Equal(1u, ExportRender.CreateFileRender(movie).Rendermode);
+                PbTemplateMgr.IsCurrent3DTemplate = true;
+                Assert.Equal(0u, ExportRender.CreateFileRender(movie).Rendermode);
+            }
+            finally
+            {
+                PbTemplateMgr.IsCurrent3DTemplate = old3D;
+            }
         }
 
         /// <summary>

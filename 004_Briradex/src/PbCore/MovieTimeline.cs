@@ -4,20 +4,23 @@ using System.Globalization;
 using System.Xml;
 using Poolbar.DataSource.ProjectData;
 using Poolbar.DataSource.TemplateData;
+using Poolbar.Timeline.UIMgr;
 
 namespace PbCore
 {
     /// <summary>
     /// The movie the project makes: the scenes built from the materials in their priority order,
-    /// the template's titles on them and the music. A photo stays PHOTO_SCENE_LENGTH on screen, a
-    /// video plays whole. The first scene carries the template's main title, the last its ending,
-    /// every other scene a caption in the template's caption style. Saved with the project as a
+    /// the template's titles on them and the music. A photo stays PHOTO_SCENE_LENGTH on screen (or
+    /// its share of a movie length that is set), a video plays whole. The first scene carries the
+    /// template's main title, the last its ending, every other scene a caption in the template's
+    /// caption style. Frames are the engine's (GlobalVideoStandardMgr). Saved with the project as a
     /// "Timeline" element.
     /// </summary>
     public class MovieTimeline : Poolbar.Timeline.IEngineTimeline
     {
-        public const ulong FRAMES_PER_SECOND = 30;
         public const ulong PHOTO_SCENE_LENGTH = 4000;
+        // The shortest a photo gets when the videos leave it less: the tray's shortest video step.
+        public const ulong PHOTO_SCENE_MIN_LENGTH = 1000;
         public const string ELEMENT_NAME = "Timeline";
 
         private readonly List<Source> m_Scenes = new List<Source>();
@@ -54,7 +57,12 @@ namespace PbCore
 
         public static ulong MsecToFrame(ulong msec)
         {
-            return msec * FRAMES_PER_SECOND / 1000;
+            return GlobalVideoStandardMgr.MsToFrames((long)msec);
+        }
+
+        public static ulong FrameToMsec(ulong frame)
+        {
+            return (ulong)GlobalVideoStandardMgr.FramesToMs(frame);
         }
 
         /// <summary>
@@ -73,6 +81,41 @@ namespace PbCore
             IAnimation step = material as IAnimation;
             ulong inPoint = isVideo && null != step ? step.StartPoint : 0;
             return new Source(isVideo ? SourceType.Video : SourceType.Image, material.Filename, inPoint, length, null);
+        }
+
+        /// <summary>
+        /// Gives the photos among the scenes equal shares of what the videos leave of the movie
+        /// length (at least PHOTO_SCENE_MIN_LENGTH each); a length of 0 leaves them as they are.
+        /// </summary>
+        public static void ShareLength(IList<Source> scenes, long movieLength)
+        {
+            if (movieLength <= 0)
+            {
+                return;
+            }
+            ulong rest = (ulong)movieLength;
+            int photos = 0;
+            foreach (Source scene in scenes)
+            {
+                if (SourceType.Image == scene.Type)
+                {
+                    photos++;
+                }
+                else
+                {
+                    rest -= Math.Min(rest, scene.TimelineRange.TimeDuration);
+                }
+            }
+            foreach (Source scene in scenes)
+            {
+                if (SourceType.Image == scene.Type)
+                {
+                    ulong share = Math.Max(PHOTO_SCENE_MIN_LENGTH, rest / (ulong)photos--);
+                    rest -= Math.Min(rest, share);
+                    scene.ActiveRange = new SourceRange(0, share);
+                    scene.TimelineRange = new SourceRange(0, share);
+                }
+            }
         }
 
         /// <summary>
@@ -111,7 +154,8 @@ namespace PbCore
         }
 
         /// <summary>
-        /// Puts the scenes end to end in their order.
+        /// Puts the scenes end to end in their order. The first scene keeps the main title and the
+        /// last the ending: a scene taking that place swaps its caption for it.
         /// </summary>
         public void Layout()
         {
@@ -120,6 +164,22 @@ namespace PbCore
             {
                 scene.TimelineRange = new SourceRange(begin, scene.TimelineRange.TimeDuration);
                 begin += scene.TimelineRange.TimeDuration;
+            }
+            KeepTitleAt(Title.TYPE_MAINTITLE, 0);
+            KeepTitleAt(Title.TYPE_ENDING, m_Scenes.Count - 1);
+        }
+
+        private void KeepTitleAt(long titleType, int index)
+        {
+            for (int i = 0; i < m_Scenes.Count; i++)
+            {
+                ITitle title = m_Scenes[i].Title;
+                if (i != index && null != title && titleType == title.TitleType)
+                {
+                    m_Scenes[i].Title = m_Scenes[index].Title;
+                    m_Scenes[index].Title = title;
+                    return;
+                }
             }
         }
 

@@ -112,7 +112,8 @@ namespace PbCore
 
         /// <summary>
         /// Makes the timeline: the materials in their saved priority as scenes on the project's
-        /// template, with its titles and the project's music. False when there is no material.
+        /// template, with its titles and the project's music, as long as the project's movie length
+        /// when one is set. False when there is no material.
         /// </summary>
         public static bool MakeTimeline()
         {
@@ -134,6 +135,7 @@ namespace PbCore
             {
                 scenes.Add(MovieTimeline.SceneOf(material));
             }
+            MovieTimeline.ShareLength(scenes, CurrentProject.MovieLength);
             MovieTimeline timeline = MovieTimeline.Build(scenes, template);
             if (null == timeline)
             {

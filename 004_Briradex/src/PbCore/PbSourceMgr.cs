@@ -154,7 +154,7 @@ namespace PbCore
             bool isVideo = MaterialType.StillPicture != material.Type && MaterialType.Still != material.Type;
             source.Type = isVideo ? SourceType.Video : SourceType.Image;
             source.MaterialFile = material.Filename;
-            source.ActiveRange = new SourceRange(isVideo ? frameBegin * 1000 / MovieTimeline.FRAMES_PER_SECOND : 0, source.TimelineRange.TimeDuration);
+            source.ActiveRange = new SourceRange(isVideo ? MovieTimeline.FrameToMsec(frameBegin) : 0, source.TimelineRange.TimeDuration);
             scene.Thumbnail = null;
             int index = s_Collection.IndexOf(scene);
             if (null != s_AttachDispatcher && 0 <= index)

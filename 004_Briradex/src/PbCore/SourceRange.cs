@@ -3,8 +3,8 @@ using Poolbar.DataSource.ProjectData;
 namespace PbCore
 {
     /// <summary>
-    /// A range of a scene in frames (MovieTimeline.FRAMES_PER_SECOND a second) and in
-    /// milliseconds.
+    /// A range of a scene in the engine's frames (MovieTimeline.MsecToFrame) and in milliseconds;
+    /// its frames run up to the first frame of the range that follows it.
     /// </summary>
     public class SourceRange : IRange
     {
@@ -24,7 +24,7 @@ namespace PbCore
 
         public ulong FrameDuration
         {
-            get { return MovieTimeline.MsecToFrame(TimeDuration); }
+            get { return MovieTimeline.MsecToFrame(TimeBegin + TimeDuration) - FrameBegin; }
         }
     }
 }

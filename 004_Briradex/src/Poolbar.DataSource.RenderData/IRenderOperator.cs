@@ -6,7 +6,7 @@ namespace Poolbar.DataSource.RenderData
     /// EventHandler reports start, progress, end, error or cancel. ExportOutPoint is the last frame
     /// (29.97 fps) to render, -1 for the whole movie. FileType (EmtUnknown: from the file name's
     /// extension) picks which quality applies; Width and Height (0: the quality's) give the picture
-    /// size.
+    /// size. VoiceChoice and MixRate (0 to 100) give the sound: music, the videos' sound or both.
     /// </summary>
     public interface IRenderOperator
     {
@@ -21,9 +21,11 @@ namespace Poolbar.DataSource.RenderData
         uint Height { get; set; }
         RenderMP4AVCQuality Mp4AvcQuality { get; set; }
         RenderMPEG2Quality Mpeg2Quality { get; set; }
+        uint MixRate { get; set; }
         RenderCommand Operate { get; }
         uint Rendermode { get; set; }
         PbCore.ExportStandar StandarType { get; set; }
+        PbCore.VoiceType VoiceChoice { get; set; }
         uint Width { get; set; }
     }
 }

@@ -451,6 +451,8 @@ namespace Briradex.Export
             renderoperator.StandarType = PbExportManager.VideoMode;
             renderoperator.AspectType = PbExportManager.VideoAspectType;
             renderoperator.ExportOutPoint = PbExportManager.WebExportMp4OutPoint;
+            renderoperator.VoiceChoice = PbProjectMgr.CurrentProject.VoiceChoice;
+            renderoperator.MixRate = PbProjectMgr.CurrentProject.MixRate;
             // Cleared once handed to the operator, so a later export does not reuse this out
             // point.
             PbExportManager.WebExportMp4OutPoint = -1;

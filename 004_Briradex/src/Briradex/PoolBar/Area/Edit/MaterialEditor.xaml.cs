@@ -24,7 +24,7 @@ namespace Briradex.PoolBar.Area.Edit
                 Owner = parent;
             }
             m_Source = PbSourceMgr.GetCurrentSource();
-            m_TimeBegin = null == timeBegin ? Convert.ToUInt64(frameBegin) * 1000 / MovieTimeline.FRAMES_PER_SECOND : Convert.ToUInt64(timeBegin);
+            m_TimeBegin = null == timeBegin ? MovieTimeline.FrameToMsec(Convert.ToUInt64(frameBegin)) : Convert.ToUInt64(timeBegin);
             ulong maxStart = 0;
             if (null != m_Source)
             {
