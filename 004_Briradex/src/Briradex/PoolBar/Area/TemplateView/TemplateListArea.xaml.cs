@@ -287,6 +287,13 @@ namespace Briradex.PoolBar.Area.TemplateView
                 // inside its category, not the list position set just above. CheckTemplateFile and
                 // SetSelectedTemplate pair it with m_CategorySelectedIndex.
                 m_TemplateSelectedIndex = m_TemplateListList[m_playingTemplateIndex].TemplateIndex;
+                // The category is the item's page, as the list may have been paged by its scroll
+                // bar without a category change.
+                if (m_playingTemplateIndex / EVERY_THEME_COUNT < PbTemplateMgr.GetCategoryCollection().Count)
+                {
+                    m_CategorySelectedIndex = m_playingTemplateIndex / EVERY_THEME_COUNT;
+                    m_Is3DTemplate = PbTemplateMgr.GetCategoryCollection()[m_CategorySelectedIndex].Is3D;
+                }
             }
         }
 
