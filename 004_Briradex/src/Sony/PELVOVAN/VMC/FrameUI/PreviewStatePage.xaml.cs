@@ -408,12 +408,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
         private void OnBeforeMakeTimeline(object sender, EventArgs e)
         {
-            if (playArea.HasPlayWindow)
-            {
-                playArea.EndPreivew();
-                playArea.ReleaseTimeline();
-                playArea.ReleasePlayHandle();
-            }
+            OnLeaving(StateEnum.Preview);
             m_CurrentFrame = 0;
         }
 
