@@ -247,7 +247,7 @@ namespace PbAreas
 
             // An empty collection or all-zero durations would divide by zero, so the layout is
             // left as it is.
-            if (totalTimelineLength <= 0)
+            if (totalTimelineLength <= 0 || eventSender.ActualWidth <= 0)
             {
                 return;
             }
