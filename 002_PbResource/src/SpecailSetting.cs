@@ -47,9 +47,8 @@ namespace PbResource
             get
             {
                 RegistryKey existPath = Registry.LocalMachine.OpenSubKey(@"Software\Sony Corporation\PELVOVAN Movie Creator\1.0\App");
-                // If the key is missing, OpenSubKey returns null and this line throws
-                // NullReferenceException.
-                object m_nOptionValue = existPath.GetValue("InstalledATRAC");
+                // If the key is missing, OpenSubKey returns null and the value is treated as missing.
+                object m_nOptionValue = existPath == null ? null : existPath.GetValue("InstalledATRAC");
 
                 // A missing value counts as installed; only a value other than "1" counts as not
                 // installed.
