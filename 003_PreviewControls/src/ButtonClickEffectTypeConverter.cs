@@ -11,6 +11,11 @@ namespace PreviewControls
     /// </summary>
     class ButtonClickEffectTypeConverter : TypeConverter
     {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
+
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             ButtonClickEffect result = ButtonClickEffect.None;

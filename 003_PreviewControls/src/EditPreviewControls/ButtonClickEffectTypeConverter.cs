@@ -8,6 +8,11 @@ namespace EditPreviewControls
 {
     class ButtonClickEffectTypeConverter : TypeConverter
     {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
+
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             ButtonClickEffect returnValue = ButtonClickEffect.None;
