@@ -127,7 +127,10 @@ namespace PreviewControls
             m_endWaitHandle.Reset();
 
             // スレッド完了まで待つ
-            m_InWorkWaitHandle.WaitOne();
+            if (m_InWorkThread != null)
+            {
+                m_InWorkWaitHandle.WaitOne();
+            }
         }
 
         #endregion
@@ -141,7 +144,11 @@ namespace PreviewControls
         {
             // A null list or a start index outside 0 to Count-1 ends the worker before anything is
             // loaded.
-            if (m_Datalist == null || m_StartIndex < 0 || m_StartIndex >= m_Datalist.Count) return;
+            if (m_Datalist == null || m_StartIndex < 0 || m_StartIndex >= m_Datalist.Count)
+            {
+                m_InWorkWaitHandle.Set();
+                return;
+            }
 
 
             IFilmRollList priorityList = m_Datalist.GetList(FlimPriority.None);
@@ -204,7 +211,11 @@ namespace PreviewControls
         /// </summary>
         private void InNone()
         {
-            if (m_Datalist == null) return;
+            if (m_Datalist == null)
+            {
+                m_InWorkWaitHandle.Set();
+                return;
+            }
 
 
             IFilmRollList priorityList = m_Datalist.GetList(FlimPriority.None);
