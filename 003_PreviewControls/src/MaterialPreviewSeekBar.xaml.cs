@@ -50,7 +50,7 @@ namespace PreviewControls
       // Value is rescaled with the old Maximum before Maximum changes, so the thumb keeps its
       // relative spot. For example, Value 50 of Maximum 100, resized to width 225.5, becomes 100
       // of 200.
-      Value = Value / Maximum * (ActualWidth - THUMBWIDTH);
+      Value = Maximum > 0 ? Value / Maximum * (ActualWidth - THUMBWIDTH) : 0;
       // Maximum equals the track length in pixels, so one unit of Value is one pixel.
       Maximum = ActualWidth - THUMBWIDTH;
       Tag = Value;
