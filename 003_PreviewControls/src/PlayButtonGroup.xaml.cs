@@ -49,8 +49,7 @@ namespace PreviewControls
         }
         /// <summary>
         /// Acts only while the group shows video. Any status other than Pause disables both
-        /// frame-step buttons. Pause returns early and does not enable them; that is done by the
-        /// IsVedio setter, which runs only when IsVedio is assigned.
+        /// frame-step buttons. Pause enables them.
         /// </summary>
         private void ChangePlayStatus(PlayStatus status)
         {
@@ -59,6 +58,8 @@ namespace PreviewControls
                 this.PlayStatus = status;
                 if (status == PlayStatus.Pause)
                 {
+                    koma_r.IsEnabled = true;
+                    koma_f.IsEnabled = true;
                     return;
                 }
                 koma_r.IsEnabled = false;
@@ -641,10 +642,10 @@ namespace PreviewControls
         /// <param name="e"></param>
         private void OnFFD(object sender, EventArgs e)
         {
-            // Unlike the rotate and play handlers, no StopWait follows here; the cursor set by
-            // ChangedEffect stays as it is.
+            // As in the rotate and play handlers, StopWait follows the event.
             ChangedEffect();
             RaiseFFDEvent();
+            StopWait();
         }
         /// <summary>
         /// rew event
@@ -655,6 +656,7 @@ namespace PreviewControls
         {
             ChangedEffect();
             RaiseRewEvent();
+            StopWait();
         }
         /// <summary>
         /// stop event

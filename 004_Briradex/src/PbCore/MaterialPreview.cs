@@ -190,11 +190,6 @@ namespace PbCore
         {
             m_status = status;
             m_buttons.PlayStatus = status == PlayStatus.Pause ? PlayStatus.Pause : PlayStatus.Play;
-            if (status == PlayStatus.Pause)
-            {
-                // Only the IsVedio setter enables the frame-step buttons while paused.
-                m_buttons.IsVedio = !(m_material is IStillPicture);
-            }
             if (status != PlayStatus.Foward && status != PlayStatus.Backward)
             {
                 m_fastRate = null;
