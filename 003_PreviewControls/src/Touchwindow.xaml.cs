@@ -498,6 +498,9 @@ namespace PreviewControls
             if (m_IsAnimation)
             {
                 RaiseNoMoveEvent();
+                isMoveHori = null;
+                this.baseTimeTick = 0;
+                touchDevice = null;
                 e.Handled = true;
                 return;
             }
