@@ -535,6 +535,7 @@ namespace Briradex.Export
 
                 // Release the flags, timer, and handlers.
                 Release();
+                return;
             }
 
             // Taken after the render command is raised; the speed estimate in the progress handler
