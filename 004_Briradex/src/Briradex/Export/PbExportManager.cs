@@ -115,7 +115,7 @@ namespace Briradex.Export
             {
                 if (!string.IsNullOrEmpty(strFilePath))
                 {
-                    if (Regex.IsMatch(vmpFileName, INVALIDFILENAMECHAR))
+                    if (Regex.IsMatch(strFilePath.Substring(strFilePath.LastIndexOf(Path.DirectorySeparatorChar) + 1), INVALIDFILENAMECHAR))
                     {
                         // L3_MSG_EXPORT_SETTING_BAD_FILENAME_PMBCHECK=文件名含有无效字符,请重新输入
                         PbCore.PbMessageBox.ShowInvalidFileNameInputInfo(m_imParent);
@@ -453,7 +453,7 @@ namespace Briradex.Export
             {
                 if (!string.IsNullOrEmpty(strFilePath))
                 {
-                    if (Regex.IsMatch(m_strFileName, INVALIDFILENAMECHAR))
+                    if (Regex.IsMatch(strFilePath.Substring(strFilePath.LastIndexOf(Path.DirectorySeparatorChar) + 1), INVALIDFILENAMECHAR))
                     {
                         // L3_MSG_EXPORT_SETTING_BAD_FILENAME_PMBCHECK=文件名含有无效字符,请重新输入
                         PbCore.PbMessageBox.ShowInvalidFileNameInputInfo(m_imParent);
@@ -870,7 +870,7 @@ namespace Briradex.Export
                             break;
                         case RenderMP4AVCQuality.ERMP4AVCQSw360:
                             m_uiWidth = MOVIEWIDTH.WIDTH640;
-                            m_uiHeight = MOVIEHEIGHT.HEIGHT480;
+                            m_uiHeight = 360;
                             break;
                     }
                     break;
