@@ -162,6 +162,12 @@ namespace Briradex.Tests
                 Assert.True(ChooseUploadQuality(small, 1200000));
                 Assert.Equal(RenderMP4AVCQuality.MP4AVC_768_CIF, PbExportManager.WebMP4AVCQuality);
                 Assert.Equal(17982, PbExportManager.WebExportMp4OutPoint);
+
+                // Even 384 kbit/s overfills a 1 MB service: the movie is cut at 15 s (449 frames).
+                small.MaxSize = 1000000;
+                Assert.True(ChooseUploadQuality(small, 60000));
+                Assert.Equal(RenderMP4AVCQuality.MP4AVC_384_CIF, PbExportManager.WebMP4AVCQuality);
+                Assert.Equal(449, PbExportManager.WebExportMp4OutPoint);
             }
             finally
             {

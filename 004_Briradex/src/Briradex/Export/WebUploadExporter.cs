@@ -68,6 +68,7 @@ namespace Briradex.Export
             ExportResult ret = ExportResult.ErError;
 			IList<IServicesInfo> oservices = PbFacadeManager.CreateHelperFacde().GetAllServiceInfo();
 			string selservice = PbExportManager.SelectedServiceType;
+			m_ServicesInfo = null;
 			// The first service whose id matches the user's selection is used by every later size
 			// and duration check.
 			foreach (IServicesInfo info in oservices)
@@ -77,6 +78,11 @@ namespace Briradex.Export
 					m_ServicesInfo = info;
 					break;
 				}
+			}
+
+			if (m_ServicesInfo == null)
+			{
+				return ret;
 			}
 
 			//check if duration of video is more than the service allows.
@@ -115,7 +121,10 @@ namespace Briradex.Export
                     int sublast = strFileDir.LastIndexOf('\\');
                     strFileDir = strFileDir.Remove(sublast);
                     sublast = strFileDir.LastIndexOf('\\');
-                    strFileSub = strFileDir.Substring(sublast);
+                    if (sublast >= 0)
+                    {
+                        strFileSub = strFileDir.Substring(sublast);
+                    }
                 }
 
 				strFileName = strFileName + strFileSub;
@@ -329,6 +338,7 @@ namespace Briradex.Export
                     datatotal = loutpoint1 * bitrate;
                 }
                 PbExportManager.WebExportMp4OutPoint = (int)(loutpoint1 * FRAMERATE / (FRAMERATEBASE * MESC));
+                isajustselect = loutpoint1 > 0;
             }
             return isajustselect;
         }
