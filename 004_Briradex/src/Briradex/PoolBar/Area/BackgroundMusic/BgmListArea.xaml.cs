@@ -444,6 +444,12 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
 
         private void SetRecommendedMusicinfo(BgmListItem recommendMusic)
         {
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.Invoke(DispatcherPriority.Send, new Action<BgmListItem>(this.SetRecommendedMusicinfo), recommendMusic);
+                return;
+            }
+
             BgmListItem recommendedMusic = GetFirstEmptyRecommendedMusic();
 
             if (null != recommendedMusic)
@@ -1143,8 +1149,8 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
             BgmListItem item = bgmListView.SelectedItem as BgmListItem;
             if (null != item)
             {
-                // If the default type lookup fails, strFile stays null and this line throws.
-                if (!strFile.Equals(item.FilePath) || audioType != item.MusicType)
+                // If the default type lookup fails, strFile stays null and is compared as null.
+                if (!string.Equals(strFile, item.FilePath) || audioType != item.MusicType)
                 {
                     bChanged = true;
                 }
