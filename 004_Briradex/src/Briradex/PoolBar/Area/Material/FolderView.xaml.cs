@@ -978,6 +978,7 @@ namespace Briradex.PoolBar.Area.Material
 
             if (MaterialItem == null)
             {
+                HasModelDlgShow = false;
                 return;
             }
             else
@@ -1326,13 +1327,13 @@ namespace Briradex.PoolBar.Area.Material
         #region "event handler to deal with all kind of menu event"
         private void MenuExtendMore_Click(object sender, RoutedEventArgs e)
         {
-            ExtendMore(MaterialList.SelectedItems);
+            ExtendMore(new ArrayList(MaterialList.SelectedItems));
             MessagerManager.MaterialExpandChanged(sender, MaterialExpandChangedType.ItemChange);
         }
 
         private void MenuCloseMore_Click(object sender, RoutedEventArgs e)
         {
-            CloseMore(MaterialList.SelectedItems);
+            CloseMore(new ArrayList(MaterialList.SelectedItems));
             MessagerManager.MaterialExpandChanged(sender, MaterialExpandChangedType.ItemChange);
         }
         private void OneSec_Click(object sender, RoutedEventArgs e)
@@ -1460,11 +1461,12 @@ namespace Briradex.PoolBar.Area.Material
         void changeThumbnailTask_TaskWorking(object sender, TaskWorkingEventArgs e)
         {
             AttachImageTaskWorkingEventArgs arg = e as AttachImageTaskWorkingEventArgs;
-            if (arg.ImageSource == null && arg.Material != null)
+            if (arg.Material != null)
             {
-                if (changeThumbnailTask != null && !changeThumbnailTask.Dispatcher.CheckAccess())
+                if (!this.Dispatcher.CheckAccess())
                 {
-                    changeThumbnailTask.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, new TaskWorkingEventHandler(this.changeThumbnailTask_TaskWorking), sender, e);
+                    this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, new TaskWorkingEventHandler(this.changeThumbnailTask_TaskWorking), sender, e);
+                    return;
                 }
             }
             // Thumbnails are applied only to materials still in the collection, so results for
