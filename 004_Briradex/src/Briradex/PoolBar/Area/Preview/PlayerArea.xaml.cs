@@ -1067,6 +1067,8 @@ namespace Briradex.PoolBar.Area.Preview
                     // The cast truncates the stored frame, so 150.7 is bound at frame 150.
                     if (!BindingPlayer(m_isTimeLine, PlayStatus.Nothing, (long)TimelineStatus.BeforeEditFrame))
                     {
+                        m_IsPreviewQualityChanging = false;
+                        Application.Current.MainWindow.ReleaseMouseCapture();
                         return;
                     }
                 }
@@ -1330,7 +1332,7 @@ namespace Briradex.PoolBar.Area.Preview
             }
 
             //Seekbar移動かどうかをチェック
-            double updateWidth = (args.GetPosition(TimelineSeekbar).X > TimelineSeekbar.CurrentSlider.Maximum ? TimelineSeekbar.CurrentSlider.Maximum : (e as MouseButtonEventArgs).GetPosition(TimelineSeekbar).X - 12.75);
+            double updateWidth = Math.Max(0, (args.GetPosition(TimelineSeekbar).X > TimelineSeekbar.CurrentSlider.Maximum ? TimelineSeekbar.CurrentSlider.Maximum : (e as MouseButtonEventArgs).GetPosition(TimelineSeekbar).X - 12.75));
             ulong updateValue = (ulong)((updateWidth / TimelineSeekbar.CurrentSlider.Maximum) * m_totalFrames);
 
             // In edit state no cue is sent. The frame stored below is the one the start handler
