@@ -479,10 +479,15 @@ namespace Briradex.PoolBar.Area.Preview
                 if (playArea.playBorder.IsLoaded &&
                     m_editorStatus == EditorStatus.Edit)
                 {
-                    // These are the player's corners in screen coordinates. For example, a 640x360
-                    // player at 100,50 spans 100..740 by 50..410, and it is hidden on a 1920x1080
-                    // primary screen only when part of it lies off that screen.
+                    // These are the player's corners in device-independent screen coordinates. For
+                    // example, a 640x360 player at 100,50 spans 100..740 by 50..410, and it is hidden
+                    // on a 1920x1080 desktop only when part of it lies off that desktop.
                     Point offset = playArea.playBorder.PointToScreen(startPoint);
+                    PresentationSource source = PresentationSource.FromVisual(playArea.playBorder);
+                    if (source != null && source.CompositionTarget != null)
+                    {
+                        offset = source.CompositionTarget.TransformFromDevice.Transform(offset);
+                    }
 
                     //画面で表示される座標を取得する
                     double minPositionX = offset.X;
@@ -492,16 +497,18 @@ namespace Briradex.PoolBar.Area.Preview
                     double maxPositionY = offset.Y + playArea.playBorder.ActualHeight;
 
                     //モニターの解像度を獲得する
-                    double height = SystemParameters.PrimaryScreenHeight;
-                    // Only the primary screen is checked, so a player on a secondary monitor or to
-                    // the left of the primary one counts as off-screen and the popup closes.
-                    double width = SystemParameters.PrimaryScreenWidth;
+                    double height = SystemParameters.VirtualScreenHeight;
+                    // The whole virtual screen is checked, so a player on a secondary monitor or to
+                    // the left of the primary one still counts as on-screen.
+                    double width = SystemParameters.VirtualScreenWidth;
+                    double left = SystemParameters.VirtualScreenLeft;
+                    double top = SystemParameters.VirtualScreenTop;
                     //Popupの位置がモニターの範囲に超えるかどうか判定を行う。
-                    if (minPositionX < 0 || minPositionY < 0 || maxPositionX > width || maxPositionY > height)
+                    if (minPositionX < left || minPositionY < top || maxPositionX > left + width || maxPositionY > top + height)
                     {
                         screenPopup.IsOpen = false;
                     }
-                    else
+                    else if (PlayStatus.Playing != playArea.PlayStatus)
                     {
                         screenPopup.IsOpen = true;
                     }
