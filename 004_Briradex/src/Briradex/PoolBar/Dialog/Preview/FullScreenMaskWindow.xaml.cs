@@ -705,6 +705,13 @@ namespace Briradex.PoolBar.Dialog.Preview
             m_EndCloseTimer.Tick -= new EventHandler(EndCloseTimerTick);
             _timer.Stop();
             _timer.Tick -= new EventHandler(_timer_Tick);
+            if (null != m_ExitInfoTimer)
+            {
+                m_ExitInfoTimer.Stop();
+                m_ExitInfoTimer.Tick -= new EventHandler(m_ExitInfoTimer_Tick);
+                m_ExitInfoTimer.Dispose();
+                m_ExitInfoTimer = null;
+            }
 
             // Unsubscribing when the handler was never added is harmless, so this check does not
             // have to match the one in the constructor.
