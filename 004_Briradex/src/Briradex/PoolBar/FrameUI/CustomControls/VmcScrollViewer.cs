@@ -23,8 +23,23 @@ namespace Briradex.PoolBar.FrameUI.CustomControls
         /// Reads the screen cursor position into a WPF Point; the drag handler compares its X
         /// against _lastPosition to tell the drag direction.
         /// </summary>
-        [DllImport("user32.dll")]
-        public static extern bool GetCursorPos(out Point pt);
+        public static bool GetCursorPos(out Point pt)
+        {
+            NativePoint np;
+            bool ok = NativeGetCursorPos(out np);
+            pt = new Point(np.X, np.Y);
+            return ok;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct NativePoint
+        {
+            public int X;
+            public int Y;
+        }
+
+        [DllImport("user32.dll", EntryPoint = "GetCursorPos")]
+        private static extern bool NativeGetCursorPos(out NativePoint pt);
         private Point _lastPosition = new Point(0, 0);
         /// <summary>
         /// Upper bound for CurrentCategoryIndex, which is always clamped to 0..7 by the page
