@@ -1254,7 +1254,7 @@ namespace Briradex.QualeNo.Area.Material
         /// <param name="e"></param>
         private void MenuExtendMore_Click(object sender, RoutedEventArgs e)
         {
-            ExtendMore(ActiveListView.SelectedItems);
+            ExtendMore(new ArrayList(ActiveListView.SelectedItems));
             // Listeners receive two notifications for this action: ExpandOne from ExtendMore, then
             // this one.
             MessagerManager.MaterialExpandChanged(sender, MaterialExpandChangedType.CloseoneExpandone);
@@ -1267,7 +1267,7 @@ namespace Briradex.QualeNo.Area.Material
         /// <param name="e"></param>
         private void MenuCloseMore_Click(object sender, RoutedEventArgs e)
         {
-            CloseMore(ActiveListView.SelectedItems);
+            CloseMore(new ArrayList(ActiveListView.SelectedItems));
             MessagerManager.MaterialExpandChanged(sender, MaterialExpandChangedType.CloseoneExpandone);
         }
 
@@ -1416,13 +1416,12 @@ namespace Briradex.QualeNo.Area.Material
         {
             AttachImageTaskWorkingEventArgs attachImageTaskWorkingEventArgs = (AttachImageTaskWorkingEventArgs)e;
 
-            if (attachImageTaskWorkingEventArgs.ImageSource == null && 
-                attachImageTaskWorkingEventArgs.Material!=null)
+            if (attachImageTaskWorkingEventArgs.Material!=null)
             {
-                if (this.changeThumbnailTask != null &&
-                    !this.changeThumbnailTask.Dispatcher.CheckAccess())
+                if (!this.Dispatcher.CheckAccess())
                 {
-                    this.changeThumbnailTask.Dispatcher.Invoke(DispatcherPriority.Send, new TaskWorkingEventHandler(changeThumbnailTask_TaskWorking), sender, e);
+                    this.Dispatcher.Invoke(DispatcherPriority.Send, new TaskWorkingEventHandler(changeThumbnailTask_TaskWorking), sender, e);
+                    return;
                 }
             }
             // A material deleted while the task ran is no longer in the collection, so its
