@@ -88,10 +88,10 @@ namespace PbApplication
                                 commandLineCmd = new TempProjectParameterCommand(new TempProjectParameter(tempProjectParameterArgs));
                             }
                         }
-                        else
+                        else if (strList2.Count > 1)
                         {
-                            // With only the "/tmp" switch present, index 1 is out of range and
-                            // throws.
+                            // With only the "/tmp" switch present there is no path at index 1,
+                            // so no command is built.
                             if (CommandBuildChecker.Check(strList2[1], CommandOption.Project))
                             {
                                 tempProjectParameterArgs.FileName = strList2[1];
@@ -104,7 +104,7 @@ namespace PbApplication
                 case CommandOption.DeleteProject:
                     ReadOnlyCollection<string> strDeleteProjectList = args[0] as ReadOnlyCollection<string>;
                     // Like the temp case, this needs a path after the switch at index 1.
-                    if (strDeleteProjectList != null && CommandBuildChecker.Check(strDeleteProjectList[1], CommandOption.Project))
+                    if (strDeleteProjectList != null && strDeleteProjectList.Count > 1 && CommandBuildChecker.Check(strDeleteProjectList[1], CommandOption.Project))
                     {
                         commandLineCmd = new DeleteProjectCommand(new DeleteProjectParameter(strDeleteProjectList[1]));
                     }
