@@ -197,7 +197,8 @@ namespace Briradex.Tests
         [InlineData("1.45.99.9999", false)]
         [InlineData("1.46.00.0000", true)]
         [InlineData("1.50.00.0000", true)]
-        [InlineData("1.46.0.0000", false)]  // digits are joined, not compared per part
+        [InlineData("1.46.0.0000", true)]
+        [InlineData("2.0.0.0", true)]
         [InlineData("", false)]
         public void VCExporterVersion_MustReach146(string version, bool expected)
         {

@@ -28,10 +28,17 @@ namespace PbApplication
                 return false;
             }
 
-            // Dots are stripped and the digits read as one number, so "1.46.0.0000" gives
-            // 146000000; components of differing widths compare by concatenated digits, not per
-            // part.
-            string newVersion = versionStr.Replace(".", "");
+            // Each part is left-padded with zeros to the width of the matching part of the
+            // reference format "1.46.00.0000" (missing parts count as zero), then the digits are
+            // read as one number, so "1.46.0.0000" gives 146000000.
+            string[] parts = versionStr.Split('.');
+            int[] partWidths = { 1, 2, 2, 4 };
+            string newVersion = "";
+            for ( int i = 0; i < parts.Length || i < partWidths.Length; i++ )
+            {
+                string part = i < parts.Length ? parts[i] : "";
+                newVersion += i < partWidths.Length ? part.PadLeft(partWidths[i], '0') : part;
+            }
             long version = 0;
             // Unparseable or overflowing text counts as too old.
             if ( long.TryParse(newVersion, out version) )
