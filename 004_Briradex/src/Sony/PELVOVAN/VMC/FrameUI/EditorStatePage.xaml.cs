@@ -737,9 +737,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
 		private bool UninitTxt(StateEnum nextState)
 		{
-            // When the next state is Mediaplayer, the init flag is neither checked nor cleared.
-            // The text handlers therefore stay marked as initialised, and a later InitTxt returns
-            // at once.
+            // When the next state is Mediaplayer, the init flag is not checked here. It is cleared
+            // once the text handlers are detached, so a later InitTxt attaches them again.
             if (StateEnum.Mediaplayer != nextState)
             {
                 if (false == bIsInitTxt)
@@ -791,6 +790,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             previewArea.CommentMouseLeftButtonDown -= previewArea_CommentMouseLeftButtonDown;
             previewArea.ClickToPlay -= previewArea_ClickToPlay;
             previewArea.ClickToPause -= previewArea_ClickToPause;
+            bIsInitTxt = false;
             
 			return true;
 		}
@@ -820,8 +820,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
 		private bool UninitTLine(StateEnum nextState)
 		{
-            // Same rule as UninitTxt: leaving for Mediaplayer skips the init-flag check and keeps
-            // the flag set.
+            // Same rule as UninitTxt: leaving for Mediaplayer skips the init-flag check and clears
+            // the flag once the handlers are detached.
             if (StateEnum.Mediaplayer != nextState)
             {
                 if (bIsInitTLine == false)
@@ -846,6 +846,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
 			materialList.PreviewOpening -= OnMaterialPreviewOpening;
 			materialList.PreviewClosed -= OnMaterialPreviewClosed;
+			bIsInitTLine = false;
 
             if (PMBDataManager.IsHasInstance)
             {
@@ -1419,6 +1420,10 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         {
             // New binding objects are created on every call. UnregisterShortKey removes the
             // objects held in these fields, which are the ones from the most recent registration.
+            if (null != m_CommandPlay)
+            {
+                UnregisterShortKey();
+            }
             m_CommandPlay = new CommandBinding(m_AccessKeyPlay, OnAccessKeyPlay);
             m_InputF6 = new InputBinding(m_AccessKeyPlay, new KeyGesture(Key.F6));
             // F6 and Ctrl+P both map to the same play/pause command.
