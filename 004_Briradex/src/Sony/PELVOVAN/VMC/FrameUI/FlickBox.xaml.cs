@@ -299,6 +299,9 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 			// Resets the direction so the first element is never compared with the previous
 			// layout's last one.
 			_lastDirection = FlickDirection.None;
+			_totalForceUpItem = _totalForceDownItem = _totalForceRightItem = _totalForceLeftItem = 0;
+			_sameDownTimes = _sameLeftTimes = _sameRightTimes = _sameUpTimes = 0;
+			_tempSameDownTimes = _tempSameLeftTimes = _tempSameRightTimes = _tempSameUpTimes = 0;
 			// Children are removed before being added again, because an element can have only one
 			// visual parent.
 			flickMain.Children.Clear();
