@@ -1681,8 +1681,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             else
             {
                 // When maximized, only the position is saved and the last normal Width and Height
-                // are kept, so the next start keeps that size. In any other state, including
-                // Minimized, the current actual size is stored.
+                // are kept, so the next start keeps that size. When minimized, the restore bounds
+                // are stored; otherwise the current actual size is stored.
                 if (WindowState == WindowState.Maximized)
                 {
                     PBEnvironment.WindowMaximize = "1";
@@ -1693,10 +1693,11 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 else
                 {
                     PBEnvironment.WindowMaximize = "0";
-                    PBEnvironment.Width = this.ActualWidth;
-                    PBEnvironment.Height = this.ActualHeight;
-                    PBEnvironment.Left = Left;
-                    PBEnvironment.Top = Top;
+                    Rect bounds = WindowState == WindowState.Minimized ? this.RestoreBounds : new Rect(Left, Top, this.ActualWidth, this.ActualHeight);
+                    PBEnvironment.Width = bounds.Width;
+                    PBEnvironment.Height = bounds.Height;
+                    PBEnvironment.Left = bounds.Left;
+                    PBEnvironment.Top = bounds.Top;
                 }
 
                 base.OnClosing(e);
