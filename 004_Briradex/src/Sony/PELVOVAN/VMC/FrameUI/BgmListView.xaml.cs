@@ -320,7 +320,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             {
                 if ((e.Key == System.Windows.Input.Key.Tab) && !m_MusicSelectedButton.IsFocused)
                 {
-                    if ((System.Windows.Input.Keyboard.GetKeyStates(System.Windows.Input.Key.LeftShift) != System.Windows.Input.KeyStates.Down) && (System.Windows.Input.Keyboard.GetKeyStates(System.Windows.Input.Key.RightShift) != System.Windows.Input.KeyStates.Down))
+                    if (((System.Windows.Input.Keyboard.GetKeyStates(System.Windows.Input.Key.LeftShift) & System.Windows.Input.KeyStates.Down) != System.Windows.Input.KeyStates.Down) && ((System.Windows.Input.Keyboard.GetKeyStates(System.Windows.Input.Key.RightShift) & System.Windows.Input.KeyStates.Down) != System.Windows.Input.KeyStates.Down))
                     {
                         this.m_MusicSelectedButton.Focus();
                         e.Handled = true;

@@ -244,8 +244,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             if (m_MusicSelectedButton != null &&
                 e.Key == Key.Tab &&
                 !m_MusicSelectedButton.IsFocused &&
-                Keyboard.GetKeyStates(Key.LeftShift) != KeyStates.Down &&
-                Keyboard.GetKeyStates(Key.RightShift) != KeyStates.Down)
+                (Keyboard.GetKeyStates(Key.LeftShift) & KeyStates.Down) != KeyStates.Down &&
+                (Keyboard.GetKeyStates(Key.RightShift) & KeyStates.Down) != KeyStates.Down)
             {
                 m_MusicSelectedButton.Focus();
                 e.Handled = true;
