@@ -187,13 +187,13 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             this.templateListArea.TemplateCategoryChanged(args.SelectedCategoryIndex, args.Is3DTemplate);
             // The current aspect is captured before UpdateLabelInfo may switch it to 3D. Leaving a
             // 3D category then restores this value.
-            m_MovieAspect = PbProjectMgr.CurrentProject.Aspect;
-            // When the project is already 3D, m_MovieAspect holds Movie3D, so the aspect is left
-            // alone rather than "restored" to 3D.
-            if (m_MovieAspect != AspectType.Movie3D)
+            // When the project is already 3D, the saved aspect is kept rather than overwritten
+            // with 3D.
+            if (PbProjectMgr.CurrentProject.Aspect != AspectType.Movie3D)
             {
-                this.UpdateLabelInfo(args);
+                m_MovieAspect = PbProjectMgr.CurrentProject.Aspect;
             }
+            this.UpdateLabelInfo(args);
         }
         /// <summary>
         /// 根据模板类别切换影片宽高比
