@@ -941,7 +941,7 @@ namespace Briradex.Export
             }
         }
 
-        // Bug 2167: vmcでプロジェクトを保存時、VMP作成のタイムアウトする 
+        // vmcでプロジェクトを保存時、VMP作成のタイムアウトする 
         public static bool OutPutExportFileType
         {
             get
@@ -1599,7 +1599,7 @@ namespace Briradex.Export
         private static ExportMediaType m_enExportFileType = ExportMediaType.EmtUnknown;
 
         // 書き出し先ファイル種別を使用するかどうか
-        // Bug 2167: vmcでプロジェクトを保存時、VMP作成のタイムアウトする 
+        // vmcでプロジェクトを保存時、VMP作成のタイムアウトする 
         private static bool m_ForExportFileType = true;
         private static bool m_ShortKeyClosed = true;
 

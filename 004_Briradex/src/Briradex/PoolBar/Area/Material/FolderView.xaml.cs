@@ -609,7 +609,7 @@ namespace Briradex.PoolBar.Area.Material
         /// </summary>
         private void OnMaterialListDragOver(object sender, DragEventArgs e)
         {
-            // fix: 1038 - it will conflict if you drag something over
+            // it will conflict if you drag something over
             // material tray while it had entered insert mode
             if (HasModelDlgShow)
                 return;
@@ -671,7 +671,7 @@ namespace Briradex.PoolBar.Area.Material
             }
         }
 
-        #region Folder View Phase 2
+        #region Folder View
         public void OnExtendOne(object sender, RoutedEventArgs e)
         {
             var changeButtonBase = sender as ChangeButtonBase;
@@ -1976,7 +1976,7 @@ namespace Briradex.PoolBar.Area.Material
             {
 
                 ThumbnailViewPanel lvPanel = this.MaterialList.ItemsPanel.LoadContent() as ThumbnailViewPanel;
-                // Use to fix bug0000931, sometimes scrollbar doesn't set to the beginning
+                // sometimes scrollbar doesn't set to the beginning
                 // which show some item is selected in 9 items. we want to keep user's action
                 // on the first time.
                 if (lvPanel != null)
