@@ -520,7 +520,7 @@ namespace Briradex.Export
                 m_renderCommand.Id = Poolbar.DataSource.RenderData.RenderCommandID.RENDER_START;
                 m_renderCommand.raise_OnCommandChange(null);
 
-                if ((null != m_progressTimer) && (PbProjectMgr.CurrentMovieLength > 15 * 1000))
+                if ((null != m_progressTimer) && (PbProjectMgr.CurrentMovieLength > USETIMER_BOUNDARIES))
                 {
                     m_progressTimer.Start();
                 }

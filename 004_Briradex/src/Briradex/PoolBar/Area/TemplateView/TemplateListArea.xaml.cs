@@ -454,7 +454,7 @@ namespace Briradex.PoolBar.Area.TemplateView
                 DoubleAnimation da = new DoubleAnimation();
                 da.Duration = new Duration(TimeSpan.FromSeconds(0.5));
 
-                da.To = ((int)value / 6) * (((int)sw.ExtentWidth - 15) / 8);
+                da.To = ((int)value / EVERY_THEME_COUNT) * (((int)sw.ExtentWidth - 15) / 8);
                 ExponentialEase easingFucntion = new ExponentialEase();
                 easingFucntion.EasingMode = EasingMode.EaseInOut;
                 easingFucntion.Exponent = 3;
@@ -486,8 +486,8 @@ namespace Briradex.PoolBar.Area.TemplateView
                 value = 7;
                 listview.SelectedIndex = 42;
             }
-            MoveItems(value * 6);
-            listview.SelectedIndex = (int)value * 6;
+            MoveItems(value * EVERY_THEME_COUNT);
+            listview.SelectedIndex = (int)value * EVERY_THEME_COUNT;
 
             VmcScrollViewer sw = FindChildElementByName(listview, typeof(VmcScrollViewer)) as VmcScrollViewer;
 
@@ -923,7 +923,7 @@ namespace Briradex.PoolBar.Area.TemplateView
                 m_CurrentCategorySelectedIndex = 7;
 
             // Six items per category: preview index 2 in category 3 selects item 20.
-            listview.SelectedIndex = m_TemplatePreviewIndex + m_CurrentCategorySelectedIndex * 6;
+            listview.SelectedIndex = m_TemplatePreviewIndex + m_CurrentCategorySelectedIndex * EVERY_THEME_COUNT;
 
             m_playingTemplateIndex = m_TemplatePreviewIndex;
 
