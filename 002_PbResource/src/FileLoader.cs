@@ -22,10 +22,9 @@ namespace PbResource
             {
                 Assembly assem;
                 assem = Assembly.GetExecutingAssembly();
-                string fnam = fileName;
                 // A missing resource makes the stream null, and StreamReader then throws
                 // ArgumentNullException, which the IOException handler does not catch.
-                Stream ms = assem.GetManifestResourceStream(fnam);
+                Stream ms = assem.GetManifestResourceStream(fileName);
                 StreamReader sr = new StreamReader(ms);
                 return sr;
             }

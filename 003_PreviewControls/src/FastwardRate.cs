@@ -175,7 +175,7 @@ namespace PreviewControls
             // The enumerator is this object, so iterating moves the same m_current that NextRate
             // continues from.
             this.Reset();
-            return (IEnumerator)this;
+            return this;
         }
         #endregion
     }

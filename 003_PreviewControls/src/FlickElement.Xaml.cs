@@ -556,11 +556,11 @@ namespace PreviewControls
                 {
                     if (IsVedio)
                     {
-                        toRate = (double)material.ImageSource.Width / material.ImageSource.Height;
+                        toRate = material.ImageSource.Width / material.ImageSource.Height;
                     }
                     else
                     {
-                        toRate = (double)material.ThumbnailImage.Width / material.ThumbnailImage.Height;
+                        toRate = material.ThumbnailImage.Width / material.ThumbnailImage.Height;
                     }
                 }
                 else

@@ -525,7 +525,7 @@ namespace PreviewControls
                 // previous. The same move left goes to next, and anything else snaps back.
                 // Example: width 800 needs 200 units, or a 100 unit swipe in under about 57 ms.
                 if (offsetVal > this.ActualWidth * offsetToFlick
-                    || offsetVal / (tick - this.baseTimeTick) > highSpeed)
+                    || speed > highSpeed)
                 {
                     if (CanPreviousTo())
                     {
@@ -537,7 +537,7 @@ namespace PreviewControls
                     }
                 }
                 else if (offsetVal <= -this.ActualWidth * offsetToFlick
-                    || offsetVal / (tick - this.baseTimeTick) < -highSpeed)
+                    || speed < -highSpeed)
                 {
                     if (CanNextTo())
                     {
