@@ -72,7 +72,6 @@ namespace Briradex.Export
         /// </summary>
         private void OnLoaded( object sender, RoutedEventArgs e )
         {
-			//APEG-487
             PortStateManager.GetPortStateManager().RegisterWindow(this);
             PortStateManager.GetPortStateManager().PortStatusChanged += new PortStatusChangedEventHandler(m_PortStateManager_PortStatusChanged);
             PortStateManager.GetPortStateManager().ShowDisconnectMessage += new RoutedEventHandler(m_PortStateManager_ShowDisconnectMessage);
@@ -88,7 +87,7 @@ namespace Briradex.Export
 
             // Registered here and removed in OnClosed, so the handler lives exactly as long as the
             // window.
-            Application.Current.SessionEnding += new SessionEndingCancelEventHandler(Current_SessionEnding); // APEG-13444: vs build 82 can't close properly when OS is shuting down
+            Application.Current.SessionEnding += new SessionEndingCancelEventHandler(Current_SessionEnding); // so that it closes properly when the OS is shutting down
 
             PbExportManager.ExportProgressDalog = this;
             m_FileExportProgressPage = new ExportProgressPage( this );
@@ -109,7 +108,7 @@ namespace Briradex.Export
 
 
         /// <summary>
-        /// APEG-13444: vs build 82 can't close properly when OS is shuting down
+        /// Lets the dialog close properly when the OS is shutting down.
         /// </summary>
         void Current_SessionEnding(object sender, SessionEndingCancelEventArgs e)
         {
@@ -296,7 +295,6 @@ namespace Briradex.Export
         }
         private void On_Closed(object sender, EventArgs e)
         {                      
-            //APEG-487
             PortStateManager.GetPortStateManager().UnregisterWindow();
             // The handlers are plain instance methods, so -= with a new delegate still removes
             // them.
@@ -376,7 +374,7 @@ namespace Briradex.Export
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
-            Application.Current.SessionEnding -= new SessionEndingCancelEventHandler(Current_SessionEnding); // APEG-13444: vs build 82 can't close properly when OS is shuting down
+            Application.Current.SessionEnding -= new SessionEndingCancelEventHandler(Current_SessionEnding); // so that it closes properly when the OS is shutting down
 
             m_FileExportProgressPage.ExportSucceed -= new OnExportSucceedEventHandler(FileExportProgressPage_ExportSucceed);
             m_FileExportProgressPage.ExportError -= new OnExportErrorEventHandler(FileExportProgressPage_ExportError);

@@ -537,7 +537,7 @@ namespace Briradex.Export
         /// </summary>
         private static void InitializeExportFileType()
         {
-            // 用户选择文件类型时，不要再从ini文件读取A3 #50755
+            // 用户选择文件类型时，不要再从ini文件读取
             if (ExportMediaType.EmtWebFile != m_enExportFileType
                 && ExportMediaType.EmtSdFile != m_enExportFileType
                 && ExportMediaType.EmtAvchdFile != m_enExportFileType

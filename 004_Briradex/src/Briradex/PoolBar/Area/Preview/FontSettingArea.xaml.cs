@@ -91,7 +91,7 @@ namespace Briradex.PoolBar.Area.Preview
             string language = this.GetHelpFileName();
             // Russian gets its own negative top margins for the Text and Size labels. Every other
             // language uses the second set.
-            if (LANG_RUS == language)//6451+No.266対応。繰り返しチェンジ行っても画面レイアウトが崩れる状態の対応を行う。
+            if (LANG_RUS == language)//繰り返しチェンジ行っても画面レイアウトが崩れる状態の対応を行う。
             {
                 lbText.Margin = new Thickness(40, -4, 0, 0);
                 lblSize.Margin = new Thickness(40, -3, 0, 0);
@@ -428,7 +428,7 @@ namespace Briradex.PoolBar.Area.Preview
             //フォントカラー 設定
             BrushConverter bc = new BrushConverter();
             Brush brushfont = (Brush)bc.ConvertFromString(strfont);
-            #region 0000654+008180
+            #region Colour change check
             // Checked before the brush is assigned below, so the comparison is with the colour
             // shown until now. Reordering would never detect a difference.
             if (false == PbCore.ColorEntry.Equal(btnFontColor.SelectedBrush, brushfont))
@@ -449,7 +449,7 @@ namespace Briradex.PoolBar.Area.Preview
 
             //シャドウカラー 設定
             Brush brushshadow = (Brush)bc.ConvertFromString(strshadow);
-            #region 0000654+008180
+            #region Colour change check
             if (false == PbCore.ColorEntry.Equal(btnShadowColor.SelectedBrush, brushshadow))
             #endregion
             {
@@ -517,7 +517,7 @@ namespace Briradex.PoolBar.Area.Preview
             UserFontWeight = FontWeights.Bold;
             CheckFlag(CommonUseEnum.BLOD);
 
-            //0000335:プレビュー画面の「テロップ」エリアにある「太字」と「斜体」チェックが機能していない
+            //プレビュー画面の「テロップ」エリアにある「太字」と「斜体」チェックが機能していない
             if (m_data != null)
             {
                 m_data.IsBlod = true;
@@ -533,7 +533,7 @@ namespace Briradex.PoolBar.Area.Preview
             UserFontWeight = FontWeights.Normal;
             CheckFlag(CommonUseEnum.BLOD);
 
-            //0000335:プレビュー画面の「テロップ」エリアにある「太字」と「斜体」チェックが機能していない
+            //プレビュー画面の「テロップ」エリアにある「太字」と「斜体」チェックが機能していない
 
             if (m_data != null)
             {
@@ -550,7 +550,7 @@ namespace Briradex.PoolBar.Area.Preview
             UserFontStyle = FontStyles.Italic;
             CheckFlag(CommonUseEnum.ITALIC);
 
-            //0000335:プレビュー画面の「テロップ」エリアにある「太字」と「斜体」チェックが機能していない
+            //プレビュー画面の「テロップ」エリアにある「太字」と「斜体」チェックが機能していない
             if (m_data != null)
             {
                 m_data.IsItalic = true;
@@ -566,7 +566,7 @@ namespace Briradex.PoolBar.Area.Preview
             UserFontStyle = FontStyles.Normal;
             CheckFlag(CommonUseEnum.ITALIC);
 
-            //0000335:プレビュー画面の「テロップ」エリアにある「太字」と「斜体」チェックが機能していない
+            //プレビュー画面の「テロップ」エリアにある「太字」と「斜体」チェックが機能していない
             if (m_data != null)
             {
                 m_data.IsItalic = false;
@@ -676,7 +676,7 @@ namespace Briradex.PoolBar.Area.Preview
         /// </summary>
         private void OnFontColorChanged(object sender, SelectedBrushChangedEventArgs e)
         {
-            //0004004:変数のnullチェックがされていない
+            //変数のnullチェックがされていない
             if (m_data != null)
             {
                 m_data.FontColor = e.BrushCode;
@@ -770,7 +770,7 @@ namespace Briradex.PoolBar.Area.Preview
         /// </summary>
         public bool HasInEnum(CommonUseEnum all, CommonUseEnum part)
         {
-            if (part == (all & part))//031180:共通色設定が機能していなかった
+            if (part == (all & part))//共通色設定が機能していなかった
             {
                 return true;
             }
@@ -855,7 +855,7 @@ namespace Briradex.PoolBar.Area.Preview
         }
 
         /// <summary>
-        /// NLE0502129D:0391113ftts対応。SubtitleAreaからFONTSettingにフォーカスが行った。
+        /// SubtitleAreaからFONTSettingにフォーカスが行った。
         /// このため、外部枠からフォーカス取得しないように、対策。
         /// </summary>
         private void Onexpander_GotFocus(object sender, RoutedEventArgs e)
