@@ -833,7 +833,7 @@ namespace Briradex.Export
                     m_uiHeight = MOVIEHEIGHT.HD1080;
                     if (ExportMediaType.EmtHdvFile == m_enExportFileType)
                     {
-                        m_uiWidth = 1440;
+                        m_uiWidth = MOVIEWIDTH.AVCHD1440;
                     }
                     else
                     {

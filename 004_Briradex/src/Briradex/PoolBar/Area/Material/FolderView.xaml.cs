@@ -707,8 +707,7 @@ namespace Briradex.PoolBar.Area.Material
                     {
                         if (!IsShowed)
                         {
-                            Poolbar.EngineFacade.ErrorId id = unchecked((Poolbar.EngineFacade.ErrorId)(-10));
-                            ErrorCase.ShowErrorMessage(id);
+                            ErrorCase.ShowErrorMessage(Poolbar.EngineFacade.ErrorId.File_NotFound);
                             IsShowed = true;
                         }
                         PbMaterialMgr.RemoveMaterial(anim.Header);
@@ -1339,16 +1338,16 @@ namespace Briradex.PoolBar.Area.Material
         private void OneSec_Click(object sender, RoutedEventArgs e)
         {
             // Expand intervals are in milliseconds: 1 * 1000 is one second.
-            PbMaterialMgr.SetExtendInternal(1 * ONE_THOUSAND);
+            PbMaterialMgr.SetExtendInternal(ONE * ONE_THOUSAND);
         }
 
         private void FiveSec_Click(object sender, RoutedEventArgs e)
         {
-            PbMaterialMgr.SetExtendInternal(5 * ONE_THOUSAND);
+            PbMaterialMgr.SetExtendInternal(FIVE * ONE_THOUSAND);
         }
         private void TenSec_Click(object sender, RoutedEventArgs e)
         {
-            PbMaterialMgr.SetExtendInternal(10 * ONE_THOUSAND);
+            PbMaterialMgr.SetExtendInternal(TEN * ONE_THOUSAND);
         }
         private void OneMin_Click(object sender, RoutedEventArgs e)
         {

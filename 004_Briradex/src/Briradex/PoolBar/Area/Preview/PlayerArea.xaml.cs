@@ -1440,10 +1440,10 @@ namespace Briradex.PoolBar.Area.Preview
                 case PlayStatus.Foward:
                     // The speeds ±2 match M_FORWARD and M_BACKWARD shown on the rate label. The
                     // param argument is not read for these modes.
-                    PbPreviewMgr.RaisePreviewCommand(PreviewCommandID.StartFWDPlay, m_previewCommand,2);
+                    PbPreviewMgr.RaisePreviewCommand(PreviewCommandID.StartFWDPlay, m_previewCommand, M_FORWARD);
                     break;
                 case PlayStatus.Backward:
-                    PbPreviewMgr.RaisePreviewCommand(PreviewCommandID.StartFWDPlay, m_previewCommand,-2);
+                    PbPreviewMgr.RaisePreviewCommand(PreviewCommandID.StartFWDPlay, m_previewCommand, M_BACKWARD);
                     break;
                 case PlayStatus.SlowFoward:
                     PbPreviewMgr.RaisePreviewCommand(PreviewCommandID.StartFWDPlay, m_previewCommand, 1 / SlowRate.Rate);

@@ -839,8 +839,7 @@ namespace Briradex.PoolBar.Area.Preview
             //---------------------------------------------------
             if (false == File.Exists(material.Filename))
             {
-                ErrorId eid = ErrorId.File_NotFound;
-                ErrorCase.ShowErrorMessage(eid);
+                ErrorCase.ShowErrorMessage(ErrorId.File_NotFound);
 
                 IAnimation animation = material as IAnimation;
                 if (null != animation)

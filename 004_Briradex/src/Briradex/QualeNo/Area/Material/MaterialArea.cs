@@ -828,8 +828,7 @@ namespace Briradex.QualeNo.Area.Material
                     {
                         if (!showprogress)
                         {
-							ErrorId errorid = unchecked((ErrorId)(-10));
-							ErrorCase.ShowErrorMessage(errorid);
+							ErrorCase.ShowErrorMessage(ErrorId.File_NotFound);
 							showprogress=true;
 						}
 						// remove the invaild material
