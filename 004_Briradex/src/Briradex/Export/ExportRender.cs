@@ -13,7 +13,7 @@ namespace Briradex.Export
     {
         public static IRenderOperator CreateFileRender(string fileName)
         {
-            IRenderOperator renderoperator = (IRenderOperator)PbProjectMgr.MgrInstance.EngineFacade.CreateRender(PbProjectMgr.CurrentProject.TimelineObject);
+            IRenderOperator renderoperator = PbProjectMgr.MgrInstance.EngineFacade.CreateRender(PbProjectMgr.CurrentProject.TimelineObject);
             // As for the web MP4: 1 renders 2D, 0 keeps a 3D template in 3D. A file or disc export
             // sets it as Cover3DTo2D.Init3DTo2DCheckBox does: true unless the template is 3D.
             PbExportManager.ExportMode = !PbProjectMgr.IsCurrent3DTemplate;

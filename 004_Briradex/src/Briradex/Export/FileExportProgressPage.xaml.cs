@@ -306,7 +306,7 @@ namespace Briradex.Export
             {
                 // Enum.Parse of a numeric string also accepts values not declared in ErrorId, so
                 // unrecognised codes fall through to the unknown-error message.
-                Poolbar.EngineFacade.ErrorId errId = (Poolbar.EngineFacade.ErrorId)Enum.Parse(typeof(Poolbar.EngineFacade.ErrorId), ((long)Param.ErrorCode).ToString());
+                Poolbar.EngineFacade.ErrorId errId = (Poolbar.EngineFacade.ErrorId)Enum.Parse(typeof(Poolbar.EngineFacade.ErrorId), Param.ErrorCode.ToString());
                 if (Poolbar.EngineFacade.ErrorId.RENDER_SPACE_NOT_ENOUGH == errId)
                 {
                     PbMessageBox.ShowWebMP4ExportSpaceNotEnoughInfo(m_Parent);
@@ -342,7 +342,7 @@ namespace Briradex.Export
                     m_ProcessControl = Param.ProcessControl;                  
                 }
 
-                PassedTime = (long)Param.Process;
+                PassedTime = Param.Process;
                 string Format = StringLoader.GlobalStringLoader.GetString("D_PRGF_STR_9");
                 // Integer arithmetic truncates, so 2500 of 10000 shows 25. TotalTime comes from
                 // the render start event and must be non-zero here.
@@ -414,7 +414,7 @@ namespace Briradex.Export
                     m_ProcessControl = Param.ProcessControl;
                 }
                // Set the progress bar maxmum.
-                TotalTime = (long)Param.TotalLength;
+                TotalTime = Param.TotalLength;
             }
             else
             {
@@ -431,7 +431,7 @@ namespace Briradex.Export
         /// <param name="renderHandler"></param>
         private void ExportMP4(string fileName, out Poolbar.DataSource.RenderData.RenderCommand renderCommand, out Poolbar.DataSource.RenderData.RenderHandler renderHandler)
         {
-            Poolbar.DataSource.RenderData.IRenderOperator renderoperator = (Poolbar.DataSource.RenderData.IRenderOperator)PbProjectMgr.MgrInstance.EngineFacade.CreateRender(PbProjectMgr.CurrentProject.TimelineObject);
+            Poolbar.DataSource.RenderData.IRenderOperator renderoperator = PbProjectMgr.MgrInstance.EngineFacade.CreateRender(PbProjectMgr.CurrentProject.TimelineObject);
             if (PbExportManager.ExportMode)
             {
                 renderoperator.Rendermode = 1u;

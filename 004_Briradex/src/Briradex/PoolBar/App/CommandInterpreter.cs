@@ -505,7 +505,7 @@ namespace Briradex.PoolBar.App
             {
                 if (commandCollection == null ||
                     commandCollection.Count == 0) break;
-                ICommandLineCmd cmdLine = commandCollection[0] as ICommandLineCmd;
+                ICommandLineCmd cmdLine = commandCollection[0];
                 switch (cmdLine.CommandOption)
                 {
                     case CommandOption.UnKnown:
@@ -578,7 +578,7 @@ namespace Briradex.PoolBar.App
                 // still be a TempProjectParameterArgs, or the cast below throws.
                 if (cmdLine == null)
                 {
-                    cmdLine = commandCollection[0] as ICommandLineCmd;
+                    cmdLine = commandCollection[0];
                 }
 
                 TempProjectParameterArgs tempProjParam = (TempProjectParameterArgs)cmdLine.Parameter.CommandValue;
@@ -631,7 +631,7 @@ namespace Briradex.PoolBar.App
             {
                 PbProjectMgr.IsTempProject = false;
                 // Only the first entry is used, and its value is read as the project path.
-                ICommandLineCmd cmdLine = commandCollection[0] as ICommandLineCmd;
+                ICommandLineCmd cmdLine = commandCollection[0];
 
                 bool isProjOK = ShowProjectLoading(cmdLine.Parameter.CommandValue.ToString(), PbProjectMgr.CreateProjectTrack(), AppManager.CurrentApp.MainWindow);
                 if (PbProjectMgr.IsExecuteQuitCommand)
@@ -859,7 +859,7 @@ namespace Briradex.PoolBar.App
                 PreviewDlg previewDlg = AppManager.CurrentApp.MainWindow as PreviewDlg;
                 if (null != previewDlg)
                 {
-                    IWndWaitHook wait = (IWndWaitHook)WndWaitHook.GetWaitHook(previewDlg.Player.WinKey);
+                    IWndWaitHook wait = WndWaitHook.GetWaitHook(previewDlg.Player.WinKey);
                     if (wait.IsAwaysWait)
                     {
                         ret = true;
@@ -1239,7 +1239,7 @@ namespace Briradex.PoolBar.App
             if (VistaFileDialogResualt.OK == openProjectDialog.Show())
             {
                 // Only the first selected file is loaded.
-                loaded = ShowProjectLoading((string)((System.Collections.ArrayList)openProjectDialog.FileNames)[0], PbProjectMgr.CreateProjectTrack(), parentWindow);
+                loaded = ShowProjectLoading((string)openProjectDialog.FileNames[0], PbProjectMgr.CreateProjectTrack(), parentWindow);
             }
             if (dlg != null)
                 dlg.SetMaterialDragFlag(true);

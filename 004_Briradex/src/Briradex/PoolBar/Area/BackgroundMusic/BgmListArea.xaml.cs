@@ -399,7 +399,7 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
             item.MusicName = musicItemSelected.MusicName.Trim();
             item.ArtistName = musicItemSelected.Artist.Trim();
             item.FilePath = musicItemSelected.Filename;
-            item.Length = (long)musicItemSelected.Duration;
+            item.Length = musicItemSelected.Duration;
             // A zero or negative Duration is replaced by the length found by briefly adding the
             // file to the project.
             if (item.Length <= 0)
@@ -409,7 +409,7 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
 
             // The fade data uses the reported Duration, not the length read again below, so a zero
             // Duration is passed on as it is.
-            item.MusicFadePlayData = new FadePlayData(musicItemSelected.Filename, (long)musicItemSelected.Duration);
+            item.MusicFadePlayData = new FadePlayData(musicItemSelected.Filename, musicItemSelected.Duration);
             item.MusicType = MusicType.RecommendedMusic;
             return item;
 
@@ -758,7 +758,7 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
             {
                 tempTitle = item.MusicName;
                 tempArtist = item.Artist;
-                tempDuration = (long)item.Duration;
+                tempDuration = item.Duration;
             }
             if (string.IsNullOrEmpty(tempTitle) || string.IsNullOrEmpty(tempArtist) || -1 == tempDuration)
             {
@@ -767,7 +767,7 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
                     tempTitle = string.IsNullOrEmpty(tempTitle) ? content.GetProperty(MusicInfoPropertyID.WM_Title).ToString() : tempTitle;
                     tempArtist = string.IsNullOrEmpty(tempArtist) ? content.GetProperty(MusicInfoPropertyID.WM_Author).ToString() : tempArtist;
                     // Duration tags come as HH:MM:SS text and are turned into milliseconds.
-                    tempDuration = -1 == tempDuration ? (long)TimeStringConverter.HHMMSSToMsec(content.GetProperty(MusicInfoPropertyID.Info_Duration).ToString()) : tempDuration;
+                    tempDuration = -1 == tempDuration ? TimeStringConverter.HHMMSSToMsec(content.GetProperty(MusicInfoPropertyID.Info_Duration).ToString()) : tempDuration;
                 }
             }
 

@@ -996,7 +996,7 @@ namespace Briradex.PoolBar.Area.Preview
             //---------------------------------------------------
             PbProjectMgr.SetProjectChanged(WindowHandleGetter.GetWindowHandle(Application.Current.MainWindow));
 
-            ManagerCommandBase command = (ManagerCommandBase)SourceCommandFactory.Create(srcIndex, desIndex);
+            ManagerCommandBase command = SourceCommandFactory.Create(srcIndex, desIndex);
             // ForwardExcute reorders the scenes. DropScenceExchange builds the same command but
             // calls ExchangeExcute.
             command.ForwardExcute();
@@ -1038,7 +1038,7 @@ namespace Briradex.PoolBar.Area.Preview
             //---------------------------------------------------
             PbProjectMgr.SetProjectChanged(WindowHandleGetter.GetWindowHandle(Application.Current.MainWindow));
 
-            ManagerCommandBase command = (ManagerCommandBase)SourceCommandFactory.Create(srcIndex, desIndex);
+            ManagerCommandBase command = SourceCommandFactory.Create(srcIndex, desIndex);
             command.ExchangeExcute();
             m_CanSelectChanged = true;
 

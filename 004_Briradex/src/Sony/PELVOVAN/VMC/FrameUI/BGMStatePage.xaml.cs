@@ -1101,7 +1101,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     BGMItem.MusicName = sfile.Substring(indexFirst + 1, indexSecond - indexFirst - 1);
                 }
                 CMusicInfo musicInfo = new CMusicInfo(sfile);
-                BGMItem.Length = (long)TimeStringConverter.HHMMSSToMsec(musicInfo.GetProperty(MusicInfoPropertyID.Duration).ToString());
+                BGMItem.Length = TimeStringConverter.HHMMSSToMsec(musicInfo.GetProperty(MusicInfoPropertyID.Duration).ToString());
                 // A zero duration from the tag reader falls back to opening the file through the
                 // project to measure it.
                 if (0 == BGMItem.Length)
@@ -1433,7 +1433,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 BGMItem.AlbumName = BGMDefultAlumbName;
                 BGMItem.FilePath = FilePath;
                 CMusicInfo musicInfo = new CMusicInfo(FilePath);
-                BGMItem.Length = (long)TimeStringConverter.HHMMSSToMsec(musicInfo.GetProperty(MusicInfoPropertyID.Duration).ToString());
+                BGMItem.Length = TimeStringConverter.HHMMSSToMsec(musicInfo.GetProperty(MusicInfoPropertyID.Duration).ToString());
                 if (0 == BGMItem.Length)
                 {
                     BGMItem.Length = (long)ReGetMusicLength(FilePath);
@@ -2975,7 +2975,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             {
                 CMusicInfo proInfo = new CMusicInfo(sMusicPath);
                 showLastBGM.LastUsedMusicPath = sMusicPath;
-                showLastBGM.Length = (long)TimeStringConverter.HHMMSSToMsec(proInfo.GetProperty(MusicInfoPropertyID.Duration).ToString());
+                showLastBGM.Length = TimeStringConverter.HHMMSSToMsec(proInfo.GetProperty(MusicInfoPropertyID.Duration).ToString());
             }
         }
         /// <summary>
@@ -3373,22 +3373,22 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                         {
                             if (this.setButtonUpLvi == BGMStatePage.SetButtonUpLvi.NormalItem)
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
                             }
                             else
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
                             }
                         }
                         else
                         {
                             if (this.setButtonUpLvi == BGMStatePage.SetButtonUpLvi.NormalItem)
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
                             }
                             else
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
                             }
                         }
                         if (sb != null)
@@ -3487,22 +3487,22 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                         {
                             if (this.setButtonUpLvi == BGMStatePage.SetButtonUpLvi.NormalItem)
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
                             }
                             else
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
                             }
                         }
                         else
                         {
                             if (this.setButtonUpLvi == BGMStatePage.SetButtonUpLvi.NormalItem)
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
                             }
                             else
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
                             }
                         }
                         if (sb != null)
@@ -3539,22 +3539,22 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                         {
                             if (this.setButtonUpLvi == BGMStatePage.SetButtonUpLvi.NormalItem)
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
                             }
                             else
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
                             }
                         }
                         else
                         {
                             if (this.setButtonUpLvi == BGMStatePage.SetButtonUpLvi.NormalItem)
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard;
                             }
                             else
                             {
-                                sb = (((ListViewItem)sender) as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
+                                sb = ((ListViewItem)sender).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard;
                             }
                         }
                         if (sb != null)

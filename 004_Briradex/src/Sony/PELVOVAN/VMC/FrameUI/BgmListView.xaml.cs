@@ -618,13 +618,13 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             {
                 return null;
             }
-            if ((T)(obj as T) == null)
+            if ((obj as T) == null)
             {
                 return GetVisualTreeParent<T>(obj);
             }
             else
             {
-                return (T)(obj as T);
+                return (obj as T);
             }
         }
 
