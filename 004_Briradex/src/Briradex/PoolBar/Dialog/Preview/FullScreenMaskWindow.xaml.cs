@@ -75,7 +75,6 @@ namespace Briradex.PoolBar.Dialog.Preview
         private string m_Preview2DString = string.Empty;
         private string m_Preview3DString = string.Empty;
 
-        private const double smallchange = 5.0d;
 
         private bool m_IsHidePlayPanel = false; // 是否隐藏播放控制区
         private UIElement m_rootElement; // 注册快捷键的根元素
@@ -1026,7 +1025,7 @@ namespace Briradex.PoolBar.Dialog.Preview
             // Minimum of 0 and Maximum of 100.
             if (System.Windows.Visibility.Collapsed != this.Visibility)
             {
-                VolumeSlider.Value += smallchange;
+                VolumeSlider.Value += VOLUME_SMALL_CHANGE;
             }
         }
 
@@ -1035,7 +1034,7 @@ namespace Briradex.PoolBar.Dialog.Preview
             if (System.Windows.Visibility.Collapsed != this.Visibility)
             {
 
-                VolumeSlider.Value -= smallchange;
+                VolumeSlider.Value -= VOLUME_SMALL_CHANGE;
             }
         }
 

@@ -1562,8 +1562,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         }
         private bool IsAudioFile(string filePath)
         {
-            bool rtValue = PbChannelMgr.CheckAudio(filePath);
-            return rtValue;
+            return PbChannelMgr.CheckAudio(filePath);
         }
 
         #region Action methods

@@ -598,8 +598,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 		{
             if (nextState == StateEnum.Preview)
             {
-                IHelperFacade helper = PbFacadeManager.CreateHelperFacde();
-                helper.SubmitEventEntry(25u);
+                PbFacadeManager.CreateHelperFacde().SubmitEventEntry(25u);
             }
 
 			// Only the mode that is active is torn down. A false result, from an uninitialised
@@ -1854,21 +1853,18 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 {
                     case FontInfoType.FontName:
                         m_CurSource.Title.Font = FontComboBox.CheckFontInList(Font);
-                        IHelperFacade hf1 = PbFacadeManager.CreateHelperFacde();
-                        hf1.SubmitEventEntry(30u, m_CurSource.Title.Font);
+                        PbFacadeManager.CreateHelperFacde().SubmitEventEntry(30u, m_CurSource.Title.Font);
                         break;
                     case FontInfoType.Bold:
                         m_CurSource.Title.TitleEx.IsBold = IsBlod;
                         //記録
                         if (m_CurSource.Title.TitleEx.IsBold)
                         {
-                            IHelperFacade hf2 = PbFacadeManager.CreateHelperFacde();
-                            hf2.SubmitEventEntry(31u);
+                            PbFacadeManager.CreateHelperFacde().SubmitEventEntry(31u);
                         }
                         else
                         {
-                            IHelperFacade hf3 = PbFacadeManager.CreateHelperFacde();
-                            hf3.SubmitEventEntry(32u);
+                            PbFacadeManager.CreateHelperFacde().SubmitEventEntry(32u);
                         }
                         break;
                     case FontInfoType.Italic:
@@ -1876,13 +1872,11 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                         //記録
                         if (m_CurSource.Title.TitleEx.IsItalic)
                         {
-                            IHelperFacade hf4 = PbFacadeManager.CreateHelperFacde();
-                            hf4.SubmitEventEntry(33u);
+                            PbFacadeManager.CreateHelperFacde().SubmitEventEntry(33u);
                         }
                         else
                         {
-                            IHelperFacade hf5 = PbFacadeManager.CreateHelperFacde();
-                            hf5.SubmitEventEntry(34u);
+                            PbFacadeManager.CreateHelperFacde().SubmitEventEntry(34u);
                         }
                         break;
                     case FontInfoType.FontSize:
@@ -1896,14 +1890,12 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     case FontInfoType.FontColor:
                         m_CurSource.Title.TitleEx.TextColor = ColorEntry.ARGBtoABGR(FontColor);
                         string strFontColor = ColorEntry.ulongToColorStr(m_CurSource.Title.TitleEx.TextColor);
-                        IHelperFacade hfFontColor = PbFacadeManager.CreateHelperFacde();
-                        hfFontColor.SubmitEventEntry(36u, strFontColor);
+                        PbFacadeManager.CreateHelperFacde().SubmitEventEntry(36u, strFontColor);
                         break;
                     case FontInfoType.ShadowColor:
                         m_CurSource.Title.TitleEx.ShadowColor = ColorEntry.ARGBtoABGR(ShadowColor);
                         string strShadowColor = ColorEntry.ulongToColorStr(m_CurSource.Title.TitleEx.ShadowColor);
-                        IHelperFacade hfShadowColor = PbFacadeManager.CreateHelperFacde();
-                        hfShadowColor.SubmitEventEntry(37u, strShadowColor);
+                        PbFacadeManager.CreateHelperFacde().SubmitEventEntry(37u, strShadowColor);
                         break;
                 }
                 // BeforeExTimelineChange and ExTimelineChanged wrap the comment clone and update,

@@ -182,8 +182,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 			// Counts the current run of consecutive items in one direction and keeps the longest
 			// run seen. For example, None, Down, Down, Down gives a run of 2. The layout resets
 			// the runs whenever a grid-placed item appears.
-			FlickDirection dir = direction;
-			switch (dir)
+			switch (direction)
 			{
 				case FlickDirection.Down:			//下
 					++_tempSameDownTimes; 
@@ -216,8 +215,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 		/// <param name="direction"></param>
 		private void IncreaseForceDirectionItem(FlickDirection direction)
 		{
-			FlickDirection dir = direction;
-			switch (dir)
+			switch (direction)
 			{
 				case FlickDirection.Down:			//下
 					++_totalForceDownItem;
@@ -244,8 +242,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 			if (baseElement == null || newElement == null || direction == FlickDirection.None)
 				return;
 
-			FlickDirection dir = direction;
-			switch (dir)
+			switch (direction)
 			{ 
 				// Each case places the new element flush against that side of the base, using the
 				// base's size. For example, a base at Left 800 and Width 800 put Right gives Left

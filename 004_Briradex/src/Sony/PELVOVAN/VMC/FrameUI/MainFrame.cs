@@ -1532,7 +1532,6 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             RoutedEventArgs click = new RoutedEventArgs(ButtonBase.ClickEvent);
             this.btnMuting.RaiseEvent(click);
         }
-        const double smallchange = 5.0;
         /// <summary>
         /// Colume changing only one time
         /// </summary>
@@ -1542,7 +1541,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             // at a Maximum of 100. Skipped while the window is Collapsed.
             if (Visibility.Collapsed != this.Visibility)
             {
-                this.VolumeSlider.Value += smallchange;
+                this.VolumeSlider.Value += VOLUME_SMALL_CHANGE;
             }
 
 
@@ -1551,7 +1550,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         {
             if (Visibility.Collapsed != this.Visibility)
             {
-                this.VolumeSlider.Value -= smallchange;
+                this.VolumeSlider.Value -= VOLUME_SMALL_CHANGE;
             }
 
         }

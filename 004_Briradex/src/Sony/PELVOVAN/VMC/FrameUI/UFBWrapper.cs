@@ -145,7 +145,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                                        procAdd, typeof(IsFeedbackPageAvailable));
 
                         int iCat = 1;
-                        int iLan = 1041;
+                        int iLan = LANGUAGEID;
                         bool bValid = false;
                         // Available only when the call returns 0 and also reports bValid as true.
                         int iRet = gnIsFeedbackPageAvailable(iCat, iLan, out bValid);
@@ -185,7 +185,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                         fnGetLocalizedResource =
                            (GetLocalizedResource)Marshal.GetDelegateForFunctionPointer(
                                        procAdd, typeof(GetLocalizedResource));
-                        int iLan = 1041;//日本語
+                        int iLan = LANGUAGEID;//日本語
                         int iLength = 0;
 
                         // The first call with a null buffer only asks for the length; text is
@@ -241,7 +241,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                         {
                             StringBuilder mage = new StringBuilder(APPNAMEID);
                             StringBuilder ver = new StringBuilder(release_ver);
-                            int iLan = 1041;
+                            int iLan = LANGUAGEID;
 
                             // The library returns 0 on success and otherwise a failure code that
                             // the caller maps to a message.
