@@ -132,13 +132,13 @@ namespace PreviewControls
             {
                 // A new object is built on each read, and its constructor finds its own index. The
                 // direction is copied because that constructor always starts positive.
-                IFastwardRate itzoom =
+                IFastwardRate currentRate =
                     new FastwardRate(FASTWARDRATE_ARRAY[this.m_current]);
 
                 // Carry over the direction
-                itzoom.Direction = this.Direction;
+                currentRate.Direction = this.Direction;
 
-                return itzoom;
+                return currentRate;
             }
         }
 

@@ -397,16 +397,16 @@ namespace Briradex.Export
                 PbFacadeManager.CreateHelperFacde().SubmitEventEntry(68);
                 
                 // Enable the close item of the window's system menu
-                IntPtr hWnd = APIs.GetSystemMenu(WindowHandleGetter.GetWindowHandle(m_Parent.WPFWindow), 0);
-                APIs.EnableMenuItem(hWnd, 0xF060, 0x00000000);
+                IntPtr hMenu = APIs.GetSystemMenu(WindowHandleGetter.GetWindowHandle(m_Parent.WPFWindow), 0);
+                APIs.EnableMenuItem(hMenu, 0xF060, 0x00000000);
 
                 //PropagateChanges: Set the FileExportWindow 's button to enable after RendorStart
-                FileUploadProgressDlg currentPoolbarMgr = m_Parent as FileUploadProgressDlg;
-                if (currentPoolbarMgr != null)
+                FileUploadProgressDlg uploadDlg = m_Parent as FileUploadProgressDlg;
+                if (uploadDlg != null)
                 {
                     // The stop button is enabled only once rendering has started, and only when
                     // the parent is a FileUploadProgressDlg.
-                    currentPoolbarMgr.btnStop.IsEnabled = true;
+                    uploadDlg.btnStop.IsEnabled = true;
                 }
                // Create the progress control handler.
                 if (null == m_ProcessControl)

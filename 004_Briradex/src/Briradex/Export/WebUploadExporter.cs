@@ -24,7 +24,7 @@ namespace Briradex.Export
         /// <summary>
         /// Bitrates are in bytes per second, the bit rate divided by 8: 15 Mbit/s / 8 = 1875000 and
         /// 128 kbit/s audio / 8 = 16000. Size checks multiply these by milliseconds and divide by
-        /// MESC to get bytes.
+        /// MSEC to get bytes.
         /// </summary>
         private const uint MP4_VIDEO_BITRATE_15M = 1875000;
         private const uint MP4_VIDEO_BITRATE_9M = 1125000;
@@ -32,7 +32,7 @@ namespace Briradex.Export
         private const uint MP4_VIDEO_BITRATE_768 = 96000;
         private const uint MP4_VIDEO_BITRATE_384 = 48000;
         private const uint MP4_AUDIO_BITRATE = 16000;
-        private const uint MESC = 1000;
+        private const uint MSEC = 1000;
         private const uint FRAMERATEBASE = 1001;
         private const uint FRAMERATE = 30000;
         private const uint TEN_MINUTE = 1000 * 60 * 10;
@@ -86,7 +86,7 @@ namespace Briradex.Export
 			}
 
 			//check if duration of video is more than the service allows.
-			if ( PbCore.PbProjectMgr.CurrentMovieLength > (m_ServicesInfo.MaxDuration*MESC))
+			if ( PbCore.PbProjectMgr.CurrentMovieLength > (m_ServicesInfo.MaxDuration*MSEC))
 			{
 			    // MaxDuration is in seconds and is split for the warning text. For example, 630
 			    // becomes 10 minutes 30 seconds.
@@ -249,7 +249,7 @@ namespace Briradex.Export
             {
                 // Converts milliseconds to a frame index at 30000/1001 (about 29.97) fps. For
                 // example, 600000 ms * 30000 / 1001000 = 17982 frames.
-                PbExportManager.WebExportMp4OutPoint = (int)(loutpoint * FRAMERATE / (FRAMERATEBASE * MESC));
+                PbExportManager.WebExportMp4OutPoint = (int)(loutpoint * FRAMERATE / (FRAMERATEBASE * MSEC));
             }
 
             double dMaxSize = 0;
@@ -261,7 +261,7 @@ namespace Briradex.Export
                 if (!PbExportManager.ExportMode)
                 {
                     //for personal space, use the 15M bitrate to get the available file size
-                    if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_15M + MP4_AUDIO_BITRATE) / (MESC))
+                    if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_15M + MP4_AUDIO_BITRATE) / (MSEC))
                     {
                         PbExportManager.WebMP4AVCQuality = RenderMP4AVCQuality.MP4AVC_15M_1080P;
                         return true;
@@ -278,7 +278,7 @@ namespace Briradex.Export
             
             // This is the estimated file size in bytes. For example, 60000 ms * (1125000 + 16000)
             // / 1000 = 68,460,000 bytes must stay below the limit for the 9M tier.
-            if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_9M + MP4_AUDIO_BITRATE) / (MESC))
+            if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_9M + MP4_AUDIO_BITRATE) / (MSEC))
             {
                 // YouTube gets 360P unless HD upload is switched on, even when 9M would fit.
                 if( String.Compare(PbExportManager.SelectedServiceType, YOUTUBE, StringComparison.OrdinalIgnoreCase) == 0 && !PbCore.PBEnvironment.WebUploadHD)
@@ -305,19 +305,19 @@ namespace Briradex.Export
                 }
                 //if exceed the max size, use 3m for youtube and use 9m for other site. 
             }
-            else if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_3M + MP4_AUDIO_BITRATE) / (MESC))
+            else if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_3M + MP4_AUDIO_BITRATE) / (MSEC))
             {
                 PbExportManager.WebMP4AVCQuality = RenderMP4AVCQuality.MP4AVC_3M_360P;
                 isajustselect = true;
                 //if exceed the max size, use 768k   
             }
-            else if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_768 + MP4_AUDIO_BITRATE) / (MESC))
+            else if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_768 + MP4_AUDIO_BITRATE) / (MSEC))
             {
                 PbExportManager.WebMP4AVCQuality = RenderMP4AVCQuality.MP4AVC_768_CIF;
                 isajustselect = true;
                 //if exceed the max size, use 384k
             }
-            else if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_384 + MP4_AUDIO_BITRATE) / (MESC))
+            else if (dMaxSize > loutpoint * (MP4_VIDEO_BITRATE_384 + MP4_AUDIO_BITRATE) / (MSEC))
             {
                 PbExportManager.WebMP4AVCQuality = RenderMP4AVCQuality.MP4AVC_384_CIF;
                 isajustselect = true;
@@ -328,16 +328,16 @@ namespace Briradex.Export
                 PbExportManager.WebMP4AVCQuality = RenderMP4AVCQuality.MP4AVC_384_CIF;
                 long loutpoint1 = loutpoint;
                 // This is bytes per millisecond: (48000 + 16000) / 1000 = 64.
-                double bitrate = (MP4_VIDEO_BITRATE_384 + MP4_AUDIO_BITRATE) / MESC;
+                double bitrate = (MP4_VIDEO_BITRATE_384 + MP4_AUDIO_BITRATE) / MSEC;
                 double datatotal = loutpoint1 * bitrate;
                 // Even the lowest tier does not fit, so the out point is pulled back one second
                 // per pass until the estimated size fits the limit.
                 while (datatotal - dMaxSize > 0)
                 {
-                    loutpoint1 -= MESC;
+                    loutpoint1 -= MSEC;
                     datatotal = loutpoint1 * bitrate;
                 }
-                PbExportManager.WebExportMp4OutPoint = (int)(loutpoint1 * FRAMERATE / (FRAMERATEBASE * MESC));
+                PbExportManager.WebExportMp4OutPoint = (int)(loutpoint1 * FRAMERATE / (FRAMERATEBASE * MSEC));
                 isajustselect = loutpoint1 > 0;
             }
             return isajustselect;

@@ -443,14 +443,14 @@ namespace Briradex.PoolBar.App
                         //プレイリストファイルは削除する。
                         if (File.Exists((string)folderList[j]))
                         {
-                            FileInfo entryDesktopINI = new FileInfo((string)folderList[j]);
+                            FileInfo playlistFile = new FileInfo((string)folderList[j]);
                             // The read-only bit is cleared first, because deleting a read-only
                             // file fails.
-                            if (FileAttributes.ReadOnly == (entryDesktopINI.Attributes & FileAttributes.ReadOnly))
+                            if (FileAttributes.ReadOnly == (playlistFile.Attributes & FileAttributes.ReadOnly))
                             {
-                                entryDesktopINI.Attributes = FileAttributes.Normal;
+                                playlistFile.Attributes = FileAttributes.Normal;
                             }
-                            entryDesktopINI.Delete();
+                            playlistFile.Delete();
                         }
                     }
                     catch
@@ -880,13 +880,13 @@ namespace Briradex.PoolBar.App
             {
                 SimpleLog.LogNormal(String.Format("{0} File.Exists", projectName));
 
-                FileInfo entryDesktopINI = new FileInfo(projectName);
+                FileInfo projectFile = new FileInfo(projectName);
                 // The read-only state is kept in IsProjectFileReadOnly, so the attribute can be
                 // restored when the project is replaced or the window closes.
-                if (FileAttributes.ReadOnly == (entryDesktopINI.Attributes & FileAttributes.ReadOnly))
+                if (FileAttributes.ReadOnly == (projectFile.Attributes & FileAttributes.ReadOnly))
                 {
                     PbProjectMgr.IsProjectFileReadOnly = true;
-                    entryDesktopINI.Attributes = FileAttributes.Normal;
+                    projectFile.Attributes = FileAttributes.Normal;
                 }
                 else
                 {

@@ -337,8 +337,8 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
             BgmListItem item = null;
             if (!string.IsNullOrEmpty(PbProjectMgr.CurrentProject.AudioFile) && File.Exists(PbProjectMgr.CurrentProject.AudioFile))
             {
-                CMusicInfo objectAP = new CMusicInfo(PbProjectMgr.CurrentProject.AudioFile);
-                string genre = objectAP.GetProperty(MusicInfoPropertyID.WM_Genre).ToString();
+                CMusicInfo musicInfo = new CMusicInfo(PbProjectMgr.CurrentProject.AudioFile);
+                string genre = musicInfo.GetProperty(MusicInfoPropertyID.WM_Genre).ToString();
                 string strThum = PbChannelMgr.GetMusicThumbnailPath(genre);
                 item = ConstructBgmListItem(PbProjectMgr.CurrentProject.AudioFile, MusicType.RecommendedMusic, strThum);
                 if (null == item.ThumbImage)
@@ -368,8 +368,8 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
 
             if (!string.IsNullOrEmpty(strPath) && File.Exists(strPath))
             {
-                CMusicInfo objectAP = new CMusicInfo(strPath);
-                string genre = objectAP.GetProperty(MusicInfoPropertyID.WM_Genre).ToString();
+                CMusicInfo musicInfo = new CMusicInfo(strPath);
+                string genre = musicInfo.GetProperty(MusicInfoPropertyID.WM_Genre).ToString();
                 string strThum = PbChannelMgr.GetMusicThumbnailPath(genre);
                 item = ConstructBgmListItem(strPath, MusicType.SelectedMusic, strThum);
                 if (null == item.ThumbImage)
@@ -819,8 +819,8 @@ namespace Briradex.PoolBar.Area.BackgroundMusic
             // Only reloads the info when the path differs from the item's current path.
             if (!string.IsNullOrEmpty(filePath) && !filePath.Equals(strPath))
             {
-                CMusicInfo objectAP = new CMusicInfo(filePath);
-                string genre = objectAP.GetProperty(MusicInfoPropertyID.WM_Genre).ToString();
+                CMusicInfo musicInfo = new CMusicInfo(filePath);
+                string genre = musicInfo.GetProperty(MusicInfoPropertyID.WM_Genre).ToString();
                 string strThum = PbChannelMgr.GetMusicThumbnailPath(genre);
                 GetMusicInfo(filePath, item);
                 if (item.Length <= 0)

@@ -893,13 +893,13 @@ namespace Briradex.PoolBar.Area.Material
         ///<param name="e">arguments</param>
         private void OnEnterPrieviewMaterial(object sender, RoutedEventArgs e)
         {
-            MaterialListViewItem MenuItem = null;
+            MaterialListViewItem listItem = null;
             IMaterialAdvanceBase Material = null;
-            MenuItem = MaterialList.SelectedItem as MaterialListViewItem;
+            listItem = MaterialList.SelectedItem as MaterialListViewItem;
             Material = MaterialList.SelectedItem as IMaterialAdvanceBase;
 
             PbMaterialMgr.BindingItemsControl(ActiveListView);//show current listview item inforamtion
-            PreviewMaterial(Material, MenuItem, true);
+            PreviewMaterial(Material, listItem, true);
         }
 
         #region Material interact behavior
@@ -913,27 +913,27 @@ namespace Briradex.PoolBar.Area.Material
         {
             try
             {
-                MaterialListViewItem MenuItem = null;
+                MaterialListViewItem listItem = null;
                 IMaterialAdvanceBase Material = null;
                 // single item
                 if (this.RightBtnSelectedItem == null && sender == null)
                 {
-                    MenuItem = Keyboard.FocusedElement as MaterialListViewItem;
-                    Material = MenuItem.DataItem as IMaterialAdvanceBase;
+                    listItem = Keyboard.FocusedElement as MaterialListViewItem;
+                    Material = listItem.DataItem as IMaterialAdvanceBase;
                 }
                 else if (this.RightBtnSelectedItem != null && MaterialList.TouchSelectedItem == null)
                 {
-                    MenuItem = this.RightBtnSelectedItem;
+                    listItem = this.RightBtnSelectedItem;
                     Material = RightBtnSelectedItem.DataItem as IMaterialAdvanceBase;
                 }
                 else if (MaterialList.TouchSelectedItem != null)
                 {
                     RightBtnSelectedItem = MaterialList.TouchSelectedItem;
-                    MenuItem = MaterialList.TouchSelectedItem;
+                    listItem = MaterialList.TouchSelectedItem;
                     Material = MaterialList.TouchSelectedItem.DataItem as IMaterialAdvanceBase;
                 }
                 PbMaterialMgr.BindingItemsControl(ActiveListView);//show current listview item inforamtion
-                PreviewMaterial(Material, MenuItem, true);
+                PreviewMaterial(Material, listItem, true);
 
                 if (MaterialList.TouchSelectedItem != null)
                     MaterialList.TouchSelectedItem = null;
@@ -992,7 +992,7 @@ namespace Briradex.PoolBar.Area.Material
             if (material != null && MaterialItem != null)
             {
                 Window win = Window.GetWindow(this);
-                System.Windows.Point TotalWindow = MaterialItem.TranslatePoint(new Point(0, 0), win);
+                System.Windows.Point itemOrigin = MaterialItem.TranslatePoint(new Point(0, 0), win);
 
                 double width = 0;
                 double height = 0;
@@ -1018,7 +1018,7 @@ namespace Briradex.PoolBar.Area.Material
                     // The start rectangle is centred on the item, with the 15-unit label taken off
                     // the height and shifted down by 7. Animations pass their StartPoint, while
                     // still pictures pass 0.
-                    previewWindow = PreviewControlManager.CreateMaterialPreview(((IAnimation)(material)).StartPoint, true, IsCheck, new Rect(TotalWindow.X + (MaterialItem.ActualWidth - width) / 2, TotalWindow.Y + (MaterialItem.ActualHeight - 15 - height) / 2 + 7, width, height));
+                    previewWindow = PreviewControlManager.CreateMaterialPreview(((IAnimation)(material)).StartPoint, true, IsCheck, new Rect(itemOrigin.X + (MaterialItem.ActualWidth - width) / 2, itemOrigin.Y + (MaterialItem.ActualHeight - 15 - height) / 2 + 7, width, height));
                 }
                 else
                 {
@@ -1042,7 +1042,7 @@ namespace Briradex.PoolBar.Area.Material
                     }
                     //show still picture in filmstrip
                     PbMaterialMgr.SetCurrentPlayMaterial(material);
-                    previewWindow = PreviewControlManager.CreateMaterialPreview((ulong)0, true, IsCheck, new Rect(TotalWindow.X + (MaterialItem.ActualWidth - width) / 2, TotalWindow.Y + (MaterialItem.ActualHeight - height) / 2, width, height));
+                    previewWindow = PreviewControlManager.CreateMaterialPreview((ulong)0, true, IsCheck, new Rect(itemOrigin.X + (MaterialItem.ActualWidth - width) / 2, itemOrigin.Y + (MaterialItem.ActualHeight - height) / 2, width, height));
                     
                 }
                 // The lightbox lives on the main frame's preview grid, outside this tray, which is
@@ -1278,7 +1278,7 @@ namespace Briradex.PoolBar.Area.Material
                 curItem.Focus();
                 Window win = Window.GetWindow(this);
 
-                System.Windows.Point TotalWindow = curItem.TranslatePoint(new Point(0, 0), win);
+                System.Windows.Point itemOrigin = curItem.TranslatePoint(new Point(0, 0), win);
                 double width = 0;
                 double height = 0;
                 if(curMaterial!= null)
@@ -1295,7 +1295,7 @@ namespace Briradex.PoolBar.Area.Material
                             height = MaterialSizeSlider.Value - 15;
                             width = height * curMaterial.Aspect;
                         }
-                        closePoint = new Rect(TotalWindow.X + (curItem.ActualWidth - width) / 2, TotalWindow.Y + (curItem.ActualHeight - height - 15) / 2 + 7, width, height);
+                        closePoint = new Rect(itemOrigin.X + (curItem.ActualWidth - width) / 2, itemOrigin.Y + (curItem.ActualHeight - height - 15) / 2 + 7, width, height);
                     }
                     else
                     {
@@ -1314,7 +1314,7 @@ namespace Briradex.PoolBar.Area.Material
                             height = MaterialSizeSlider.Value;
                             width = height * (curMaterial.ImageSource.Width / curMaterial.ImageSource.Height);
                         }
-                        closePoint = new Rect(TotalWindow.X + (curItem.ActualWidth - width) / 2, TotalWindow.Y + (curItem.ActualHeight - height) / 2, width, height);
+                        closePoint = new Rect(itemOrigin.X + (curItem.ActualWidth - width) / 2, itemOrigin.Y + (curItem.ActualHeight - height) / 2, width, height);
                     }
                     return;
                 }

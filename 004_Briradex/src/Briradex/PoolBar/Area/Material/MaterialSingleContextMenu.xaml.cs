@@ -154,8 +154,8 @@ namespace Briradex.PoolBar.Area.Material
 		/// </summary>
 		private void SetDefaultMenu()
 		{
-			ulong tint = PbCore.PBEnvironment.AnimationExtendInterval / 1000;
-			switch (tint)
+			ulong intervalSeconds = PbCore.PBEnvironment.AnimationExtendInterval / 1000;
+			switch (intervalSeconds)
 			{
 				case 1:
 					OneSec.IsChecked = true;

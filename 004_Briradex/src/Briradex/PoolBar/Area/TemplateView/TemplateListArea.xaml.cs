@@ -581,11 +581,11 @@ namespace Briradex.PoolBar.Area.TemplateView
         /// </summary>
         public bool CheckTemplateListContainItem()
         {
-            bool IsTemplateListNull = false;
+            bool hasItems = false;
             if (m_TemplateListList.Count != 0)
-                IsTemplateListNull = true;
+                hasItems = true;
 
-            return IsTemplateListNull;
+            return hasItems;
         }
 
         #endregion

@@ -812,7 +812,7 @@ namespace Briradex.QualeNo.Area.Material
         {
             // The missing-file message is shown at most once per call, but every header whose file
             // is missing is removed.
-            bool showprogress = false;
+            bool isNotFoundShown = false;
             for (int i = 0; i < Items.Count; i++)
             {
 				IAnimation animation = Items[i] as IAnimation;
@@ -826,10 +826,10 @@ namespace Briradex.QualeNo.Area.Material
 					// the file may have been moved by the user
 					if (!File.Exists(animation.Header.Filename))
                     {
-                        if (!showprogress)
+                        if (!isNotFoundShown)
                         {
 							ErrorCase.ShowErrorMessage(ErrorId.File_NotFound);
-							showprogress=true;
+							isNotFoundShown=true;
 						}
 						// remove the invaild material
 						PbMaterialMgr.RemoveMaterial(animation.Header);

@@ -995,10 +995,10 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     // listed.
                     if (0 != PBEnvironment.CracbBGMReg)
                     {
-                        string[] recursion = { str };
-                        FileFinder strs = new FileFinder();
-                        strs.FoundFile(recursion, DirectoryLevel.SecondDirecory);
-                        MaterialArrayList sfiles = strs.MaterialList;
+                        string[] folders = { str };
+                        FileFinder finder = new FileFinder();
+                        finder.FoundFile(folders, DirectoryLevel.SecondDirecory);
+                        MaterialArrayList sfiles = finder.MaterialList;
                         // IsFirstAddInfomation = 0 makes the first SetDefultInfomation call clear
                         // the collection, so a new folder's items never mix with the previous
                         // list.
@@ -1273,7 +1273,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         private BitmapSource GetImage(IMusicInfo musicdata, BgmListItem bgmitem)
         {
             BitmapSource tempThumb = null;
-            bool bgmInTrackless01 = true;
+            bool hasThumbnail = true;
             if (null == musicdata.CoverArt)
             {
                 int index = bgmitem.FilePath.LastIndexOf("\\");
@@ -1292,12 +1292,12 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     else
                     {
                         AddNoFolderJPGBGMToList(bgmitem, musicdata.Track, NeedCheckForderJPGBGMList);
-                        bgmInTrackless01 = false;
+                        hasThumbnail = false;
                     }
                 }
                 else
                 {
-                    bgmInTrackless01 = false;
+                    hasThumbnail = false;
                 }
             }
             else
@@ -1305,7 +1305,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 tempThumb = musicdata.CoverArt;
                 AddTrackFirstBGMToList(bgmitem, musicdata.Track, Track01List);
             }
-            if (!bgmInTrackless01)
+            if (!hasThumbnail)
             {
                 ImageLoader imageloader = new ImageLoader();
                 tempThumb = imageloader.GetSource(@"FrameUI\music_defaultThumb.png");
@@ -1513,12 +1513,12 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     case SortComboBoxEnum.FileName:
                         char[] charPre = { '\\' };
                         String[] strPre = pre.AudioFile.Split(charPre);
-                        String[] strCoi = behind.AudioFile.Split(charPre);
-                        if (strPre.Count() - 1 == strCoi.Count() - 1)
+                        String[] strBehind = behind.AudioFile.Split(charPre);
+                        if (strPre.Count() - 1 == strBehind.Count() - 1)
                         {
-                            return this.CompareFilePath(strPre, strCoi, 0);
+                            return this.CompareFilePath(strPre, strBehind, 0);
                         }
-                        else if (strPre.Count() - 1 > strCoi.Count() - 1)
+                        else if (strPre.Count() - 1 > strBehind.Count() - 1)
                         {
                             return -1;
                         }
@@ -1786,12 +1786,12 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     case SortComboBoxEnum.FileName:
                         char[] charPre = { '\\' };
                         String[] strPre = pre.FilePath.Split(charPre);
-                        String[] strCoi = behind.FilePath.Split(charPre);
-                        if (strPre.Count() - 1 == strCoi.Count() - 1)
+                        String[] strBehind = behind.FilePath.Split(charPre);
+                        if (strPre.Count() - 1 == strBehind.Count() - 1)
                         {
-                            return this.CompareFilePath(strPre, strCoi, 0);
+                            return this.CompareFilePath(strPre, strBehind, 0);
                         }
-                        else if (strPre.Count() - 1 > strCoi.Count() - 1)
+                        else if (strPre.Count() - 1 > strBehind.Count() - 1)
                         {
                             return -1;
                         }
@@ -1915,12 +1915,12 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     case SortComboBoxEnum.FileName:
                         char[] charPre = { '\\' };
                         String[] strPre = pre.FilePath.Split(charPre);
-                        String[] strCoi = behind.FilePath.Split(charPre);
-                        if (strPre.Count() - 1 == strCoi.Count() - 1)
+                        String[] strBehind = behind.FilePath.Split(charPre);
+                        if (strPre.Count() - 1 == strBehind.Count() - 1)
                         {
-                            return this.CompareFilePath(strPre, strCoi, 0);
+                            return this.CompareFilePath(strPre, strBehind, 0);
                         }
-                        else if (strPre.Count() - 1 > strCoi.Count() - 1)
+                        else if (strPre.Count() - 1 > strBehind.Count() - 1)
                         {
                             return -1;
                         }
@@ -2036,14 +2036,14 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     string a = x as string;
                     string b = y as string;
                     String[] strPre = a.Split(chars);
-                    String[] strCoi = b.Split(chars);
+                    String[] strBehind = b.Split(chars);
                     // Paths with more separators sort first, and only paths of equal depth are
                     // compared by name. a\b\c.mp3 therefore precedes a\z.mp3.
-                    if (strPre.Count() - 1 == strCoi.Count() - 1)
+                    if (strPre.Count() - 1 == strBehind.Count() - 1)
                     {
-                        return CompareFilePath(strPre, strCoi, 0);
+                        return CompareFilePath(strPre, strBehind, 0);
                     }
-                    else if (strPre.Count() - 1 > strCoi.Count() - 1)
+                    else if (strPre.Count() - 1 > strBehind.Count() - 1)
                     {
                         return -1;
                     }
@@ -2175,21 +2175,21 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             {
                 char[] split = { ' ' };
                 String[] timePre = pre.MusicLength.Split(split, StringSplitOptions.RemoveEmptyEntries);
-                String[] timeCoi = behind.MusicLength.Split(split, StringSplitOptions.RemoveEmptyEntries);
-                if (int.Parse(timePre[0].Trim()) < int.Parse(timeCoi[0].Trim()))
+                String[] timeBehind = behind.MusicLength.Split(split, StringSplitOptions.RemoveEmptyEntries);
+                if (int.Parse(timePre[0].Trim()) < int.Parse(timeBehind[0].Trim()))
                 {
                     return -1;
                 }
                 else if (int.Parse(timePre[0].Trim())
-                    == int.Parse(timeCoi[0].Trim()))
+                    == int.Parse(timeBehind[0].Trim()))
                 {
                     if (int.Parse(timePre[2].Trim())
-                        < int.Parse(timeCoi[2].Trim()))
+                        < int.Parse(timeBehind[2].Trim()))
                     {
                         return -1;
                     }
                     else if (int.Parse(timePre[2].Trim())
-                        == int.Parse(timeCoi[2].Trim()))
+                        == int.Parse(timeBehind[2].Trim()))
                     {
                         return 0;
                     }

@@ -336,11 +336,11 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         /// </summary>
         private void Grid_Loaded(object sender, RoutedEventArgs e)
         {
-            object leftAromaButton = this.FindChildElementByName(this.musicListView, "MusicSelectedButton");
+            object musicSelectedButton = this.FindChildElementByName(this.musicListView, "MusicSelectedButton");
 
-            if (leftAromaButton != null)
+            if (musicSelectedButton != null)
             {
-                this.m_MusicSelectedButton = leftAromaButton as Button;
+                this.m_MusicSelectedButton = musicSelectedButton as Button;
             }
         }
 
@@ -1080,7 +1080,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         /// </summary>
         private System.Windows.Media.Imaging.BitmapSource GetImage(Poolbar.DataSource.ProjectData.IMusicInfo musicdata, BgmListItem bgmitem)
         {
-            System.Windows.Media.Imaging.BitmapSource CreateMuaicImage = null;
+            System.Windows.Media.Imaging.BitmapSource musicImage = null;
 
             bool HavingJPG = true;
             if (musicdata.CoverArt == null)
@@ -1095,8 +1095,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     if (File.Exists(albumpagejpg))
                     {
                         Uri file = new Uri(albumpagejpg, UriKind.RelativeOrAbsolute);
-                        System.Windows.Media.Imaging.BitmapImage buffer = new BitmapImage(file);
-                        CreateMuaicImage = buffer;
+                        System.Windows.Media.Imaging.BitmapImage folderImage = new BitmapImage(file);
+                        musicImage = folderImage;
                     }
                     else
                     {
@@ -1112,7 +1112,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             }
             else
             {
-                CreateMuaicImage = musicdata.CoverArt;
+                musicImage = musicdata.CoverArt;
                 // Tracks numbered 1 that have embedded art are collected in Track01List.
                 AddTrackFirstBGMToList(bgmitem, musicdata.Track, Track01List);
             }
@@ -1120,9 +1120,9 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             if (!HavingJPG)
             {
                 PbResource.ImageLoader imgLoader = new PbResource.ImageLoader();
-                CreateMuaicImage = imgLoader.GetSource("FrameUI\\music_defaultThumb.png");
+                musicImage = imgLoader.GetSource("FrameUI\\music_defaultThumb.png");
             }
-            return CreateMuaicImage;
+            return musicImage;
         }
 
         /// <summary>

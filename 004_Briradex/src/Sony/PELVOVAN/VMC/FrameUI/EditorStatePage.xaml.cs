@@ -684,8 +684,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 				// The WPF JPEG bytes are loaded back through System.Drawing and saved to the final
 				// path. The extension is ".JPG", so Image.Save writes the file in its default
 				// format for that call.
-				System.Drawing.Image iii = System.Drawing.Image.FromStream(ms);
-				iii.Save(screenNailPath);
+				System.Drawing.Image thumbnailImage = System.Drawing.Image.FromStream(ms);
+				thumbnailImage.Save(screenNailPath);
 				//缩略图需要隐藏，传递给vpy								
 				File.SetAttributes(screenNailPath, FileAttributes.Hidden);
 				ProjectMgr m_toWriteProject = new ProjectMgr();

@@ -1489,8 +1489,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         /// </summary>
         void OnMenuYoshimuneClick(object sender, RoutedEventArgs e)
         {
-            string out1 = string.Empty;
-            this.UFBWrapperInstance.DoShowFeedbackPage(out out1);
+            string errorMessage = string.Empty;
+            this.UFBWrapperInstance.DoShowFeedbackPage(out errorMessage);
         }
         UFBWrapper UFBWrapperInstance = new UFBWrapper();
 

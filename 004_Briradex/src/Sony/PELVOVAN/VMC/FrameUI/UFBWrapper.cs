@@ -239,13 +239,13 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
                         if (!string.IsNullOrEmpty(release_ver))
                         {
-                            StringBuilder mage = new StringBuilder(APPNAMEID);
+                            StringBuilder appName = new StringBuilder(APPNAMEID);
                             StringBuilder ver = new StringBuilder(release_ver);
                             int iLan = LANGUAGEID;
 
                             // The library returns 0 on success and otherwise a failure code that
                             // the caller maps to a message.
-                            iMessageID = fnShowFeedbackPage(mage, iLan, ver);
+                            iMessageID = fnShowFeedbackPage(appName, iLan, ver);
                             if (0 == iMessageID)
                             {
                                 ret = true;

@@ -15,12 +15,12 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         /// One shared timer hides the bar after 4 seconds; the hide animation stops it, so each
         /// showing hides only once.
         /// </summary>
-        DispatcherTimer conbtn = new DispatcherTimer();//定时器
+        DispatcherTimer hideTimer = new DispatcherTimer();//定时器
         public UIPlayerControl()
         {
             InitializeComponent();
-            conbtn.Interval = TimeSpan.FromSeconds(4);//定时器时间设为4秒
-            conbtn.Tick += new EventHandler(ControlBtnDisappear);//定时器定时完成代码
+            hideTimer.Interval = TimeSpan.FromSeconds(4);//定时器时间设为4秒
+            hideTimer.Tick += new EventHandler(ControlBtnDisappear);//定时器定时完成代码
         }
 
         /// <summary>
@@ -33,38 +33,38 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             // restarts.
             if (ControlBtn.Height < 0.5)
             {
-                DoubleAnimation animall13 = new DoubleAnimation();
-                animall13.BeginTime = new TimeSpan(0, 0, 0);
-                animall13.From = 0;
-                animall13.To = 200;
-                animall13.Duration = TimeSpan.FromSeconds(1);
-                Storyboard.SetTarget(animall13, ControlBtn);
-                Storyboard.SetTargetProperty(animall13, new PropertyPath("Height"));
+                DoubleAnimation showAnimation = new DoubleAnimation();
+                showAnimation.BeginTime = new TimeSpan(0, 0, 0);
+                showAnimation.From = 0;
+                showAnimation.To = 200;
+                showAnimation.Duration = TimeSpan.FromSeconds(1);
+                Storyboard.SetTarget(showAnimation, ControlBtn);
+                Storyboard.SetTargetProperty(showAnimation, new PropertyPath("Height"));
                 Storyboard stBar1 = new Storyboard();
-                stBar1.Children.Add(animall13);
-                stBar1.Completed += new EventHandler(s_Completedb);
+                stBar1.Children.Add(showAnimation);
+                stBar1.Completed += new EventHandler(OnShowCompleted);
                 stBar1.Begin();
             }
             else
             {
-                conbtn.Start();//开启定时器
+                hideTimer.Start();//开启定时器
             }
 
         }
         //控制按钮消失
         private void ControlBtnDisappear(object sender, EventArgs e)
         {
-            DoubleAnimation animall14 = new DoubleAnimation();
-            animall14.BeginTime = new TimeSpan(0, 0, 0);
+            DoubleAnimation hideAnimation = new DoubleAnimation();
+            hideAnimation.BeginTime = new TimeSpan(0, 0, 0);
             // Starts from 200 whatever the current height is, so calling this while the bar is
             // half open makes it jump first.
-            animall14.From = 200;
-            animall14.To = 0;
-            animall14.Duration = TimeSpan.FromSeconds(1);
-            Storyboard.SetTarget(animall14, ControlBtn);
-            Storyboard.SetTargetProperty(animall14, new PropertyPath("Height"));
+            hideAnimation.From = 200;
+            hideAnimation.To = 0;
+            hideAnimation.Duration = TimeSpan.FromSeconds(1);
+            Storyboard.SetTarget(hideAnimation, ControlBtn);
+            Storyboard.SetTargetProperty(hideAnimation, new PropertyPath("Height"));
             Storyboard stBar2 = new Storyboard();
-            stBar2.Children.Add(animall14);
+            stBar2.Children.Add(hideAnimation);
             stBar2.Completed += new EventHandler(s_Completed);
             stBar2.Begin();
         }
@@ -74,14 +74,14 @@ namespace Sony.PELVOVAN.VMC.FrameUI
         /// </summary>
         void s_Completed(object sender, EventArgs e)
         {
-            conbtn.Stop();
+            hideTimer.Stop();
         }
         /// <summary>
         /// 控制按钮出现动画完成后开启定时器
         /// </summary>
-        void s_Completedb(object sender, EventArgs e)
+        void OnShowCompleted(object sender, EventArgs e)
         {
-            conbtn.Start();
+            hideTimer.Start();
         }
     }
 }

@@ -54,11 +54,11 @@ namespace Briradex.PoolBar.FrameUI.State.StagePage.VMCHistory
             XmlNodeList nodenamelist = m_readerDocument.SelectNodes(param);
             for (int listnum = 0; listnum < nodenamelist.Count; listnum++)
             {
-                var indode = nodenamelist[listnum];
-                var inindode = indode.NextSibling;
-                // A matched key with no following sibling makes inindode null, and this line
+                var keyNode = nodenamelist[listnum];
+                var valueNode = keyNode.NextSibling;
+                // A matched key with no following sibling makes valueNode null, and this line
                 // throws.
-                retList.Add(inindode.InnerText);
+                retList.Add(valueNode.InnerText);
             }
             return retList;
         }

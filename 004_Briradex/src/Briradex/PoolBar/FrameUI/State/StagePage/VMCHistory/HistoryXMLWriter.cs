@@ -140,32 +140,32 @@ namespace Briradex.PoolBar.FrameUI.State.StagePage.VMCHistory
 
                 // This builds the same dict/key/dict shape as CreateProjectInfoXML so that the
                 // reader and the delete XPath find the new entry.
-                var dcit = this.m_writerDocument.CreateElement(DICT);
+                var entryDict = this.m_writerDocument.CreateElement(DICT);
                 var key_project = this.m_writerDocument.CreateElement(KEY);
                 key_project.InnerText = VMCPROJECT;
-                dcit.AppendChild(key_project);
-                var dcit_project = this.m_writerDocument.CreateElement(DICT);
+                entryDict.AppendChild(key_project);
+                var projectDict = this.m_writerDocument.CreateElement(DICT);
                 var key_vmppath = this.m_writerDocument.CreateElement(KEY);
                 key_vmppath.InnerText = VMPPATH;
-                dcit_project.AppendChild(key_vmppath);
+                projectDict.AppendChild(key_vmppath);
                 var value_vmppath = this.m_writerDocument.CreateElement(STRING);
                 value_vmppath.InnerText = info.VmpPath;
-                dcit_project.AppendChild(value_vmppath);
+                projectDict.AppendChild(value_vmppath);
                 var key_thumbnailpath = this.m_writerDocument.CreateElement(KEY);
                 key_thumbnailpath.InnerText = THUMBNAILPATH;
-                dcit_project.AppendChild(key_thumbnailpath);
+                projectDict.AppendChild(key_thumbnailpath);
                 var value_thumbnailpath = this.m_writerDocument.CreateElement(STRING);
                 value_thumbnailpath.InnerText = info.ThumbnailPath;
-                dcit_project.AppendChild(value_thumbnailpath);
+                projectDict.AppendChild(value_thumbnailpath);
                 var key_exportfilepath = this.m_writerDocument.CreateElement(KEY);
                 key_exportfilepath.InnerText = EXPORTFILEPATHORURL;
-                dcit_project.AppendChild(key_exportfilepath);
+                projectDict.AppendChild(key_exportfilepath);
                 var value_exportfilepath = this.m_writerDocument.CreateElement(STRING);
                 value_exportfilepath.InnerText = info.ExportFilePathOrURL;
-                dcit_project.AppendChild(value_exportfilepath);
-                dcit.AppendChild(dcit_project);
+                projectDict.AppendChild(value_exportfilepath);
+                entryDict.AppendChild(projectDict);
 
-                appendtoNode.AppendChild(dcit);
+                appendtoNode.AppendChild(entryDict);
                 this.m_writerDocument.Save(m_filePath);
             }
             catch
@@ -195,16 +195,16 @@ namespace Briradex.PoolBar.FrameUI.State.StagePage.VMCHistory
                 var nodevmpPath = this.m_writerDocument.SelectNodes(XML_VMPPATH);
                 for (int listnum = 0; listnum < nodevmpPath.Count; listnum++)
                 {
-                    var indode = nodevmpPath[listnum];
-                    var inindode = indode.NextSibling;
+                    var keyNode = nodevmpPath[listnum];
+                    var valueNode = keyNode.NextSibling;
                     // The comparison ignores case, so paths that differ only in letter case match.
                     // Every matching entry is removed, not only the first one.
-                    if (string.Compare(filepath, inindode.InnerText, true) == 0)
+                    if (string.Compare(filepath, valueNode.InnerText, true) == 0)
                     {
                         // The path runs from the key to the inner dict, then to the entry dict,
                         // then to the array. The whole entry dict is removed from the array.
-                        var self_node = indode.ParentNode.ParentNode;
-                        var parent_node = indode.ParentNode.ParentNode.ParentNode;
+                        var self_node = keyNode.ParentNode.ParentNode;
+                        var parent_node = keyNode.ParentNode.ParentNode.ParentNode;
                         parent_node.RemoveChild(self_node);
                     }
                 }
