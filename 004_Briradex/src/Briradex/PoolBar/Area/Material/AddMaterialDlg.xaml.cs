@@ -28,7 +28,7 @@ namespace Briradex.PoolBar.Area.Material
         public AddMaterialDlg()
         {
             InitializeComponent();
-            FolderArea.FolderView.IsAnyitemSelected = true;
+            FolderArea.FolderView.IsSelectionEmpty = true;
         }
 
         private void DoFadeOutGrid()

@@ -44,7 +44,7 @@ namespace Briradex.PoolBar.Area.Material
         /// is right now in TImeLineDialog
         /// </summary>
         private bool isInTimeLineDialog;
-        private bool isAnyitemSelected;
+        private bool isSelectionEmpty;
 
         private MaterialSingleContextMenu materialItemMenu;//view
 
@@ -316,16 +316,16 @@ namespace Briradex.PoolBar.Area.Material
         }
 
 
-        public bool IsAnyitemSelected
+        public bool IsSelectionEmpty
         {
             get
             {
-                return isAnyitemSelected;
+                return isSelectionEmpty;
             }
             set
             {
-                isAnyitemSelected = value;
-                this.OnPropertyChanged("IsAnyitemSelected");
+                isSelectionEmpty = value;
+                this.OnPropertyChanged("IsSelectionEmpty");
             }
         }
 
@@ -2052,10 +2052,10 @@ namespace Briradex.PoolBar.Area.Material
             if (fList != null)
                 fList.Sort();
 
-            // IsAnyitemSelected is true when nothing is selected (see AnyitemSelectedChange), so
+            // IsSelectionEmpty is true when nothing is selected (see AnyitemSelectedChange), so
             // an empty folder sets it.
             if (fList == null || fList.Count <= 0)
-                IsAnyitemSelected = true;
+                IsSelectionEmpty = true;
 
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.SystemIdle, new ThreadStart(delegate()
             {
@@ -2535,16 +2535,16 @@ namespace Briradex.PoolBar.Area.Material
         }
         #endregion //
 
-        //for IsAnyitemSelected for filter setTo3D command to MaterialList
+        //for IsSelectionEmpty for filter setTo3D command to MaterialList
         private void AnyitemSelectedChange(object sender, SelectionChangedEventArgs e)
         {
-            // IsAnyitemSelected is true exactly when the selection is empty.
+            // IsSelectionEmpty is true exactly when the selection is empty.
             if (MaterialList.SelectedIndex == -1)
             {
-                IsAnyitemSelected = true;
+                IsSelectionEmpty = true;
                 return;
             }
-            IsAnyitemSelected = false;
+            IsSelectionEmpty = false;
         }
         #endregion //shortkey
 
