@@ -1337,7 +1337,7 @@ namespace Briradex.QualeNo.Area.Material
             CheckMenuStatusAccordingItem(this, menuStatus);
             // The new state is the opposite of the menu's current checked state, so each call
             // toggles it.
-            bool flag = !menuStatus.SetTo3DChecked;
+            bool setTo3D = !menuStatus.SetTo3DChecked;
             if (ActiveListView.SelectedItems.Count <= 0)
             {
                 return;
@@ -1360,13 +1360,13 @@ namespace Briradex.QualeNo.Area.Material
                         // revert all the process
                         for (int j = 0; j < selectedAnimation.ExpandedCount; j++)
                         {
-                            PbMaterialMgr.SetTo3DLogic(MaterialList.Items[index + j] as IMaterial, flag);
+                            PbMaterialMgr.SetTo3DLogic(MaterialList.Items[index + j] as IMaterial, setTo3D);
                             materialList.Add(MaterialList.Items[index + j]);
                         }
                     }
                     else
                     {
-                        PbMaterialMgr.SetTo3DLogic(selectedAnimation, flag);
+                        PbMaterialMgr.SetTo3DLogic(selectedAnimation, setTo3D);
                         materialList.Add(selectedAnimation);
                     }
                 }
@@ -1377,7 +1377,7 @@ namespace Briradex.QualeNo.Area.Material
                     selectedPic = ActiveListView.SelectedItems[i] as IStillPicture;
                     if (selectedPic == null || StillOrientationEnum.Landscape == selectedPic.Orientation)
                     {
-                        PbMaterialMgr.SetTo3DLogic(ActiveListView.SelectedItems[i] as IMaterial, flag);
+                        PbMaterialMgr.SetTo3DLogic(ActiveListView.SelectedItems[i] as IMaterial, setTo3D);
                         materialList.Add(ActiveListView.SelectedItems[i]);
                     }
                 }

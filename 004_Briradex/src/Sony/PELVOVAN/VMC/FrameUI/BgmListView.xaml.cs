@@ -957,18 +957,18 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     {
                         // The row size is derived from the fixed 140-unit tile width. Example: a
                         // width of 600 gives (600 - 28) / 140 = 4.08, so 4 tiles per row.
-                        int rowAsum = (int)((this.musicListView.ActualWidth - 18 - 10) / 140);//10为listview的两个边距；18为listview滚动条的宽
-                        if ((rowAsum > 0) && ((this.musicListView.SelectedIndex - rowAsum) >= 0))
-                            this.musicListView.SelectedIndex -= rowAsum;
+                        int tilesPerRow = (int)((this.musicListView.ActualWidth - 18 - 10) / 140);//10为listview的两个边距；18为listview滚动条的宽
+                        if ((tilesPerRow > 0) && ((this.musicListView.SelectedIndex - tilesPerRow) >= 0))
+                            this.musicListView.SelectedIndex -= tilesPerRow;
                     }
                 }
                 else if (Key.Down == e.Key)
                 {
                     if (this.musicListView.SelectedIndex <= this.musicListView.Items.Count - 1)
                     {
-                        int rowAsum = (int)((this.musicListView.ActualWidth - 18 - 10) / 140);
-                        if ((rowAsum > 0) && ((this.musicListView.SelectedIndex + rowAsum) <= (this.musicListView.Items.Count - 1)))
-                            this.musicListView.SelectedIndex += rowAsum;
+                        int tilesPerRow = (int)((this.musicListView.ActualWidth - 18 - 10) / 140);
+                        if ((tilesPerRow > 0) && ((this.musicListView.SelectedIndex + tilesPerRow) <= (this.musicListView.Items.Count - 1)))
+                            this.musicListView.SelectedIndex += tilesPerRow;
                     }
                 }
                 // Runs after any key, including ones that did not change the selection, so the

@@ -326,16 +326,16 @@ namespace Sony.PELVOVAN.VMC.FrameUI
             {
                 if (templateItemDoubleClicked != null && clickitem != null)
                 {
-                    ItemClickedEventArgs ex = new ItemClickedEventArgs(clickitem);
-                    templateItemDoubleClicked(this, ex);
+                    ItemClickedEventArgs clickedArgs = new ItemClickedEventArgs(clickitem);
+                    templateItemDoubleClicked(this, clickedArgs);
                 }
             }
             else if (e.ClickCount == 1)
             {
                 if (templateItemClicked != null && clickitem != null)
                 {
-                    ItemClickedEventArgs ex = new ItemClickedEventArgs(clickitem);
-                    templateItemClicked(this, ex);
+                    ItemClickedEventArgs clickedArgs = new ItemClickedEventArgs(clickitem);
+                    templateItemClicked(this, clickedArgs);
                 }
             }
         }
@@ -444,20 +444,20 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 // Remembers which item was pressed and whether it was already selected, so that
                 // the up, touch-up and leave handlers can pick the matching release animation.
                 sourceLvi = sender;
-                Storyboard sending = null;
+                Storyboard storyboard = null;
                 if (!realsender.IsSelected)
                 {
                     setButtonUpLvi = SetButtonUpLvi.NormalItem;
-                    sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseDownNormalItem"] as Storyboard);
+                    storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseDownNormalItem"] as Storyboard);
                 }
                 else
                 {
                     setButtonUpLvi = SetButtonUpLvi.SelectedItem;
-                    sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseDownSelectedItem"] as Storyboard);
+                    storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseDownSelectedItem"] as Storyboard);
                 }
 
 
-                if (sending == null)
+                if (storyboard == null)
                 {
                     return;
                 }
@@ -473,7 +473,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 var grid = VisualTreeUtilities.FindNodeByNameFromVisualTree(sender as ListViewItem, "rootGrid") as Grid;
                 if (grid != null)
                 {
-                    grid.BeginStoryboard(sending);
+                    grid.BeginStoryboard(storyboard);
                 }
                 // Marks the press as still open, which lets a later mouse leave play the release
                 // animation once.
@@ -578,31 +578,31 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     return;
                 }
 
-                Storyboard sending = null;
+                Storyboard storyboard = null;
                 if (realsender.IsSelected)
                 {
                     if (setButtonUpLvi == SetButtonUpLvi.NormalItem)
                     {
-                        sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
+                        storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
                     }
                     else
                     {
-                        sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
+                        storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
                     }
                 }
                 else
                 {
                     if (setButtonUpLvi == SetButtonUpLvi.NormalItem)
                     {
-                        sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
+                        storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
                     }
                     else
                     {
-                        sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
+                        storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
                     }
                 }
 
-                if (sending == null)
+                if (storyboard == null)
                 {
                     return;
                 }
@@ -611,7 +611,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
                 if (grid != null)
                 {
-                    grid.BeginStoryboard(sending);
+                    grid.BeginStoryboard(storyboard);
                 }
 
                 (sender as ListViewItem).IsSelected = true;
@@ -665,22 +665,22 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
 
 
-            Storyboard sending = null;
+            Storyboard storyboard = null;
             // The release animation on leave plays at most once per press; LeaveItemLvi stays
             // LeaveItem until the next press on a content border resets it.
             if (LeaveItemLvi != SetButtonUpLvi.LeaveItem)
             {
                 if (setButtonUpLvi == SetButtonUpLvi.NormalItem)
                 {
-                    sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
+                    storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
                 }
                 else if (setButtonUpLvi == SetButtonUpLvi.SelectedItem)
                 {
-                    sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
+                    storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
                 }
                 LeaveItemLvi = SetButtonUpLvi.LeaveItem;
             }
-            if (sending == null)
+            if (storyboard == null)
             {
                 return;
             }
@@ -689,7 +689,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
             if (grid != null)
             {
-                grid.BeginStoryboard(sending);
+                grid.BeginStoryboard(storyboard);
             }
 
         }
@@ -706,8 +706,8 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 {
                     if (templateItemDoubleClicked != null && clickitem != null)
                     {
-                        ItemClickedEventArgs ex = new ItemClickedEventArgs(clickitem);
-                        templateItemDoubleClicked(this, ex);
+                        ItemClickedEventArgs clickedArgs = new ItemClickedEventArgs(clickitem);
+                        templateItemDoubleClicked(this, clickedArgs);
                     }
                 }
                 else
@@ -716,7 +716,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     // called.
                     if (templateItemClicked != null && clickitem != null)
                     {
-                        ItemClickedEventArgs ex = new ItemClickedEventArgs(clickitem);
+                        ItemClickedEventArgs clickedArgs = new ItemClickedEventArgs(clickitem);
                     }
                 }
 
@@ -766,31 +766,31 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     return;
                 }
 
-                Storyboard sending = null;
+                Storyboard storyboard = null;
                 if (realsender.IsSelected)
                 {
                     if (setButtonUpLvi == SetButtonUpLvi.NormalItem)
                     {
-                        sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
+                        storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
                     }
                     else
                     {
-                        sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
+                        storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
                     }
                 }
                 else
                 {
                     if (setButtonUpLvi == SetButtonUpLvi.NormalItem)
                     {
-                        sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
+                        storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpNormalItem"] as Storyboard);
                     }
                     else
                     {
-                        sending = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
+                        storyboard = ((sender as ListViewItem).Template.Resources["StoryboardOnMouseUpSelectedItem"] as Storyboard);
                     }
                 }
 
-                if (sending == null)
+                if (storyboard == null)
                 {
                     return;
                 }
@@ -799,7 +799,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
 
                 if (grid != null)
                 {
-                    grid.BeginStoryboard(sending);
+                    grid.BeginStoryboard(storyboard);
                 }
 
                 (sender as ListViewItem).IsSelected = true;
@@ -878,12 +878,12 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                         // Tiles are assumed 140 units wide with 28 units of the width not used by
                         // tiles; for example an ActualWidth of 728 gives (728 - 28) / 140 = 5
                         // tiles per row, so Up moves the selection back by 5.
-                        int Width = (int)(tempaltemusicListView.ActualWidth - 28) / 140;
-                        // Width is 0 when the list is narrower than 168 units, and then Up does
+                        int tilesPerRow = (int)(tempaltemusicListView.ActualWidth - 28) / 140;
+                        // tilesPerRow is 0 when the list is narrower than 168 units, and then Up does
                         // nothing rather than staying on the same index.
-                        if (Width > 0 && tempaltemusicListView.SelectedIndex - Width >= 0)
+                        if (tilesPerRow > 0 && tempaltemusicListView.SelectedIndex - tilesPerRow >= 0)
                         {
-                            tempaltemusicListView.SelectedIndex = tempaltemusicListView.SelectedIndex - Width;
+                            tempaltemusicListView.SelectedIndex = tempaltemusicListView.SelectedIndex - tilesPerRow;
                         }
                     }
                 }
@@ -893,12 +893,12 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     {
                         // Same row width as for Up; Down moves forward one row only when a tile
                         // exists there, so from the last partial row the selection stays put.
-                        int Width = (int)(tempaltemusicListView.ActualWidth - 28) / 140;
-                        if (Width > 0)
+                        int tilesPerRow = (int)(tempaltemusicListView.ActualWidth - 28) / 140;
+                        if (tilesPerRow > 0)
                         {
-                            if (tempaltemusicListView.SelectedIndex + Width <= tempaltemusicListView.Items.Count - 1)
+                            if (tempaltemusicListView.SelectedIndex + tilesPerRow <= tempaltemusicListView.Items.Count - 1)
                             {
-                                tempaltemusicListView.SelectedIndex = tempaltemusicListView.SelectedIndex + Width;
+                                tempaltemusicListView.SelectedIndex = tempaltemusicListView.SelectedIndex + tilesPerRow;
                             }
                         }
                     }
