@@ -339,8 +339,8 @@ namespace Briradex.PoolBar.Area.Preview
         /// <param name="e">イベント引数</param>
         private void OnPlayClick(object sender, RoutedEventArgs e)
         {
-            // Pausing counts as active here, so a click while paused calls PausePreview again
-            // instead of resuming playback.
+            // Pausing (a pause still under way, not Pause) counts as active here, so a click then
+            // calls PausePreview again instead of resuming playback.
             if (PlayStatus.Playing == playArea.PlayStatus || PlayStatus.Pausing == playArea.PlayStatus)
             {
                 playArea.PausePreview();
