@@ -87,7 +87,8 @@ namespace PreviewControls
 
         public void SetRealContentShow()
         {
-            this.stillMaterialEngine.Visibility = System.Windows.Visibility.Hidden;
+            this.tempImage.Visibility = System.Windows.Visibility.Hidden;
+            this.stillMaterialEngine.Visibility = System.Windows.Visibility.Visible;
         }
 
         public void SetTempImageShow()
