@@ -49,9 +49,6 @@ namespace Briradex.PoolBar.Area.Material
 
       //現在のファイル表示幅
       double filewidth = (double)values[0];
-      // This takes back the 40 that the file-width converter adds, so the row height follows the
-      // slider value itself.
-      filewidth = filewidth - 40;
       double size = filewidth;    
       // スロットに設定された素材
       ImageSource imgSource = values[1] as ImageSource;
@@ -59,8 +56,8 @@ namespace Briradex.PoolBar.Area.Material
       // When the second value is not an ImageSource, the row stays square at the file width.
       if (imgSource != null)
       {
-        // For landscape images the height is scaled by the aspect. For example, a width of 170
-        // gives 130 after the 40 is taken off, and a 16:9 image then gives 130 × 9/16 ≈ 73.1.
+        // For landscape images the height is scaled by the aspect. For example, a width of 130
+        // and a 16:9 image give 130 × 9/16 ≈ 73.1.
         // Portrait and square images keep the full width.
         if (imgSource.Width > imgSource.Height)
         {
