@@ -1158,10 +1158,10 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                     {
                         this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, (ThreadStart)delegate()
                         {
-                            // The list can be cleared between the check on the worker thread and
-                            // this dispatched call, for example when the folder changes. The count
-                            // is therefore checked again on the UI thread before indexing.
-                            if (0 < bgmCollection.Count)
+                            // The list can be cleared or shrink between the check on the worker
+                            // thread and this dispatched call, for example when the folder changes.
+                            // The cursor is therefore checked again on the UI thread before indexing.
+                            if (m_RefershListCount < bgmCollection.Count)
                             {
                                 BgmListItem BGMItem = bgmCollection[m_RefershListCount];
                                 IMusicInfo BGMInfo = PbFacadeManager.CreateHelperFacde().GetMusicInfo(BGMItem.FilePath);
@@ -1250,7 +1250,7 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                                 && needCheckJPG.ArtistName.Equals(has01Track.ArtistName))
                             {
                                 int needItemIndex = bgmCollection.IndexOf(needCheckJPG);
-                                if (PbCore.PbMaterialMgr.GetBGMThumbnails().ContainsKey(has01Track.FilePath))
+                                if (-1 < needItemIndex && PbCore.PbMaterialMgr.GetBGMThumbnails().ContainsKey(has01Track.FilePath))
                                 {
                                     bgmCollection[needItemIndex].ThumbImage = PbCore.PbMaterialMgr.GetBGMThumbnails()[has01Track.FilePath];
                                     if (PbCore.PbMaterialMgr.GetBGMThumbnails().ContainsKey(bgmCollection[needItemIndex].FilePath))
@@ -2283,16 +2283,16 @@ namespace Sony.PELVOVAN.VMC.FrameUI
                 m_bIsSelectLastPlay = false;
                 this.bgmListView.SelectedIndex = -1;
                 this.TemplatebgmListView.SelectedIndex = -1;
-                //断开Port状态监听
-                PortStateManager.GetPortStateManager().UnregisterWindow();
-                PortStateManager.GetPortStateManager().PortStatusChanged -= new PortStatusChangedEventHandler(m_PortStateManager_PortStatusChanged);
-                PortStateManager.GetPortStateManager().ShowDisconnectMessage -= new RoutedEventHandler(m_PortStateManager_ShowDisconnectMessage);
-                SelectFolder.FolderChange -= new SelectFolderUserControl.FolderChangeDelegate(OnFolderChange);
             }
             // Returning to BGM keeps the lists. Any other destination interrupts the loader threads
             // and empties both collections.
             if (nextState != StateEnum.BGM)
             {
+                //断开Port状态监听
+                PortStateManager.GetPortStateManager().UnregisterWindow();
+                PortStateManager.GetPortStateManager().PortStatusChanged -= new PortStatusChangedEventHandler(m_PortStateManager_PortStatusChanged);
+                PortStateManager.GetPortStateManager().ShowDisconnectMessage -= new RoutedEventHandler(m_PortStateManager_ShowDisconnectMessage);
+                SelectFolder.FolderChange -= new SelectFolderUserControl.FolderChangeDelegate(OnFolderChange);
                 ClearList();
                 if (this.m_loadTempalteBGMInfomation != null)
                 {
